@@ -1,0 +1,47 @@
+using System;
+using UnityEngine;
+
+/**
+ * Change Atk Type ( mag or physical)
+ */
+public class SPMChangeSpear : SPM
+{
+	private SPMChangeSpear(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = TARGET_TYPE_FRIEND;
+		aiUsage = false;
+		
+		rangeType = 0;
+		aoeType = 1;
+		sp = 0;
+		
+		name = "Change Spear";
+		description = "Switches between physical and magical damage.";
+	}
+	
+	private static SPMChangeSpear singleton = null;
+	
+	public static SPMChangeSpear Create(SystemRegistry reg, int id)
+	{
+		if(singleton == null)
+		{
+			singleton = new SPMChangeSpear(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			int newAtkType = chrActor.GetAtkType() == 1 ? 2 : 1;
+			chrActor.SetAtkType(newAtkType);
+		}
+		catch
+		{
+			if(GameConfiguration.IS_LOG_ON)
+				Debug.Log("Exception SPMChangeSpear");
+		}			
+	}
+}

@@ -1,0 +1,535 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public abstract class ScreenFontBaseClass : MonoBehaviour
+{
+	protected const int OFFSET_INDEX = 0;
+	protected const int LENGTH_INDEX = 1;
+	public string text = string.Empty;
+	public float kerning;
+	public float scale = 1f;
+	protected float globalScale = 1f;
+	public float speedCharByChar = 0.02f;
+	public int renderQueue;
+	public Material[] colorMaterial;
+	protected int colorIndex;
+	protected int color;
+	protected int MAX_INDEX;
+	protected int LINE_BREAK_AT_PIXEL;
+	protected int NUMBER_OR_ROWS;
+	protected float FONT_HEIGHT_IN_PIXEL;
+	protected int[,] charBounds;
+	protected float uvHeightChar;
+	protected float textWidthInWorldSpace;
+	protected float lineSpace;
+	protected MeshFilter mf;
+	protected Mesh mesh;
+	protected Vector3[] vertices;
+	protected int[] triangles;
+	protected Vector3[] normals;
+	protected Vector2[] uv;
+	protected Camera theCamera;
+	protected float screenHeightHalf;
+	protected float screenWidthHalf;
+	protected float screenX;
+	protected float screenY;
+	protected List<int> lineBreaks = new List<int>();
+	protected bool flagCharByCharDisplay;
+	protected int charByCharCounter;
+	protected float charByCharTimer;
+	protected bool flagFlushRemainingChars;
+	protected SystemRegistry mReg;
+	public bool orthoViewFont = true;
+	protected float gameScaleX = 1f;
+	protected float gameScaleY = 1f;
+	protected int currNumberOfQuads;
+
+	protected static Vector3 BACK_VECTOR_3D = new Vector3(0f, 0f, -1f);
+
+	protected ScreenFontBaseClass()
+	{
+	}
+
+	protected void InitBase(SystemRegistry reg, Camera usedCamera)
+	{
+		mReg = reg;
+		mesh = new Mesh();
+		mesh.Clear();
+		theCamera = usedCamera;
+		screenHeightHalf = theCamera.orthographicSize;
+		screenWidthHalf = (float)Screen.width / (float)Screen.height * screenHeightHalf;
+		if (orthoViewFont)
+		{
+			gameScaleX = mReg.scaleX;
+			gameScaleY = mReg.scaleY;
+		}
+		mf = GetComponent<MeshFilter>();
+		uvHeightChar = 1f / (float)NUMBER_OR_ROWS;
+	}
+
+	private void Start()
+	{
+		if (renderQueue != 0)
+		{
+			MeshRenderer component = GetComponent<MeshRenderer>();
+			component.GetComponent<Renderer>().sharedMaterial.renderQueue = renderQueue;
+		}
+	}
+
+	private void Update()
+	{
+		if (flagCharByCharDisplay)
+		{
+			charByCharTimer += Time.deltaTime;
+			if (charByCharTimer >= speedCharByChar)
+			{
+				if (charByCharCounter < text.Length)
+				{
+					AddNextCharUVMap(charByCharCounter, text[charByCharCounter]);
+				}
+				charByCharCounter++;
+				charByCharTimer = 0f;
+				mesh.uv = uv;
+				if (charByCharCounter >= text.Length)
+				{
+					SwitchOffCharByCharDisplay();
+				}
+				else if (text[charByCharCounter] == ' ')
+				{
+					charByCharTimer = speedCharByChar;
+				}
+			}
+			if (flagFlushRemainingChars)
+			{
+				while (charByCharCounter < text.Length)
+				{
+					AddNextCharUVMap(charByCharCounter, text[charByCharCounter]);
+					charByCharCounter++;
+				}
+				mesh.uv = uv;
+				SwitchOffCharByCharDisplay();
+			}
+		}
+	}
+
+	public void SwitchOffCharByCharDisplay()
+	{
+		flagCharByCharDisplay = false;
+		flagFlushRemainingChars = false;
+		charByCharTimer = 0f;
+		charByCharCounter = 0;
+	}
+
+	public void SetPosition(float x, float y, float z)
+	{
+		screenX = x;
+		screenY = y;
+		transform.position = new Vector3(-screenWidthHalf + x * 2f * screenWidthHalf, screenHeightHalf - y * 2f * screenHeightHalf, z);
+	}
+
+	public void SetText(string newText)
+	{
+		if (string.IsNullOrEmpty(newText))
+		{
+			newText = " ";
+		}
+		text = newText;
+		if (text.Length > currNumberOfQuads)
+		{
+			AllocateMeshMemory(text.Length);
+		}
+		BuildMesh(text, 0f);
+	}
+
+	public void SetText(string newText, float maxTextWidth, float spaceBetweenLines)
+	{
+		if (string.IsNullOrEmpty(newText))
+		{
+			newText = " ";
+		}
+		text = newText;
+		lineSpace = spaceBetweenLines;
+		CalculateLineBreaks(maxTextWidth * screenWidthHalf * 2f);
+		if (text.Length > currNumberOfQuads)
+		{
+			AllocateMeshMemory(text.Length);
+		}
+		BuildMesh(text, spaceBetweenLines * screenHeightHalf * 2f);
+	}
+
+	public void SetTextForCharByCharDisplay(string newText, float maxTextWidth, float spaceBetweenLines)
+	{
+		if (newText.Equals(string.Empty))
+		{
+			newText = " ";
+		}
+		flagCharByCharDisplay = true;
+		charByCharTimer = speedCharByChar;
+		charByCharCounter = 0;
+		flagFlushRemainingChars = false;
+		text = newText;
+		lineSpace = spaceBetweenLines;
+		CalculateLineBreaks(maxTextWidth * screenWidthHalf * 2f);
+		if (text.Length > currNumberOfQuads)
+		{
+			AllocateMeshMemory(text.Length);
+		}
+		BuildMesh(text, spaceBetweenLines * screenHeightHalf * 2f);
+	}
+
+	public void FlushCharByCharText()
+	{
+		flagFlushRemainingChars = true;
+	}
+
+	public void SetColorMaterial(int index)
+	{
+		if (colorIndex == index)
+		{
+			return;
+		}
+		if (index < colorMaterial.Length)
+		{
+			int renderQueue = mf.GetComponent<Renderer>().sharedMaterial.renderQueue;
+			mf.GetComponent<Renderer>().sharedMaterial = colorMaterial[index];
+			mf.GetComponent<Renderer>().sharedMaterial.renderQueue = renderQueue;
+		}
+		colorIndex = index;
+	}
+
+	public float GetX()
+	{
+		return screenX;
+	}
+
+	public float GetY()
+	{
+		return screenY;
+	}
+
+	public float GetCenterX()
+	{
+		return 0.5f - GetWidthInScreenSpace() / 2f;
+	}
+
+	public float GetLeftCenterX()
+	{
+		return 0.3f - GetWidthInScreenSpace() / 2f;
+	}
+
+	public float GetRightCenterX()
+	{
+		return 0.7f - GetWidthInScreenSpace() / 2f;
+	}
+
+	public float GetCenterXBattelfield()
+	{
+		return 0.46f - GetWidthInScreenSpace() / 2f;
+	}
+
+	public float GetCenterY()
+	{
+		return 0.5f - GetHeightInScreenSpace() / 2f;
+	}
+
+	public float GetWidthInScreenSpace()
+	{
+		return textWidthInWorldSpace / (2f * screenWidthHalf);
+	}
+
+	public float GetHeightInScreenSpace()
+	{
+		return GetTextHeightInWorldSpace() / (2f * screenHeightHalf);
+	}
+
+	public float GetTextWidthInWorldSpace()
+	{
+		return textWidthInWorldSpace;
+	}
+
+	public float GetTextHeightInWorldSpace()
+	{
+		return FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale * (float)(lineBreaks.Count + 1) + lineSpace * (float)lineBreaks.Count;
+	}
+
+	protected void AllocateMeshMemory(int numberOfQuads)
+	{
+		mesh = new Mesh();
+		currNumberOfQuads = numberOfQuads;
+		vertices = new Vector3[4 * numberOfQuads];
+		triangles = new int[6 * numberOfQuads];
+		normals = new Vector3[4 * numberOfQuads];
+		uv = new Vector2[4 * numberOfQuads];
+		for (int i = 0; i < numberOfQuads; i++)
+		{
+			vertices[i * 4] = new Vector3(0f, 0f, 0f);
+			vertices[i * 4 + 1] = new Vector3(0f, 0f, 0f);
+			vertices[i * 4 + 2] = new Vector3(0f, 0f, 0f);
+			vertices[i * 4 + 3] = new Vector3(0f, 0f, 0f);
+			uv[i * 4] = new Vector2(0f, 0f);
+			uv[i * 4 + 1] = new Vector2(0f, 0f);
+			uv[i * 4 + 2] = new Vector2(0f, 0f);
+			uv[i * 4 + 3] = new Vector2(0f, 0f);
+			triangles[i * 6] = i * 4;
+			triangles[i * 6 + 1] = i * 4 + 2;
+			triangles[i * 6 + 2] = i * 4 + 1;
+			triangles[i * 6 + 3] = i * 4 + 2;
+			triangles[i * 6 + 4] = i * 4 + 3;
+			triangles[i * 6 + 5] = i * 4 + 1;
+			normals[i * 4] = BACK_VECTOR_3D;
+			normals[i * 4 + 1] = BACK_VECTOR_3D;
+			normals[i * 4 + 2] = BACK_VECTOR_3D;
+			normals[i * 4 + 3] = BACK_VECTOR_3D;
+		}
+	}
+
+	protected void CalculateLineBreaks(float maxTextWidth)
+	{
+		lineBreaks = new List<int>();
+		int length = text.Length;
+		float num = 0f;
+		float num2 = 0f;
+		int num3 = 0;
+		for (int i = 0; i < length; i++)
+		{
+			float num4 = (float)GetCharWidth(text[i]) * gameScaleX * scale * globalScale;
+			num += num4 + kerning * gameScaleX * scale * globalScale;
+			if (num2 + num >= maxTextWidth)
+			{
+				lineBreaks.Add(num3 + 1);
+				num2 = 0f;
+			}
+			if (text[i] == ' ')
+			{
+				num3 = i + 1;
+				num2 += num;
+				num = 0f;
+			}
+			if (text[i] == '^')
+			{
+				lineBreaks.Add(i + 1);
+				num = 0f;
+				num2 = 0f;
+			}
+		}
+	}
+
+	protected void BuildMesh(string newText, float spaceBetweenLines)
+	{
+		if (newText.Length == 0)
+		{
+			return;
+		}
+		mesh.Clear(false);
+		int num = 0;
+		float num2 = 0f;
+		float num3 = 0f;
+		int num4 = 0;
+		int count = lineBreaks.Count;
+		textWidthInWorldSpace = 0f;
+		foreach (char c in newText)
+		{
+			float num5 = (float)GetCharWidth(c) * gameScaleX * scale * globalScale;
+			float num6 = FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale;
+			if (num4 < count && num + 1 == lineBreaks[num4])
+			{
+				if (textWidthInWorldSpace < num2)
+				{
+					textWidthInWorldSpace = num2;
+				}
+				num2 = 0f;
+				num3 -= num6 + spaceBetweenLines;
+				num4++;
+			}
+			if (c == '^')
+			{
+				uv[num * 4] = new Vector2(0f, 0f);
+				uv[num * 4 + 1] = new Vector2(0f, 0f);
+				uv[num * 4 + 2] = new Vector2(0f, 0f);
+				uv[num * 4 + 3] = new Vector2(0f, 0f);
+				num++;
+			}
+			else
+			{
+				if (orthoViewFont)
+				{
+					vertices[num * 4].Set(num2, num3 - num6, 0f);
+					vertices[num * 4 + 1].Set(num2 + num5, num3 - num6, 0f);
+					vertices[num * 4 + 2].Set(num2, num3, 0f);
+					vertices[num * 4 + 3].Set(num2 + num5, num3, 0f);
+				}
+				else
+				{
+					vertices[num * 4].Set(num2, 0f, 0f);
+					vertices[num * 4 + 1].Set(num2 + num5, 0f, 0f);
+					vertices[num * 4 + 2].Set(num2, num6, 0f);
+					vertices[num * 4 + 3].Set(num2 + num5, num6, 0f);
+				}
+				if (flagCharByCharDisplay)
+				{
+					uv[num * 4] = new Vector2(0f, 0f);
+					uv[num * 4 + 1] = new Vector2(0f, 0f);
+					uv[num * 4 + 2] = new Vector2(0f, 0f);
+					uv[num * 4 + 3] = new Vector2(0f, 0f);
+				}
+				else
+				{
+					AddNextCharUVMap(num, c);
+				}
+				num++;
+				num2 += num5 + kerning * gameScaleX;
+			}
+		}
+		if (textWidthInWorldSpace == 0f)
+		{
+			textWidthInWorldSpace = num2;
+		}
+		int num7 = vertices.Length / 4;
+		for (int j = num; j < num7; j++)
+		{
+			uv[num * 4].Set(0f, 0f);
+			uv[num * 4 + 1].Set(0f, 0f);
+			uv[num * 4 + 2].Set(0f, 0f);
+			uv[num * 4 + 3].Set(0f, 0f);
+			num++;
+		}
+		mesh.vertices = vertices;
+		mesh.triangles = triangles;
+		mesh.normals = normals;
+		mesh.uv = uv;
+		mf.mesh = mesh;
+	}
+
+	protected void AddNextCharUVMap(int counter, char c)
+	{
+		float yLowerBoundary = GetYLowerBoundary(c);
+		float xLeftBoundary = GetXLeftBoundary(c);
+		float uvWidthChar = GetUvWidthChar(c);
+		if (c == '^')
+		{
+			uv[counter * 4].Set(0f, 0f);
+			uv[counter * 4 + 1].Set(0f, 0f);
+			uv[counter * 4 + 2].Set(0f, 0f);
+			uv[counter * 4 + 3].Set(0f, 0f);
+		}
+		else
+		{
+			uv[counter * 4].Set(xLeftBoundary, yLowerBoundary);
+			uv[counter * 4 + 1].Set(xLeftBoundary + uvWidthChar, yLowerBoundary);
+			uv[counter * 4 + 2].Set(xLeftBoundary, yLowerBoundary + uvHeightChar);
+			uv[counter * 4 + 3].Set(xLeftBoundary + uvWidthChar, yLowerBoundary + uvHeightChar);
+		}
+	}
+
+	protected float GetYLowerBoundary(char c)
+	{
+		int charOffsetWithoutLineBreak = GetCharOffsetWithoutLineBreak(c);
+		int num = charOffsetWithoutLineBreak / LINE_BREAK_AT_PIXEL;
+		num += color;
+		return uvHeightChar * (float)(NUMBER_OR_ROWS - 1 - num);
+	}
+
+	protected float GetXLeftBoundary(char c)
+	{
+		int charOffset = GetCharOffset(c);
+		return (float)charOffset / (float)LINE_BREAK_AT_PIXEL;
+	}
+
+	protected float GetUvWidthChar(char c)
+	{
+		int charWidth = GetCharWidth(c);
+		return (float)charWidth / (float)LINE_BREAK_AT_PIXEL;
+	}
+
+	protected int GetCharOffset(char c)
+	{
+		if (c - 32 < 0)
+		{
+			return 0;
+		}
+		if (c - 32 > MAX_INDEX)
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				Debug.Log("Character index " + (int)c + " ScreenFontBaseClass.GetCharOffset");
+			}
+			return 0;
+		}
+		return charBounds[c - 32, OFFSET_INDEX] % LINE_BREAK_AT_PIXEL;
+	}
+
+	protected int GetCharOffsetWithoutLineBreak(char c)
+	{
+		if (c - 32 < 0)
+		{
+			return 0;
+		}
+		if (c - 32 > MAX_INDEX)
+		{
+			return 0;
+		}
+		return charBounds[c - 32, OFFSET_INDEX];
+	}
+
+	protected int GetCharWidth(char c)
+	{
+		if (c - 32 < 0)
+		{
+			return 0;
+		}
+		if (c - 32 > MAX_INDEX)
+		{
+			return 0;
+		}
+		return charBounds[c - 32, LENGTH_INDEX];
+	}
+
+	public bool IsBusy()
+	{
+		return flagCharByCharDisplay;
+	}
+
+	public void SetActive(bool flag)
+	{
+		if (gameObject != null)
+		{
+			gameObject.SetActive(flag);
+		}
+	}
+
+	public void SetInvisible(bool flag)
+	{
+		MeshRenderer component = GetComponent<MeshRenderer>();
+		if (flag)
+		{
+			component.GetComponent<Renderer>().enabled = false;
+		}
+		else
+		{
+			component.GetComponent<Renderer>().enabled = true;
+		}
+	}
+
+	public void Destroy()
+	{
+		if (gameObject == null)
+		{
+			return;
+		}
+		try
+		{
+			UnityEngine.Object.Destroy(mesh);
+		}
+		catch
+		{
+		}
+		try
+		{
+			UnityEngine.Object.Destroy(gameObject);
+		}
+		catch
+		{
+		}
+	}
+}

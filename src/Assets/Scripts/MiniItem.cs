@@ -1,0 +1,5 @@
+public class MiniItem
+{
+    public byte type;
+    public byte lvl;
+}

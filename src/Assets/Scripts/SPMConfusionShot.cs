@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class SPMConfusionShot : SPM
+{
+	private SPMConfusionShot(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 1;
+		aiUsage = true;
+		rangeType = 4;
+		aoeType = 1;
+		sp = 11;
+		name = "Confusion Shot";
+		description = "An attack with 55% + Lvl% chance to instantly end the turn of an opponent. Critical hit impossible (Atk, Lvl).";
+	}
+
+	private static SPMConfusionShot singleton = null;
+
+	public static SPMConfusionShot Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMConfusionShot(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
+			int @int = Randomizer.getInt(1, 100);
+			if (@int <= 55 + chrActor.GetLvl())
+			{
+				mReg.cmdQueue.AddEffect(202, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+				mReg.cmdQueue.SetFinishedTurnChar(@char, true);
+			}
+			else
+			{
+				mReg.cmdQueue.AddEffect(0, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+			}
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMConfusionShot");
+			}
+		}
+	}
+}

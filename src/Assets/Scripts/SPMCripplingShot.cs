@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class SPMCripplingShot : SPM
+{
+	private SPMCripplingShot(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 1;
+		aiUsage = true;
+		rangeType = 4;
+		aoeType = 1;
+		sp = 6;
+		name = "Crippling Shot";
+		description = "Reduces an opponent's attack value for 1 turn and inflicts normal damage. (Pow, Atk).";
+	}
+
+	private static SPMCripplingShot singleton = null;
+
+	public static SPMCripplingShot Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMCripplingShot(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+			int inValue = -(@char.GetAtk() * chrActor.GetPow()) / 100;
+			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 1));
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, false);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMCripplingShot");
+			}
+		}
+	}
+}

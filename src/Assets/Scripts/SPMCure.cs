@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class SPMCure : SPM
+{
+	private SPMCure(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 2;
+		aiUsage = true;
+		rangeType = 3;
+		aoeType = 1;
+		sp = 6;
+		name = "Cure";
+		description = "Chance to remove all attribute related debuffs from the target. (Pow).";
+	}
+
+	private static SPMCure singleton = null;
+
+	public static SPMCure Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMCure(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			chrActor.IncAgg(chrActor.GetAtk());
+			int @int = Randomizer.getInt(1, 100);
+			if (@int > 30 + chrActor.GetPow())
+			{
+				mReg.cmdQueue.AddEffect(0, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+				return;
+			}
+			if (chrActor.GetWpnCatalogId() == 5)
+			{
+				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+			}
+			mReg.cmdQueue.AddEffect(205, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+			mReg.buffList.RemoveBuffs(@char);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMCure");
+			}
+		}
+	}
+}

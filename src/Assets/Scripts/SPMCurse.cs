@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class SPMCurse : SPM
+{
+	private SPMCurse(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 1;
+		aiUsage = true;
+		rangeType = 1;
+		aoeType = 1;
+		sp = 7;
+		name = "Weakening Bite";
+		description = "Reduces an opponent's Atk and Pow value for 2 turns and inflict Atk based damage. (Pow, Atk).";
+	}
+
+	private static SPMCurse singleton = null;
+
+	public static SPMCurse Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMCurse(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
+			int inValue = -(@char.GetAtk() * chrActor.GetPow()) / 100;
+			int inValue2 = -(@char.GetPow() * chrActor.GetPow()) / 100;
+			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 2));
+			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 4, inValue2, 2));
+			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, false);
+			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, @char.GetX(), @char.GetY(), "Pow", inValue2, true, false);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMCurse");
+			}
+		}
+	}
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class SPMEncourage : SPM
+{
+	private SPMEncourage(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 2;
+		aiUsage = false;
+		rangeType = 0;
+		aoeType = 3;
+		sp = 18;
+		name = "Encourage";
+		description = "Increases the attack strength of surrounding units and the unit itself for one turn. (Pow).";
+	}
+
+	private static SPMEncourage singleton = null;
+
+	public static SPMEncourage Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMEncourage(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			int inValue = chrActor.GetPow() * 45 / 100;
+			if (chrActor == @char)
+			{
+				mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 2));
+			}
+			else
+			{
+				mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 1));
+			}
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, true);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMEncourage");
+			}
+		}
+	}
+}

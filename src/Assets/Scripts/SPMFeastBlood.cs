@@ -1,0 +1,49 @@
+using UnityEngine;
+
+public class SPMFeastBlood : SPM
+{
+	private SPMFeastBlood(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 1;
+		aiUsage = true;
+		rangeType = 1;
+		aoeType = 1;
+		sp = 32;
+		name = "Feast on blood";
+		description = "Irresistable damage absorbing many hitpoints from an opponent. (Pow).";
+	}
+
+	private static SPMFeastBlood singleton = null;
+
+	public static SPMFeastBlood Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMFeastBlood(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, @char, chrActor.GetPow() * 13 / 10, 4, true);
+			int num = Mathf.Min(damage.amount * 2 / 3, @char.GetHP());
+			num = Mathf.Max(0, Mathf.Min(num, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
+			chrActor.IncAgg(num * 3 / 5);
+			mReg.ce.AttackWithPrecalculatedDmg(chrActor, @char, damage.amount, damage.flagCritical, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true);
+			mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", num, true, false);
+			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, num);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMFeastBlood");
+			}
+		}
+	}
+}

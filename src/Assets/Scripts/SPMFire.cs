@@ -1,0 +1,41 @@
+public class SPMFire : SPM
+{
+	private SPMFire(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 1;
+		aiUsage = true;
+		rangeType = 3;
+		aoeType = 1;
+		sp = 7;
+		name = "Fire";
+		description = "Heavy magical damage to one opponent. (Pow).";
+	}
+
+	private static SPMFire singleton = null;
+
+	public static SPMFire Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMFire(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, @char, chrActor.GetPow() * 90 / 100, 2, 105, flagPlaySound, false, true, true);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMFire");
+			}
+		}
+	}
+}

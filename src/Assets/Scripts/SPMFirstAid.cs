@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class SPMFirstAid : SPM
+{
+	private SPMFirstAid(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 2;
+		aiUsage = false;
+		rangeType = 1;
+		aoeType = 1;
+		sp = 6;
+		name = "First Aid";
+		description = "Restores a small amount of hit points for one target. (Pow).";
+	}
+
+	private static SPMFirstAid singleton = null;
+
+	public static SPMFirstAid Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMFirstAid(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			int num = chrActor.GetPow() + 5;
+			int num2 = Mathf.Min(num, @char.GetHPMax() - @char.GetHP());
+			if (@char.GetHP() > @char.GetHPMax())
+			{
+				num2 = 0;
+			}
+			chrActor.IncAgg(num2 / 2);
+			if (chrActor.GetWpnCatalogId() == 5)
+			{
+				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+			}
+			mReg.cmdQueue.AddEffect(201, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "HP", num2, true, false);
+			mReg.cmdQueue.DoHPChangeLowPrio(@char, num2);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMFirstAid");
+			}
+		}
+	}
+}

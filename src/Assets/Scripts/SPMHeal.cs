@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class SPMHeal : SPM
+{
+	private SPMHeal(SystemRegistry reg, int id) : base(reg)
+	{
+		this.id = id;
+		targetType = 2;
+		aiUsage = true;
+		rangeType = 3;
+		aoeType = 1;
+		sp = 7;
+		name = "Heal";
+		description = "Restores a large amount of hit points for one target. (Pow).";
+	}
+
+	private static SPMHeal singleton = null;
+
+	public static SPMHeal Create(SystemRegistry reg, int id)
+	{
+		if (singleton == null)
+		{
+			singleton = new SPMHeal(reg, id);
+		}
+		return singleton;
+	}
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound)
+	{
+		try
+		{
+			Char @char = mReg.charList.Get(target);
+			int num = chrActor.GetPow() * 3;
+			int num2 = Mathf.Min(num, @char.GetHPMax() - @char.GetHP());
+			if (@char.GetHP() > @char.GetHPMax())
+			{
+				num2 = 0;
+			}
+			chrActor.IncAgg(num2 * 3 / 5);
+			if (chrActor.GetWpnCatalogId() == 5)
+			{
+				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+			}
+			mReg.cmdQueue.AddEffect(201, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "HP", num2, true, false);
+			mReg.cmdQueue.DoHPChangeLowPrio(@char, num2);
+		}
+		catch
+		{
+			if (GameConfiguration.IS_LOG_ON)
+			{
+				UnityEngine.Debug.Log("Exception SPMHeal");
+			}
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using UnityEngine;
+
+public class SPMRetreat : SPM{
+
+	//SPMRetreat singleton.
+	private SPMRetreat(SystemRegistry reg, int id) : base(reg){
+		this.id  = id;	
+		targetType = 2; //Self targetting.
+		aiUsage = false;
+		rangeType = 0;		//0: no range, 1: weapon range, 2: passive precision +1, 3: passive wisdom +2, 4: bow+passive, 5*: weapon+passive,
+							//6: weapon+passive+1, 7: weapon+passive+2, 8: 1+passive, 9: 2+passive, 10: 3+passive.
+		aoeType = 1;
+		sp = 0;
+		name = "Retreat";
+		description = "The unit retreats instantly from battle. Let others do the dirty work.";			
+	}
+	private static SPMRetreat singleton = null;
+	public static SPMRetreat Create(SystemRegistry reg, int id){
+		if(singleton == null){
+			singleton = new SPMRetreat (reg, id);
+		}
+		return singleton;
+	}
+
+	//Logic for SPM Command follows
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
+		try{		
+			Char source = mReg.charList.Get(target);	
+			
+			if(ItemConstants.WPN_CAT_SPEAR == chrActor.GetWpnCatalogId()){
+				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+			}
+			mReg.cmdQueue.AddEffect(203, flagPlaySound, chrActor.GetX(), chrActor.GetY());
+			
+			if(!chrActor.IsPoolCharacter()){
+				mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, -chrActor.GetHP());
+			}else{
+				if(chrActor.IsPoolCharacter() && (source != null)){
+					if(source.IsAlly()){
+						mReg.allyPool.Deactivate(source);
+					}else{
+						mReg.enemyPool.Deactivate(source);
+					}
+				}
+			}			
+		}catch{
+			if(GameConfiguration.IS_LOG_ON){
+				Debug.Log("Exception SPMRetreat");
+			}
+		}		
+	}
+}

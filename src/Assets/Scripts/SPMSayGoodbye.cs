@@ -1,0 +1,35 @@
+public class SPMSayGoodbye : SPM{
+	
+	//SPMSayGoodbye singleton.
+	private SPMSayGoodbye(SystemRegistry reg, int id) : base(reg){
+		this.id  = id;	
+		targetType = 1; //No target, sacrificing.
+		aiUsage = true;
+		rangeType = 0;	//0: no range, 1: weapon range, 2: passive precision +1, 3: passive wisdom +2, 4: bow+passive, 5*: weapon+passive,
+						//6: weapon+passive+1, 7: weapon+passive+2, 8: 1+passive, 9: 2+passive, 10: 3+passive.
+		aoeType = 2;    //aoe type manhattan dist 1		
+		sp = 2;
+		name = "Say Goodbye";
+		description = "Sacrifices the unit with a explosion that affects nearby units (HP Max).";			
+	}
+	private static SPMSayGoodbye singleton = null;
+	public static SPMSayGoodbye Create(SystemRegistry reg, int id){
+		if(singleton == null){
+			singleton = new SPMSayGoodbye (reg, id);
+		}
+		return singleton;
+	}
+
+	//Logic for SPM Command follows
+
+	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
+		Char source = mReg.charList.Get(target);	
+		Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, source, 
+			Randomizer.getInt(chrActor.GetHPMax()/4, chrActor.GetHPMax()),EffectAttribute.ATTRIBUTE_MAGICAL, false);  //No crit.
+		if(source == chrActor){
+			dmg.amount = chrActor.GetHP(); //Self destruction no transcend.
+		}
+		mReg.ce.AttackWithPrecalculatedDmg(chrActor, source, dmg.amount,
+				dmg.flagCritical, EffectConstants.SAY_GOODBYE_ANIMATION, flagPlaySound, false, true);		//Skip counter, true means this is extra action.		
+	}
+}

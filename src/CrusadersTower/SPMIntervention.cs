@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class SPMIntervention : SPM {
+    private SPMIntervention(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 2;
+        this.aiUsage = true;
+        this.rangeType = 3;
+        this.aoeType = 1;
+        this.sp = 40;
+        this.name = "Intervention";
+        this.description = "Fully heals target and makes it invisible for 1 turn. Ends the turn of the target automatically.";
+    }
+
+    private static SPMIntervention singleton = null;
+
+    public static SPMIntervention Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMIntervention(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            member.SetAgg(0);
+            int healAmount = member.GetHPMax() - member.GetHP();
+            if (member.GetHP() > member.GetHPMax())
+                healAmount = 0;
+            member.SetHidden(true);
+            if (chrActor.GetWpnCatalogId() == 5)
+                SPM.mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
+            SPM.mReg.cmdQueue.AddEffect(201, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(202, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.DoHPChangeLowPrio(member, healAmount);
+            SPM.mReg.cmdQueue.SetFinishedTurnChar(member, true);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMIntervention");
+        }
+    }
+}

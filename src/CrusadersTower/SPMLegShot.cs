@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class SPMLegShot : SPM {
+    private SPMLegShot(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 1;
+        this.aiUsage = true;
+        this.rangeType = 4;
+        this.aoeType = 1;
+        this.sp = 6;
+        this.name = "Leg Shot";
+        this.description = "Decreases an opponent\'s movement range for 1 turn and inflicts normal damage. (Atk).";
+
+    }
+
+    private static SPMLegShot singleton = null;
+
+    public static SPMLegShot Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMLegShot(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            int amount = -Randomizer.getInt(1, 2);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 9, amount, 1));
+            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+        } catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMLegShot");
+        }
+    }
+}

@@ -1,0 +1,28 @@
+public class SPMLivingBomb : SPM {
+    private SPMLivingBomb(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 1;
+        this.aiUsage = true;
+        this.rangeType = 0;
+        this.aoeType = 2;
+        this.sp = 2;
+        this.name = "Living Bomb";
+        this.description = "The unit retreats instantly from battle with a loud bang (HP Max).";
+    }
+
+    private static SPMLivingBomb singleton = null;
+
+    public static SPMLivingBomb Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMLivingBomb(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        Char member = SPM.mReg.charList.Get(target);
+        Damage dmg = SPM.mReg.ce.CalculateEffectiveDamage(chrActor, member, Randomizer.getInt(chrActor.GetHPMax() / 5 + chrActor.GetLvl(), chrActor.GetHPMax() - chrActor.GetHPMax() / 4 + chrActor.GetLvl()), 4, false);
+        if (member == chrActor)
+            dmg.amount = chrActor.GetHP();
+        SPM.mReg.ce.AttackWithPrecalculatedDmg(chrActor, member, dmg.amount, dmg.flagCritical, 107, flagPlaySound, false, true);
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class SPMMagicShield : SPM {
+    private SPMMagicShield(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 2;
+        this.aiUsage = false;
+        this.rangeType = 1;
+        this.aoeType = 1;
+        this.sp = 6;
+        this.name = "Magic Shield";
+        this.description = "Increases magic defense for 1 turn. (Pow).";
+
+    }
+
+    private static SPMMagicShield singleton = null;
+
+    public static SPMMagicShield Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMMagicShield(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 7, chrActor.GetPow() * 7 / 12, 1));
+            member.SetAgg(member.GetAgg() * 90 / 100);
+            SPM.mReg.cmdQueue.AddEffect(200, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() / 2, true, false);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMMagicShield");
+        }
+    }
+}

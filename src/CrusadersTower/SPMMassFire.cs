@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class SPMMassFire : SPM {
+    private SPMMassFire(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 1;
+        this.aiUsage = true;
+        this.rangeType = 3;
+        this.aoeType = 2;
+        this.sp = 13;
+        this.name = "Firestorm";
+        this.description = "Medium magical damage to multiple opponents. (Pow).";
+    }
+
+    private static SPMMassFire singleton = null;
+
+    public static SPMMassFire Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMMassFire(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetPow() * 70 / 100, 2, 105, flagPlaySound, false, true, true);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMMassFire");
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class SPMMassSlow : SPM {
+    private SPMMassSlow(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 1;
+        this.aiUsage = false;
+        this.rangeType = 3;
+        this.aoeType = 3;
+        this.sp = 15;
+        this.name = "Mass Slow";
+        this.description = "Reduces movement range of multiple opponents drastically for 1 turn.";
+
+    }
+
+    private static SPMMassSlow singleton = null;
+
+    public static SPMMassSlow Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMMassSlow(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            int amount = -Randomizer.getInt(2, member.GetMovRange());
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 9, amount, 1));
+            SPM.mReg.cmdQueue.AddEffect(206, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMMassSlow");
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class SPMMassWeaken : SPM {
+    private SPMMassWeaken(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 1;
+        this.aiUsage = true;
+        this.rangeType = 3;
+        this.aoeType = 3;
+        this.sp = 17;
+        this.name = "Mass Weaken";
+        this.description = "Reduces the attack strength of multiple opponents drastically for 1 turn.";
+    }
+
+    private static SPMMassWeaken singleton = null;
+
+    public static SPMMassWeaken Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMMassWeaken(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            int amount = -member.GetAtk() * chrActor.GetPow() / 2 / 100;
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 3, amount, 1));
+            SPM.mReg.cmdQueue.AddEffect(206, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Atk", amount, true, true);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMMassWeaken");
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class SPMMeditate : SPM {
+    private SPMMeditate(SystemRegistry reg, int id) : base(reg) {
+        this.id = id;
+        this.targetType = 2;
+        this.aiUsage = true;
+        this.rangeType = 0;
+        this.aoeType = 1;
+        this.sp = 0;
+        this.name = "Meditate";
+        this.description = "Increases the unit\'s attack strength for the next turn and recovers SP. (Pow).";
+    }
+
+    private static SPMMeditate singleton = null;
+
+    public static SPMMeditate Create(SystemRegistry reg, int id) {
+        if (singleton == null)
+            singleton = new SPMMeditate(reg, id);
+        return singleton;
+    }
+
+    protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
+        try {
+            Char member = SPM.mReg.charList.Get(target);
+            int amount = member.GetSPMax() * chrActor.GetPow() / 100;
+            amount = Mathf.Min(amount, chrActor.GetSPMax() - chrActor.GetSP());
+            member.SetSP(member.GetSP() + amount);
+            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "SP", amount, amount > 0 ? true : false, false);
+            int buffAmount = chrActor.GetPow() * 2 / 3;
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 3, buffAmount, 2));
+            SPM.mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Atk", buffAmount, true, false);
+        }
+        catch {
+            if (GameConfiguration.IS_LOG_ON)
+                Debug.Log("Exception SPMMeditate");
+        }
+    }
+}

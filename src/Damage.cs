@@ -1,0 +1,8 @@
+public class Damage {
+
+	public int amount;
+	public bool flagCritical;
+	
+	public Damage() {
+	}
+}

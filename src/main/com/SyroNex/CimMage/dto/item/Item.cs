@@ -1,0 +1,204 @@
+using UnityEngine;
+
+/////////////////////////////////////////////////////////////
+// Class: Item
+// An Item is a equippable + at least one of the attribute ( armor, weapon, accessory ).
+// It may have offensive and defensive bonusses. Also hp can be improved.
+/////////////////////////////////////////////////////////////
+
+public class Item  {
+	
+	// Items
+	public const byte TYPE_WPN_NONE = (byte) 255;
+	public const byte TYPE_ARMOR_NONE = (byte) 254;
+	public const byte TYPE_ALL = (byte) 200;
+	
+	// Standard         	
+	public const byte TYPE_WPN_SWORD = (byte) 1;
+	public const byte TYPE_WPN_SWORD_2	= (byte) 2;
+	public const byte TYPE_WPN_BOW = (byte) 3;
+	public const byte TYPE_WPN_BOW_2 = (byte) 4;
+	public const byte TYPE_WPN_SPEAR = (byte) 5;
+	public const byte TYPE_WPN_SPEAR_2 = (byte) 6;
+	public const byte TYPE_WPN_STAFF = (byte) 7;
+	public const byte TYPE_WPN_STAFF_2 = (byte) 8;
+	public const byte TYPE_ARMOR_ROBE = (byte) 9;
+	public const byte TYPE_ARMOR_TUNIC = (byte) 10;
+	public const byte TYPE_ARMOR_LEATHER = (byte) 11;
+	public const byte TYPE_ARMOR_SUEDE = (byte) 12;
+	public const byte TYPE_ARMOR_PLATE = (byte) 13;
+	public const byte TYPE_ARMOR_CHAIN = (byte) 14;
+	public const byte TYPE_AMULET_HEALTH = (byte) 15;
+	public const byte TYPE_AMULET_SKILLS = (byte) 16;
+	public const byte TYPE_AMULET_DUAL_HOLY = (byte) 17;
+	public const byte TYPE_RING_LUCK = (byte) 18;
+	public const byte TYPE_RING_POW = (byte) 19;
+	public const byte TYPE_RING_ATK = (byte) 20;
+	
+	public const int STANDARD_ITEMS_MAX_ID = 20;
+	
+	// Unique                   
+	public const int UNIQUE_ITEMS_MIN_ID = 50;
+	
+	public const byte TYPE_AMULET_UNIQUE = (byte) 50;
+	public const byte TYPE_RING_UNIQUE = (byte) 51;
+	public const byte TYPE_WPN_SWORD_UNIQUE = (byte) 52;
+	public const byte TYPE_WPN_BOW_UNIQUE = (byte) 53;
+	public const byte TYPE_WPN_SPEAR_UNIQUE = (byte) 54;
+	public const byte TYPE_WPN_STAFF_UNIQUE = (byte) 55;
+	public const byte TYPE_ARMOR_ROBE_UNIQUE = (byte) 56;
+	public const byte TYPE_ARMOR_LEATHER_UNIQUE = (byte) 57;
+	public const byte TYPE_ARMOR_PLATE_UNIQUE = (byte) 58;
+	
+	public const int UNIQUE_ITEMS_MAX_ID = 58;
+	
+	// Legendary                   
+	public const int LEGENDARY_ITEMS_MIN_ID = 80;
+	
+	public const byte TYPE_WPN_SWORD_LEGENDARY = (byte) 80;
+	public const byte TYPE_WPN_BOW_LEGENDARY = (byte) 81;
+	public const byte TYPE_WPN_SPEAR_LEGENDARY = (byte) 82;
+	public const byte TYPE_WPN_STAFF_LEGENDARY = (byte) 83;
+	public const byte TYPE_RING_LEGENDARY = (byte) 84;
+	public const byte TYPE_AMULET_LEGENDARY = (byte) 85;
+	public const byte TYPE_ARMOR_ROBE_LEGENDARY = (byte) 86;
+	public const byte TYPE_ARMOR_LEATHER_LEGENDARY = (byte) 87;
+	public const byte TYPE_ARMOR_PLATE_LEGENDARY = (byte) 88;
+	
+	public const int LEGENDARY_ITEMS_MAX_ID = 88;
+	
+	// Catalog
+	public const byte CATALOG_ID_NONE = 0;
+	
+	public const byte CATALOG_ID_ALL_WEAPONS = 1;
+	public const byte CATALOG_ID_SWORDS = 2;
+	public const byte CATALOG_ID_BOWS = 3;
+	public const byte CATALOG_ID_SPEARS = 4;
+	public const byte CATALOG_ID_STAFFS = 5;
+	
+	public const byte CATALOG_ID_ALL_ARMOR = 6;
+	public const byte CATALOG_ID_ROBES = 7;
+	public const byte CATALOG_ID_LEATHERS = 8;
+	public const byte CATALOG_ID_PLATES = 9;
+	
+	public const byte CATALOG_ID_AMULETS = 10;
+	public const byte CATALOG_ID_RINGS = 11;
+	public const byte CATALOG_ID_ALL_ACCESSORIES = 12;
+	
+	// Main
+	
+	public string name = string.Empty;
+	public byte type;
+	public byte lvl;
+	public int price;
+	public string description = string.Empty;
+	
+	public int hp;
+	public int sp;
+	
+	public int atk;
+	public int pow;
+	
+	public int defPhy;
+	public int defMag; 
+	public int defBow;
+	
+	public int aggro;
+	public int critChance;
+	public int movRange;
+	
+	public int hpRegen;
+	
+	public Item() {}
+	
+	// Access
+ 	public static byte[][] CATALOG = {
+ 		new byte[0],
+		new byte[] { TYPE_WPN_SWORD, TYPE_WPN_SWORD_2, TYPE_WPN_SWORD_UNIQUE, TYPE_WPN_SWORD_LEGENDARY,
+					 TYPE_WPN_SPEAR, TYPE_WPN_SPEAR_2, TYPE_WPN_SPEAR_UNIQUE, TYPE_WPN_SPEAR_LEGENDARY,
+					 TYPE_WPN_BOW, TYPE_WPN_BOW_2, TYPE_WPN_BOW_UNIQUE, TYPE_WPN_BOW_LEGENDARY,
+					 TYPE_WPN_STAFF, TYPE_WPN_STAFF_2, TYPE_WPN_STAFF_UNIQUE, TYPE_WPN_STAFF_LEGENDARY },
+		new byte[] { TYPE_WPN_SWORD, TYPE_WPN_SWORD_2, TYPE_WPN_SWORD_UNIQUE, TYPE_WPN_SWORD_LEGENDARY },
+		new byte[] { TYPE_WPN_BOW, TYPE_WPN_BOW_2, TYPE_WPN_BOW_UNIQUE, TYPE_WPN_BOW_LEGENDARY },
+		new byte[] { TYPE_WPN_SPEAR, TYPE_WPN_SPEAR_2, TYPE_WPN_SPEAR_UNIQUE, TYPE_WPN_SPEAR_LEGENDARY },
+		new byte[] { TYPE_WPN_STAFF, TYPE_WPN_STAFF_2, TYPE_WPN_STAFF_UNIQUE, TYPE_WPN_STAFF_LEGENDARY },
+		new byte[] { TYPE_ARMOR_ROBE, TYPE_ARMOR_TUNIC, TYPE_ARMOR_ROBE_UNIQUE, TYPE_ARMOR_ROBE_LEGENDARY,
+					 TYPE_ARMOR_LEATHER, TYPE_ARMOR_SUEDE, TYPE_ARMOR_LEATHER_UNIQUE, TYPE_ARMOR_LEATHER_LEGENDARY,
+					 TYPE_ARMOR_PLATE, TYPE_ARMOR_CHAIN, TYPE_ARMOR_PLATE_UNIQUE, TYPE_ARMOR_PLATE_LEGENDARY },
+		new byte[] { TYPE_ARMOR_ROBE, TYPE_ARMOR_TUNIC, TYPE_ARMOR_ROBE_UNIQUE, TYPE_ARMOR_ROBE_LEGENDARY },
+		new byte[] { TYPE_ARMOR_LEATHER, TYPE_ARMOR_SUEDE, TYPE_ARMOR_LEATHER_UNIQUE, TYPE_ARMOR_LEATHER_LEGENDARY },
+		new byte[] { TYPE_ARMOR_CHAIN, TYPE_ARMOR_PLATE, TYPE_ARMOR_PLATE_UNIQUE, TYPE_ARMOR_PLATE_LEGENDARY },
+		new byte[] { TYPE_AMULET_HEALTH, TYPE_AMULET_SKILLS, TYPE_AMULET_DUAL_HOLY, TYPE_AMULET_UNIQUE, TYPE_AMULET_LEGENDARY },
+		new byte[] { TYPE_RING_LUCK, TYPE_RING_POW, TYPE_RING_ATK, TYPE_RING_UNIQUE, TYPE_RING_LEGENDARY },
+		new byte[] { TYPE_AMULET_HEALTH, TYPE_AMULET_SKILLS, TYPE_AMULET_DUAL_HOLY, TYPE_AMULET_UNIQUE, TYPE_AMULET_LEGENDARY,
+					 TYPE_RING_ATK, TYPE_RING_POW, TYPE_RING_LUCK, TYPE_RING_UNIQUE, TYPE_RING_LEGENDARY }
+	};
+	
+	public int GetValueForAttributeType(byte attributeType) {
+		switch(attributeType){
+			case 1: return this.hp;  
+			case 11: return this.hpRegen;  
+			case 2: return this.sp;  
+			case 3: return this.atk;  
+			case 4: return this.pow; 
+			case 8: return this.critChance;  
+			case 9: return this.movRange;  
+			case 5: return this.defPhy;  
+			case 7: return this.defMag;  
+			case 6: return this.defBow;  
+		}
+		return 0;
+	}
+	
+	public byte GetPrimaryAttributeType() {
+		byte locAttributeType = 1;
+		int locValue = hp;
+		if (this.hpRegen > locValue) {
+			locValue = this.hpRegen;
+			locAttributeType = 11;
+		} 
+		if (this.sp > locValue) {
+			locValue = this.sp;
+			locAttributeType = 2;
+		} 
+		if (this.atk > locValue) {
+			locValue = this.atk;
+			locAttributeType = 3;
+		} 
+		if (this.pow > locValue) {
+			locValue = this.pow;
+			locAttributeType = 4;
+		} 
+		if (this.critChance > locValue) {
+			locValue = this.critChance;
+			locAttributeType = 8;
+		} 
+		if (this.movRange > locValue) {
+			locValue = this.movRange;
+			locAttributeType = 9;
+		} 
+		if (this.defPhy > locValue) {
+			locValue = this.defPhy;
+			locAttributeType = 5;
+		} 
+		if (this.defMag > locValue) {
+			locValue = this.defMag;
+			locAttributeType = 7;
+		} 
+		if (this.defBow > locValue) {
+			locValue = this.defBow;
+			locAttributeType = 6;
+		} 
+		return locAttributeType;
+	}
+	
+	public int GetColor() {
+		if (this.type <= STANDARD_ITEMS_MAX_ID) {
+			return 4;
+		} else if (this.type >= LEGENDARY_ITEMS_MIN_ID) {
+			return 7;
+		} else {
+			return 1;
+		}
+	}
+}
