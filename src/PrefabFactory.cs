@@ -105,19 +105,19 @@ public class PrefabFactory : MonoBehaviour
         bool[] walkable;
         switch (landscapeType)
         {
-            case Landscape.GRASS:
+            case LandscapeType.GRASS:
                 tileGridContainer = (GameObject)Instantiate(tileGrass); walkable = Landscape.WALKABLE_GRASS;
                 break;
-            case Landscape.CAVE:
+            case LandscapeType.CAVE:
                 tileGridContainer = (GameObject)Instantiate(tileCave); walkable = Landscape.WALKABLE_CAVE;
                 break;
-            case Landscape.TOWN:
+            case LandscapeType.TOWN:
                 tileGridContainer = (GameObject)Instantiate(tileTown); walkable = Landscape.WALKABLE_TOWN;
                 break;
-            case Landscape.DUNGEON:
+            case LandscapeType.DUNGEON:
                 tileGridContainer = (GameObject)Instantiate(tileDungeon); walkable = Landscape.WALKABLE_DUNGEON;
                 break;
-            case Landscape.FOREST:
+            case LandscapeType.FOREST:
                 tileGridContainer = (GameObject)Instantiate(tileForest); walkable = Landscape.WALKABLE_FOREST;
                 break;
             default:

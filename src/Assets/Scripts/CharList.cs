@@ -95,7 +95,7 @@ public class CharList {
 	}
 	
 	public void SetIteratorAlly(Char chr) {
-		CharVector allyVect = GetFactionVector(Faction.FACTION_ALLY, CharList.SELECTOR_ALL_MEMBERS);
+		CharVector allyVect = GetFactionVector(Faction.ALLY, CharList.SELECTOR_ALL_MEMBERS);
 		allyVect.SortDistTo0Asc();
 		enumerAlly = allyVect.GetEnumerator();
 		
@@ -108,7 +108,7 @@ public class CharList {
 				return;
 			}
 		}
-		allyVect = GetFactionVector(Faction.FACTION_ALLY, CharList.SELECTOR_ALL_MEMBERS);
+		allyVect = GetFactionVector(Faction.ALLY, CharList.SELECTOR_ALL_MEMBERS);
 		allyVect.SortDistTo0Asc();
 		enumerAlly = allyVect.GetEnumerator();
 	}
@@ -126,7 +126,7 @@ public class CharList {
 	
 	public void ApplyStartOfTurnActivities(int faction) {
 		mReg.buffList.ApplyStartOfTurnChanges(faction);
-		if (faction == Faction.FACTION_ALLY)  {
+		if (faction == Faction.ALLY)  {
 			mReg.allyPool.Regenerate();
 		}
 		
@@ -163,29 +163,29 @@ public class CharList {
 			Char chr = Get(obj.GetXY());			
 			if (chr != null) {
 				switch (chr.GetFaction()) {
-					case Faction.FACTION_ALLY:
-						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.FACTION_ALLY) {
+					case Faction.ALLY:
+						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.ALLY) {
 							// enemy barracks capture bonus
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
-							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.FACTION_ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
 						}
-						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_BARRACKS && faction == Faction.FACTION_ALLY) {
+						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_BARRACKS && faction == Faction.ALLY) {
 							// resting bonus due to barracks occupation - only allies can use their barracks
 							RegenerateHP(chr, chr.GetHPMax() * 20 / 100, false);
 						}
 						break;
-					case Faction.FACTION_ENEMY:
-						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_BARRACKS && faction == Faction.FACTION_ENEMY) {
+					case Faction.ENEMY:
+						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_BARRACKS && faction == Faction.ENEMY) {
 							// ally barracks capture bonus
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
-							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.FACTION_ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
 						}
 						
-						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.FACTION_ENEMY) {							
+						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.ENEMY) {							
 							// resting bonus due to barracks occupation - only enemies can use their barracks
 							RegenerateHP(chr, chr.GetHPMax() * 20 / 100, false);
 						}
@@ -206,27 +206,27 @@ public class CharList {
 			Char chr = Get(obj.GetXY());			
 			if (chr != null) {
 				switch (chr.GetFaction()) {
-					case Faction.FACTION_ALLY:
-						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_PALISADE && faction == Faction.FACTION_ALLY) {
+					case Faction.ALLY:
+						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_PALISADE && faction == Faction.ALLY) {
 							// enemy palisade capture bonus
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
 						}
-						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_PALISADE && faction == Faction.FACTION_ALLY) {
+						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_PALISADE && faction == Faction.ALLY) {
 							// resting bonus due to palisade occupation - only allies can use their palisades
 							RegenerateHP(chr, chr.GetHPMax() * 20 / 100, false);
 						}
 						break;
-					case Faction.FACTION_ENEMY:
-						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_PALISADE && faction == Faction.FACTION_ENEMY) {
+					case Faction.ENEMY:
+						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_PALISADE && faction == Faction.ENEMY) {
 							// ally palisade capture bonus
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
 						}
 						
-						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_PALISADE && faction == Faction.FACTION_ENEMY) { 							
+						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_PALISADE && faction == Faction.ENEMY) { 							
 							// resting bonus due to palisade occupation - only enemies can use their palisades
 							RegenerateHP(chr, chr.GetHPMax() * 20 / 100, false);
 						}
@@ -284,7 +284,7 @@ public class CharList {
 
 	public int GetNoOfAllies() {
 		if (flagAllyRecalcRequired) {
-			noOfAllies = GetNoOfFactionMembers(Faction.FACTION_ALLY);
+			noOfAllies = GetNoOfFactionMembers(Faction.ALLY);
 			flagAllyRecalcRequired = false;
 		}
 		return noOfAllies;
@@ -292,21 +292,21 @@ public class CharList {
 
 	public int GetNoOfEnemies() {
 		if (flagEnemyRecalcRequired) {
-			noOfEnemies = GetNoOfFactionMembers(Faction.FACTION_ENEMY);
+			noOfEnemies = GetNoOfFactionMembers(Faction.ENEMY);
 			flagEnemyRecalcRequired = false;
 		}
 		return noOfEnemies;
 	}
 	
 	public int GetNoOfAllyOpponents() {
-		if (Faction.IsWarBetween(Faction.FACTION_ALLY, Faction.FACTION_NEUTRAL)) {
-			return GetNoOfFactionMembers(Faction.FACTION_ENEMY) + GetNoOfFactionMembers(Faction.FACTION_NEUTRAL);			
+		if (Faction.IsWarBetween(Faction.ALLY, Faction.NEUTRAL)) {
+			return GetNoOfFactionMembers(Faction.ENEMY) + GetNoOfFactionMembers(Faction.NEUTRAL);			
 		}
-		return GetNoOfFactionMembers(Faction.FACTION_ENEMY);
+		return GetNoOfFactionMembers(Faction.ENEMY);
 	}
 
 	public int GetNoOfNeutrals() {
-		return GetNoOfFactionMembers(Faction.FACTION_NEUTRAL);
+		return GetNoOfFactionMembers(Faction.NEUTRAL);
 	}
 	
 	public int GetNoOfFactionMembers(int faction) {
@@ -324,9 +324,9 @@ public class CharList {
 	public void RefreshNeutralFlags() {
 		for (int i=0, size2=charList.Count; i < size2; i++ ) {
 			Char chr = (Char) charList[i];
-			if (chr.GetFaction() == Faction.FACTION_NEUTRAL) {
+			if (chr.GetFaction() == Faction.NEUTRAL) {
 				// it works when adding/removing e.g. custody status								
-				chr.SetFaction(Faction.FACTION_NEUTRAL);
+				chr.SetFaction(Faction.NEUTRAL);
 			}
 		}		
 	}

@@ -768,7 +768,7 @@ public class EngineCharacter : IEngineCharacter {
     private void AddKillReward(Char chrAttacker, Char chrDefender) {
 
         // sometimes revenge kills happen
-        if (chrAttacker.GetFaction() == Faction.PLAYER &&Faction.IsWarBetween(chrAttacker.GetFaction(), chrDefender.GetFaction())) {
+        if (chrAttacker.GetFaction() == Faction.ALLY &&Faction.IsWarBetween(chrAttacker.GetFaction(), chrDefender.GetFaction())) {
             
             // rewards are only granted to the first revenge kill on battlefield
             if (chrDefender.flagKillRewardGranted) return;

@@ -397,8 +397,8 @@ public class GameController : MonoBehaviour {
 			mReg.charList = new CharList(mReg);
 			mReg.buffList = new BuffList(mReg);
 
-			mReg.allyPool = new CharPool(mReg, Char.ALLIANCE_ALLY);
-			mReg.enemyPool = new CharPool(mReg, Char.ALLIANCE_ENEMY);
+			mReg.allyPool = new CharPool(mReg, Faction.ALLY);
+			mReg.enemyPool = new CharPool(mReg, Faction.ENEMY);
 			mReg.sm = new ManagerScenario(mReg);
 			
 			mReg.cmdQueue = new CommandQueue(mReg);

@@ -835,7 +835,7 @@ public class ManagerScenario  {
 			mReg.game.ShowMessageBox("Error","ACTION_SET_POOL_FLAG: Couldn't find character named "+registeredEvent.GetCharName(), null);
 		}
 		else {
-			ch.SetFaction(Faction.FACTION_PLAYER);
+			ch.SetFaction(Faction.ALLY);
 			ch.SetPoolCharacter(registeredEvent.GetNumber() == 1 ? true : false);
 			ch.spmMiniList.SortLvAsc();
 			if (registeredEvent.GetNumber() == 1) {

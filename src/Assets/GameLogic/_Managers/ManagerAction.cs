@@ -504,7 +504,7 @@ public class ManagerAction {
 				}
 				if(theSPM.GetId() == SPM.SPM_ID_CALL_BACK_UP) {
 					allyCallName = null;
-					if(mReg.objList.GetCoords(ObjectCharacterList.OBJ_BARRACKS_E).GetSize() == 0) {
+					if(mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS).GetSize() == 0) {
 						mReg.game.ShowMessageBox("Info", "The Ally faction doesn't have any barracks here.", null);
 						return false;
 					}

@@ -1,6 +1,6 @@
 using System;
 
-public class Attributes
+public class Attributes : CharConstants
 {
 	public const int HP_MAX = 1;
 	public const int SP_MAX = 2;

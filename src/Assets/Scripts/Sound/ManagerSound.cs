@@ -57,26 +57,26 @@ public class ManagerSound : MonoBehaviour
 
         switch (type)
         {
-            case SoundTypes.SOUND_SLASH: audioSound.PlayOneShot(soundSlash, volumeSound); break;
-            case SoundTypes.SOUND_ARROW: audioSound.PlayOneShot(soundArrow, volumeSound); break;
-            case SoundTypes.SOUND_THUNDER: audioSound.PlayOneShot(soundThunder, volumeSound); break;
-            case SoundTypes.SOUND_FIRE: audioSound.PlayOneShot(soundFire, volumeSound); break;
-            case SoundTypes.SOUND_HEAL: audioSound.PlayOneShot(soundHeal, volumeSound); break;
-            case SoundTypes.SOUND_BLOW: audioSound.PlayOneShot(soundBlow, volumeSound); break;
-            case SoundTypes.SOUND_SKULL: audioSound.PlayOneShot(soundSkull, volumeSound); break;
-            case SoundTypes.SOUND_SPEAR: audioSound.PlayOneShot(soundSpear, volumeSound); break;
-            case SoundTypes.SOUND_CASH_REGISTER: audioSound.PlayOneShot(soundCashRegister, volumeSound); break;
-            case SoundTypes.SOUND_STAFF_MISSILE: audioSound.PlayOneShot(soundStaffMissile, volumeSound); break;
-            case SoundTypes.SOUND_BEWITCH: audioSound.PlayOneShot(soundBewitch, volumeSound); break;
-            case SoundTypes.SOUND_BTN_CLICK: audioSound.PlayOneShot(soundBtnClick, volumeSound); break;
-            case SoundTypes.SOUND_EXPLODE: audioSound.PlayOneShot(soundExplode, volumeSound); break;
-            case SoundTypes.SOUND_DEATH: audioSound.PlayOneShot(soundDeath, volumeSound); break;
-            case SoundTypes.SOUND_ANIMAL_GROWL: audioSound.PlayOneShot(soundAnimalGrowl, volumeSound); break;
-            case SoundTypes.SOUND_TELEPORT: audioSound.PlayOneShot(soundTeleport, volumeSound); break;
-            case SoundTypes.SOUND_WAR_CRY: audioSound.PlayOneShot(soundWarCry, volumeSound); break;
-            case SoundTypes.SOUND_VANISH: audioSound.PlayOneShot(soundVanish, volumeSound); break;
-            case SoundTypes.SOUND_SHIELD: audioSound.PlayOneShot(soundShield, volumeSound); break;
-            case SoundTypes.SOUND_FAILURE: audioSound.PlayOneShot(soundFailure, volumeSound); break;
+            case GameConfiguration.SOUND_SLASH: audioSound.PlayOneShot(soundSlash, volumeSound); break;
+            case GameConfiguration.SOUND_ARROW: audioSound.PlayOneShot(soundArrow, volumeSound); break;
+            case GameConfiguration.SOUND_THUNDER: audioSound.PlayOneShot(soundThunder, volumeSound); break;
+            case GameConfiguration.SOUND_FIRE: audioSound.PlayOneShot(soundFire, volumeSound); break;
+            case GameConfiguration.SOUND_HEAL: audioSound.PlayOneShot(soundHeal, volumeSound); break;
+            case GameConfiguration.SOUND_BLOW: audioSound.PlayOneShot(soundBlow, volumeSound); break;
+            case GameConfiguration.SOUND_SKULL: audioSound.PlayOneShot(soundSkull, volumeSound); break;
+            case GameConfiguration.SOUND_SPEAR: audioSound.PlayOneShot(soundSpear, volumeSound); break;
+            case GameConfiguration.SOUND_CASH_REGISTER: audioSound.PlayOneShot(soundCashRegister, volumeSound); break;
+            case GameConfiguration.SOUND_STAFF_MISSILE: audioSound.PlayOneShot(soundStaffMissile, volumeSound); break;
+            case GameConfiguration.SOUND_BEWITCH: audioSound.PlayOneShot(soundBewitch, volumeSound); break;
+            case GameConfiguration.SOUND_BTN_CLICK: audioSound.PlayOneShot(soundBtnClick, volumeSound); break;
+            case GameConfiguration.SOUND_EXPLODE: audioSound.PlayOneShot(soundExplode, volumeSound); break;
+            case GameConfiguration.SOUND_DEATH: audioSound.PlayOneShot(soundDeath, volumeSound); break;
+            case GameConfiguration.SOUND_ANIMAL_GROWL: audioSound.PlayOneShot(soundAnimalGrowl, volumeSound); break;
+            case GameConfiguration.SOUND_TELEPORT: audioSound.PlayOneShot(soundTeleport, volumeSound); break;
+            case GameConfiguration.SOUND_WAR_CRY: audioSound.PlayOneShot(soundWarCry, volumeSound); break;
+            case GameConfiguration.SOUND_VANISH: audioSound.PlayOneShot(soundVanish, volumeSound); break;
+            case GameConfiguration.SOUND_SHIELD: audioSound.PlayOneShot(soundShield, volumeSound); break;
+            case GameConfiguration.SOUND_FAILURE: audioSound.PlayOneShot(soundFailure, volumeSound); break;
         }
     }
 

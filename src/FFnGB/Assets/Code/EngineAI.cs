@@ -102,7 +102,7 @@ public class EngineAI : EngineCharacter {
 
         mReg.cursor.SetCursorHourglass();
 
-        ai_actors = charList.GetFactionVector(faction, (int)LST.CHARS_ACTIVE_NEW);
+        ai_actors = charList.GetFactionVector(faction, CharList.SELECTOR_SKIP_FINISHED_TURN);
         ai_buddies = charList.GetBuddyVector(faction);
         ai_opponents = charList.GetOpponentVector(faction);
         ai_opponents_including_hidden = charList.GetOpponentVectorIncludingHidden(faction);
@@ -135,7 +135,7 @@ public class EngineAI : EngineCharacter {
             }
         }
 
-        if (faction == (int)FTR.ZEGNAN && currActor.GetAIWalkingPath() == null && currActor.GetAIRole() != 3) {
+        if (faction == Faction.ENEMY && currActor.GetAIWalkingPath() == null && currActor.GetAIRole() != 3) {
             DetermineUnoccupiedBarracksOptions(currActor);
         }
 
@@ -373,7 +373,7 @@ public class EngineAI : EngineCharacter {
             if (spm.GetId() == 37 && !mReg.objList.IsBarracks(opponent.GetX(), opponent.GetY()))
                 continue;
 
-            if ((spm.GetId() == 59 || spm.GetId() == 32) && opponent.GetFaction() != (int)FTR.ALLIES)
+            if ((spm.GetId() == 59 || spm.GetId() == 32) && opponent.GetFaction() != Faction.ALLY)
                 continue;
 
             // check if victims with high aggro are low on HP
@@ -442,7 +442,7 @@ public class EngineAI : EngineCharacter {
     private bool DetermineUnoccupiedFieldTypeSPM(Char currActor) {
         bool bAction = false;
 
-        if (currAIFaction == (int)FTR.ENEMIES)
+        if (currAIFaction == Faction.NEUTRAL)
             return false;
 
         // summon
@@ -919,7 +919,7 @@ public class EngineAI : EngineCharacter {
                 Char closestOpponent = GetClosestOpponent(currActor.GetXY());
                 if (closestOpponent != null) {
                     gotoPosition = closestOpponent.GetXY();
-                } else if (currActor.GetFaction() == (int)FTR.ZEGNAN) {
+                } else if (currActor.GetFaction() == Faction.ENEMY) {
                     gotoPosition = GetClosestUnoccupiedOpponentPool(currActor.GetXY());
                 }
             }
@@ -1199,7 +1199,7 @@ public class EngineAI : EngineCharacter {
             currPos = (AIActionPosRecord)apr;
 
             // avoid action position on pool if left enemy spawns are possible
-            if (currAIFaction == (int)FTR.ZEGNAN && IsFactionPool(currPos.posActor.GetX(), currPos.posActor.GetY()) && GetNoOfRemainingSpawns() > 0 && actorPositions.Count > 1)
+            if (currAIFaction == Faction.ENEMY && IsFactionPool(currPos.posActor.GetX(), currPos.posActor.GetY()) && GetNoOfRemainingSpawns() > 0 && actorPositions.Count > 1)
                 continue;
 
             CalculateNoOfPossibleAttackers(currPos);
@@ -1214,7 +1214,7 @@ public class EngineAI : EngineCharacter {
             }
 
             // attack enemy pool if no enemy spawn is left
-            if (actor.GetFaction() == (int)FTR.ZEGNAN && GetNoOfRemainingSpawns() == 0 && mReg.objList.IsEnemyBarracks(currPos.posActor.GetX(), currPos.posActor.GetY())) {
+            if (actor.GetFaction() == Faction.ENEMY && GetNoOfRemainingSpawns() == 0 && mReg.objList.IsEnemyBarracks(currPos.posActor.GetX(), currPos.posActor.GetY())) {
                 bestPos = currPos;
                 break;
             }
@@ -1355,14 +1355,14 @@ public class EngineAI : EngineCharacter {
 
     protected bool IsOpponentBarracks(int x, int y) {
         if (mReg.objList.IsBarracks(x, y))
-            if (Faction.IsWarBetween(currAIFaction, (int)FTR.ALLIES))
+            if (Faction.IsWarBetween(currAIFaction, Faction.ALLY))
                 return true;
 
         return false;
     }
 
     protected bool IsFactionPool(int x, int y) {
-        if (currAIFaction != (int)FTR.ZEGNAN)
+        if (currAIFaction != Faction.ENEMY)
             return false;
 
         if (mReg.objList.IsEnemyBarracks(x, y))
@@ -1376,7 +1376,7 @@ public class EngineAI : EngineCharacter {
     /// </summary>
     /// <returns>true if a faction member was spawned</returns>
     private bool SpawnFactionMember(int faction) {
-        if (faction == (int)FTR.ENEMIES)
+        if (faction == Faction.NEUTRAL)
             return false;
 
         if (charList.GetNoOfFactionMembers(faction) >= mReg.enemyPool.GetMaxActiveFactionMembers())
@@ -1470,7 +1470,7 @@ public class EngineAI : EngineCharacter {
         Char newChar = CharFactory.Create(mReg, false, classId, level, string.Empty, x, y, faction, flagKeyChar, starProba, flagSummoned, true);
 
         // refresh only when a new opponent is spawned
-        if (faction == (int)FTR.ALLIES) {
+        if (faction == Faction.ALLY) {
             // fetch ally list only if a new char is added
             mReg.game.SetNextAllyListResetRequired();
 
@@ -1527,7 +1527,7 @@ public class EngineAI : EngineCharacter {
     }
 
     private void DetermineCourierTarget(Char newChar) {
-        if (newChar.GetFaction() != (int)FTR.ZEGNAN)
+        if (newChar.GetFaction() != Faction.ENEMY)
             return;
 
         if (!newChar.GetAICourierTarget().Equals(0, 0))

@@ -32,7 +32,7 @@ public class CharPoolEntry
 		entryIndex = _entryIndex;
 		fontNumber = mReg.factory.CreateScreenFont(mReg, this.mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
 		fontNumber.transform.parent = parent.transform;
-		fontNumber.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_34_WHITE);
+		fontNumber.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		
 		if(chr==null) {
 			spriteCharacter = mReg.factory.CreateScreenSprite(mReg, this.mReg.game.scrollListCamera.GetComponent<Camera>(), 
@@ -57,7 +57,7 @@ public class CharPoolEntry
 		
 		fontClass = mReg.factory.CreateScreenFont(mReg, this.mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
 		fontClass.transform.parent = parent.transform;
-		fontClass.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+		fontClass.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 		
 		fontAtk = mReg.factory.CreateScreenFont(mReg, this.mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
 		fontAtk.transform.parent = parent.transform;
@@ -113,7 +113,7 @@ public class CharPoolEntry
 		fontName.SetText(chr.GetFirstName());
 		
 		if(chr.GetTurnsStillKnockedOut() > 0){
-			fontName.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
+			fontName.SetColorMaterial(GameConfiguration.COLOR_GREY);
 			fontHP.SetText("");//if character is disabled, then show nothing for hp
 			string textDisabled;
 			
@@ -123,7 +123,7 @@ public class CharPoolEntry
 				textDisabled = "** " + chr.GetTurnsStillKnockedOut() + " turn(s) disabled **";
 			
 			fontClass.SetText(textDisabled);
-			fontClass.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_33_RED);
+			fontClass.SetColorMaterial(GameConfiguration.COLOR_RED);
 			fontAtk.SetText("");
 			fontLvl.SetText("");
 			fontMov.SetText("");			
@@ -139,32 +139,32 @@ public class CharPoolEntry
 			fontMov.SetText("Mov "+chr.GetMovRange());
 			if( mReg.charList.GetNoOfFactionMembers(0) >= mReg.allyPool.GetMaxActiveFactionMembers() 
 					&& ! mReg.cmps.IsCampScenario(mReg.sm.GetScenId())){
-				fontName.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
-				fontHP.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
-				fontClass.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
-				fontAtk.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
-				fontLvl.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
-				fontMov.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_35_GREY);
+				fontName.SetColorMaterial(GameConfiguration.COLOR_GREY);
+				fontHP.SetColorMaterial(GameConfiguration.COLOR_GREY);
+				fontClass.SetColorMaterial(GameConfiguration.COLOR_GREY);
+				fontAtk.SetColorMaterial(GameConfiguration.COLOR_GREY);
+				fontLvl.SetColorMaterial(GameConfiguration.COLOR_GREY);
+				fontMov.SetColorMaterial(GameConfiguration.COLOR_GREY);
 			}else{
-				fontName.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_34_WHITE);
+				fontName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 				if(GameOptions.currentSortAlgorithm == 3)
-					fontHP.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+					fontHP.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
 					fontHP.SetColorMaterial(0);	
 				if(GameOptions.currentSortAlgorithm == 1)
-					fontClass.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+					fontClass.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
 					fontClass.SetColorMaterial(0);	
 				if(GameOptions.currentSortAlgorithm == 4)
-					fontAtk.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+					fontAtk.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
 					fontAtk.SetColorMaterial(0);	
 				if(GameOptions.currentSortAlgorithm == 2)
-					fontLvl.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+					fontLvl.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
 					fontLvl.SetColorMaterial(0);	
 				if(GameOptions.currentSortAlgorithm == 5)
-					fontMov.SetColorMaterial(SystemRegistry.COLOR_MATERIAL_36_BLUE);
+					fontMov.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
 					fontMov.SetColorMaterial(0);	
 			}

@@ -30,7 +30,7 @@ public class EffectHPLoss : GridSprite,Effect
 		
 		fontHPLoss=reg.factory.CreateFontHPLoss(mReg);
 		fontHPLoss.SetText(hpLoss+"");
-		fontHPLoss.SetColorMaterial(TextMeshFontMaterial.COLOR_WHITE);
+		fontHPLoss.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		fontHPLoss.gameObject.transform.parent=this.gameObject.transform;	
 	}
 	//--------------------------------------------------------------------------

@@ -108,25 +108,25 @@ public class PanelCharacterInv : PanelCharacters
 
 		this.fontNoUnequippedWeapons = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		this.fontNoUnequippedWeapons.transform.parent = base.gameObject.transform;
-		this.fontNoUnequippedWeapons.SetColorMaterial(FontBasic.COLOR_WHITE);
+		this.fontNoUnequippedWeapons.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		this.fontNoUnequippedWeapons.SetPosition(PanelCharacterInv.COL_1 + PanelCharacterInv.UNEQUIP_X_OFFSET, 
 		                                         PanelCharacterInv.ROW_1 + PanelCharacterInv.UNEQUIP_Y_OFFSET, Constants.POS_Z_FRONT_UI);
 		
 		this.fontNoUnequippedArmor = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		this.fontNoUnequippedArmor.transform.parent = base.gameObject.transform;
-		this.fontNoUnequippedArmor.SetColorMaterial(FontBasic.COLOR_WHITE);
+		this.fontNoUnequippedArmor.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		this.fontNoUnequippedArmor.SetPosition(PanelCharacterInv.COL_1 + PanelCharacterInv.UNEQUIP_X_OFFSET, 
 		                                       PanelCharacterInv.ROW_2 + PanelCharacterInv.UNEQUIP_Y_OFFSET, Constants.POS_Z_FRONT_UI);
 		
 		this.fontNoUnequippedAmulet = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		this.fontNoUnequippedAmulet.transform.parent = base.gameObject.transform;
-		this.fontNoUnequippedAmulet.SetColorMaterial(FontBasic.COLOR_WHITE);
+		this.fontNoUnequippedAmulet.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		this.fontNoUnequippedAmulet.SetPosition(PanelCharacterInv.COL_1 + PanelCharacterInv.UNEQUIP_X_OFFSET, 
 		                                        PanelCharacterInv.ROW_3 + PanelCharacterInv.UNEQUIP_Y_OFFSET, Constants.POS_Z_FRONT_UI);
 		
 		this.fontNoUnequippedRing = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		this.fontNoUnequippedRing.transform.parent = base.gameObject.transform;
-		this.fontNoUnequippedRing.SetColorMaterial(FontBasic.COLOR_WHITE);
+		this.fontNoUnequippedRing.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		this.fontNoUnequippedRing.SetPosition(PanelCharacterInv.COL_1 + PanelCharacterInv.UNEQUIP_X_OFFSET, 
 		                                      PanelCharacterInv.ROW_4 + PanelCharacterInv.UNEQUIP_Y_OFFSET, Constants.POS_Z_FRONT_UI);
 
@@ -203,7 +203,7 @@ public class PanelCharacterInv : PanelCharacters
 		if (chr.GetWpnCatalogId() == 0)
 		{ // Weapon slot is empty
 			this.fontWeaponName.SetText("*** Impossible ***");
-			this.fontWeaponName.SetColorMaterial(FontBasic.COLOR_WHITE);
+			this.fontWeaponName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 			this.fontWeaponAttributes.SetText(string.Empty);
 		}
 		else
@@ -233,7 +233,7 @@ public class PanelCharacterInv : PanelCharacters
 		if (chr.GetArmorCatalogId() == 0)
 		{ // Armor slot is empty
 			this.fontArmorName.SetText("*** Impossible ***");
-			this.fontArmorName.SetColorMaterial(FontBasic.COLOR_WHITE);
+			this.fontArmorName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 			this.fontArmorAttributes.SetText(string.Empty);
 		}
 		else
@@ -361,7 +361,7 @@ public class PanelCharacterInv : PanelCharacters
 		{ 
 			if (this.CanChangeEquipment(this.charPanelCalledFor, Constants.INV_CURSOR_ALL))
 			{
-				try	{ mReg.mgrSound.PlaySound(MgrSound.SND_SELECT); } catch {}
+				try	{ mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); } catch {}
 				mReg.items.Optimize(this.charPanelCalledFor);
 				this.InitEntriesDerived(this.charPanelCalledFor);
 			}
@@ -375,7 +375,7 @@ public class PanelCharacterInv : PanelCharacters
 		{ 
 			if (this.CanChangeEquipment(this.charPanelCalledFor, Constants.INV_CURSOR_ALL))
 			{
-				try	{ mReg.mgrSound.PlaySound(MgrSound.SND_SELECT); } catch {}
+				try	{ mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); } catch {}
 				mReg.items.UnequipAll(this.charPanelCalledFor);
 				this.InitEntriesDerived(this.charPanelCalledFor);
 			}
@@ -392,7 +392,7 @@ public class PanelCharacterInv : PanelCharacters
 				mReg.game.ShowMessageBox(Constants.MSG_BOX_INFO, Constants.MSG_CANT_SHOP, null);
 				return;
 			}
-			try	{ mReg.mgrSound.PlaySound(MgrSound.SND_SELECT); } catch {}
+			try	{ mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); } catch {}
 			this.gameObject.SetActive(false);
 			mReg.game.panelItemMerchant.Show(mReg, 
 			                                 this.charPanelCalledFor.GetWpnCatalogId(), 

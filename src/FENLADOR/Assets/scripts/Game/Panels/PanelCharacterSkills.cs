@@ -85,18 +85,18 @@ public class PanelCharacterSkills : PanelCharacters
 			{ 
 				if (spmMini.GetSPM().IsPassiveSkill())
 				{
-					this.fontSkill[i].SetColorMaterial(FontBasic.COLOR_GREEN);
+					this.fontSkill[i].SetColorMaterial(GameConfiguration.COLOR_GREEN);
 				}
 				else
 				{
-					this.fontSkill[i].SetColorMaterial(FontBasic.COLOR_WHITE);
+					this.fontSkill[i].SetColorMaterial(GameConfiguration.COLOR_WHITE);
 				}
 				this.fontLvl[i].SetColorMaterial(0);
 			}
 			else
 			{
-				this.fontSkill[i].SetColorMaterial(FontBasic.COLOR_GREY);
-				this.fontLvl[i].SetColorMaterial(FontBasic.COLOR_GREY);
+				this.fontSkill[i].SetColorMaterial(GameConfiguration.COLOR_GREY);
+				this.fontLvl[i].SetColorMaterial(GameConfiguration.COLOR_GREY);
 			}
 
 			if (spm.IsPassiveSkill())

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/**
+ * The faction flag shown with a character.
+ */
+public class Flag : GridSprite
+{
+	public Flag()
+	{
+	}
+}
