@@ -52,6 +52,18 @@ namespace UnityEngine
 			return null;
 		}
 
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in GameObject.all) {
+				if (!go.activeInHierarchy) continue;
+				foreach (Component c in go.components) {
+					if (c is T t) found.Add(t);
+				}
+			}
+			return found.ToArray();
+		}
+
 		private static bool IsNull(Object o)
 		{
 			return ReferenceEquals(o, null) || o.destroyed;
@@ -128,7 +140,7 @@ namespace UnityEngine
 			CollectRunning(wasRunning);
 			activeSelf = value;
 			foreach (MonoBehaviour mb in wasRunning) {
-				if (!mb.IsRunning()) PlayerLoop.Disable(mb);
+				if (!mb.IsRunning()) PlayerLoop.Disable(mb, true);
 			}
 		}
 
@@ -263,7 +275,7 @@ namespace UnityEngine
 			{
 				bool wasRunning = this is MonoBehaviour mb && mb.IsRunning();
 				isEnabled = value;
-				if (wasRunning && !value) PlayerLoop.Disable((MonoBehaviour)this);
+				if (wasRunning && !value) PlayerLoop.Disable((MonoBehaviour)this, false);
 			}
 		}
 	}

@@ -92,7 +92,7 @@ namespace UnityEngine
 				if (mb.started && mb.IsRunning()) Send(mb, "Update");
 			}
 			foreach (Coroutine co in coroutines.ToArray()) {
-				if (!co.owner.IsRunning()) {
+				if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) {
 					coroutines.Remove(co);
 				} else if (co.steppedInFrame != frame && Time.time >= co.resumeTime) {
 					Step(co);
@@ -113,8 +113,8 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			if (!owner.IsRunning()) {
-				Console.Error.WriteLine("Coroutine couldn't be started because " + owner.GetType().Name + " is inactive");
+			if (!owner.gameObject.activeInHierarchy) {
+				Console.Error.WriteLine("Coroutine couldn't be started because the game object of " + owner.GetType().Name + " is inactive");
 				return null;
 			}
 			Coroutine co = new Coroutine(owner, routine);
@@ -134,9 +134,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Disable(MonoBehaviour mb)
+		// OnDisable; deactivation and destruction (not enabled = false) also stop the coroutines
+		internal static void Disable(MonoBehaviour mb, bool stopCoroutines)
 		{
-			coroutines.RemoveAll(co => co.owner == (object)mb);
+			if (stopCoroutines) coroutines.RemoveAll(co => co.owner == (object)mb);
 			Send(mb, "OnDisable");
 		}
 
@@ -152,13 +153,13 @@ namespace UnityEngine
 				List<MonoBehaviour> running = new List<MonoBehaviour>();
 				go.CollectRunning(running);
 				foreach (MonoBehaviour mb in running) {
-					Disable(mb);
+					Disable(mb, true);
 				}
 				Transform parent = go.transform.parent;
 				if (parent != null) parent.children.Remove(go.transform);
 				MarkDestroyed(go);
 			} else if (obj is Component c && !(obj is Transform)) {
-				if (c is MonoBehaviour mb && mb.IsRunning()) Disable(mb);
+				if (c is MonoBehaviour mb && mb.IsRunning()) Disable(mb, true);
 				c.gameObject.components.Remove(c);
 				c.destroyed = true;
 				if (c is MonoBehaviour mb2) behaviours.Remove(mb2);

@@ -351,7 +351,7 @@ public class GameService
 		SetButtonMode(MODE_HURRY_UP);
 		try
 		{
-			mReg.sm.CheckEvent(new GameEvent(GameEvent.GE_TYPE_END_OF_ROUND, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
+			mReg.sm.CheckEvent(new GameEvent(GameEvent.EVT_TURN_STARTED, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
 		}
 		catch
 		{
@@ -541,14 +541,14 @@ public class GameService
 		// and to handle it, we fire a loss condition event
 		CheckScenarioLoss();
 		// this is ok in the first run, since we start with sttl == SSTATE_UNFINISHED, so the scenario is not left
-		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.GE_TYPE_UNIT_START_OF_ROUND, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
+		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_TURN_ENDED, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
 	}
 
 	private void CheckScenarioLoss()
 	{
 		if (mReg.charList.GetNoOfAllies() == 0 && !mReg.allyPool.IsAnyCharActivailable())
 		{
-			mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.GE_TYPE_SCENARIO_DEFEAT, 0, string.Empty, MapIndependentModalities.NO_VALUE_SHORT, GameEvent.IGNORE_COORD, null));
+			mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 		}
 	}
 
@@ -649,7 +649,7 @@ public class GameService
 			mReg.mgrSound.FadeToDialogMusic();
 		}
 		mReg.game.panelQuickInfo.EnforceUpdate();
-		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.GE_TYPE_SCENARIO_START, 0, string.Empty, MapIndependentModalities.NO_VALUE_SHORT, GameEvent.IGNORE_COORD, null));
+		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 		mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		mReg.game.panelMissionDescription.SetActive(false);
 		mReg.game.panelMissionResult.SetActive(false);
@@ -730,7 +730,7 @@ public class GameService
 			// enforces rereading of the description, which forces a reload of buffed attributes
 			if (slotNo == 5)
 			{
-				mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.GE_TYPE_SCENARIO_START, 0, string.Empty, MapIndependentModalities.NO_VALUE_SHORT, GameEvent.IGNORE_COORD, null));
+				mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 			}
 			InitSubEngines(tileGrid);
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
@@ -1324,7 +1324,7 @@ public class GameService
 						mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() - 1);
 						mReg.objList.SwitchFaction(o.GetX(), o.GetY());
 						nextAllyListResetRequired = true;
-						mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.GE_TYPE_SCENARIO_DEFEAT, 0, string.Empty, MapIndependentModalities.NO_VALUE_SHORT, GameEvent.IGNORE_COORD, null));
+						mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 					}
 				}
 

@@ -169,7 +169,7 @@ public class CharList {
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
-							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_POOL_CONQUERED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
 						}
 						if (obj.GetType() == Obj.OBJ_TYPE_ALLY_BARRACKS && faction == Faction.ALLY) {
 							// resting bonus due to barracks occupation - only allies can use their barracks
@@ -182,7 +182,7 @@ public class CharList {
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
-							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.TYPE_EVENT_BONUS_ATTACK_DUE_TO_BARRACKS_CAPTURED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_POOL_CONQUERED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
 						}
 						
 						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.ENEMY) {							

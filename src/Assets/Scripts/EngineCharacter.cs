@@ -654,7 +654,7 @@ public class EngineCharacter : IEngineCharacter {
                 chr.SetTurnsStillKnockedOut(6);
             }
 
-            commandQueue.CheckEvent(new GameEvent(GameEvent.DEATH, 0, chr.GetFirstName(), chr.GetFaction(), GameEvent.IGNORE_COORD, null));
+            commandQueue.CheckEvent(new GameEvent(GameEvent.EVT_KILLED, 0, chr.GetFirstName(), chr.GetFaction(), GameEvent.IGNORE_COORD, null));
 
             if (chr.IsAlly()) {
                 commandQueue.SetEnumeratorAlly(null);

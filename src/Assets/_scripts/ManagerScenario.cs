@@ -176,7 +176,7 @@ public class ManagerScenario  {
 		IEnumerator e = currScenario.registeredEvents.GetEnumerator();
 		while (e.MoveNext()) {
 			GameEvent currEvent = (GameEvent)e.Current;
-			if ((currEvent.GetEventType() == GameEvent.TYPE_SCENARIO_LOST) && (currEvent.GetActionType() == GameEvent.ACTION_SCEN_HINT)) {
+			if ((currEvent.GetEventType() == GameEvent.EVT_SCENARIO_LOST) && (currEvent.GetActionType() == GameEvent.ACTION_HINTS)) {
 				currScenario.hints = currEvent.GetDataArray();
 			}
 		}
@@ -208,8 +208,8 @@ public class ManagerScenario  {
 				if (originalEvent.GetEventType() == currEvent.GetEventType()) {
 					switch (currEvent.GetEventType()) {	// switch on event type
 					
-					case GameEvent.TYPE_NEW_SCENARIO:
-						if ((originalEvent.GetActionType() == GameEvent.ACTION_SCEN_RETREATED) || (originalEvent.GetActionType() == GameEvent.ACTION_SCEN_CONTRIBUTIONS_REFLECT_ARMY)) {
+					case GameEvent.EVT_NEW_SCENARIO:
+						if ((originalEvent.GetActionType() == GameEvent.ACTION_FORCE_END_TURN) || (originalEvent.GetActionType() == GameEvent.ACTION_START_NEXT_SCENARIO)) {
 							flagSaveOnEndNewScenario = false;
 						}
 						
@@ -217,15 +217,15 @@ public class ManagerScenario  {
 						
 						break;
 					
-					case GameEvent.TYPE_TURN_STARTED:
+					case GameEvent.EVT_TURN_STARTED:
 						reportN = HandleEventTurnStarted(currEvent,originalEvent);
 						break;
 					
-					case GameEvent.TYPE_TURN_ENDED:
+					case GameEvent.EVT_TURN_ENDED:
 						reportN = HandleEventTurnEnded(currEvent,originalEvent);
 						break;
 					
-					case GameEvent.TYPE_KILL:
+					case GameEvent.EVT_KILLED:
 						reportN = HandleEventKill(currEvent,originalEvent);
 						break;
 					}
@@ -246,7 +246,7 @@ public class ManagerScenario  {
 		} catch {}
 		
 		// check win/lose conditions
-		if ((currEvent.GetEventType() == GameEvent.TYPE_KILL) || (currEvent.GetEventType() == GameEvent.TYPE_CHAR_DIED)) {
+		if ((currEvent.GetEventType() == GameEvent.EVT_KILLED) || (currEvent.GetEventType() == GameEvent.EVT_KILLED)) {
 			if ((scenarioState != STATE_LOST) && (CheckAllAlliesDead())) {	// first check loss condition to keep priority
 				scenarioState = STATE_LOST;
 				reportD = "Your entire army was defeated.";
@@ -256,7 +256,7 @@ public class ManagerScenario  {
 				reportD = "You defeated all opponents.";
 			}
 		}
-		if ((scenarioState == STATE_ONGOING) && (currEvent.GetEventType() == GameEvent.TYPE_CHAR_DIED)) {	// implicit win rules
+		if ((scenarioState == STATE_ONGOING) && (currEvent.GetEventType() == GameEvent.EVT_KILLED)) {	// implicit win rules
 			nRegisteredEvents = currScenario.registeredEvents.Count;
 			for (int i = 0; i < nRegisteredEvents; i++) {
 				GameEvent originalEvent = (GameEvent)currScenario.registeredEvents[i];
@@ -291,7 +291,7 @@ public class ManagerScenario  {
 			IEnumerator e = currScenario.registeredEvents.GetEnumerator();
 			while (e.MoveNext()) {
 				GameEvent registeredEvent = (GameEvent)e.Current;
-				if (registeredEvent.GetEventType() == GameEvent.TYPE_SCENARIO_WON) {
+				if (registeredEvent.GetEventType() == GameEvent.EVT_SCENARIO_WON) {
 					mReg.cmdQueue.HandleEventScenarioWon(registeredEvent);
 				}
 			}
@@ -305,7 +305,7 @@ public class ManagerScenario  {
 			IEnumerator e = currScenario.registeredEvents.GetEnumerator();
 			while (e.MoveNext()) {
 				GameEvent ge = (GameEvent)e.Current;
-				if ((ge.GetEventType() == GameEvent.TYPE_SCENARIO_LOST) && (ge.GetActionType() == GameEvent.ACTION_SCEN_HINT)) {
+				if ((ge.GetEventType() == GameEvent.EVT_SCENARIO_LOST) && (ge.GetActionType() == GameEvent.ACTION_HINTS)) {
 					currScenario.hints = ge.GetDataArray();
 				}
 			}
@@ -322,7 +322,7 @@ public class ManagerScenario  {
 			}
 		}
 		
-		if ((currEvent.GetEventType() == GameEvent.TYPE_TURN_ENDED) && (scenarioState == STATE_ONGOING)) {
+		if ((currEvent.GetEventType() == GameEvent.EVT_TURN_ENDED) && (scenarioState == STATE_ONGOING)) {
 			turn++;
 			mReg.game.DisplayMessage("Player Turn",0.7f);
 			
@@ -334,7 +334,7 @@ public class ManagerScenario  {
 			mReg.game.SetFlagUserTurn(true);
 		}
 
-		if ((currEvent.GetEventType() == GameEvent.TYPE_NEW_SCENARIO) && flagSaveOnEndNewScenario && (!flagPostponeRemainingEvents)) {
+		if ((currEvent.GetEventType() == GameEvent.EVT_NEW_SCENARIO) && flagSaveOnEndNewScenario && (!flagPostponeRemainingEvents)) {
 			mReg.game.SuspendSave();
 		}
 	}
@@ -354,11 +354,11 @@ public class ManagerScenario  {
 			ActionTalk(registeredEvent);
 			return string.Empty;
 			
-		case GameEvent.ACTION_MARK_AS_PRIMARY_TARGET:
+		case GameEvent.ACTION_MARK_AS_HUNTED:
 			ActionMarkAsPrimaryTarget(registeredEvent);
 			return string.Empty;
 			
-		case GameEvent.ACTION_MOVE_COURIER_AI:
+		case GameEvent.ACTION_SET_COURIER_POS:
 			currChar = mReg.charList.GetCharByName(registeredEvent.GetCharName());
 			if (currChar == null) {
 				currChar = mReg.enemyPool.GetCharByName(registeredEvent.GetCharName());
@@ -369,7 +369,7 @@ public class ManagerScenario  {
 			}
 			return string.Empty;
 			
-		case GameEvent.ACTION_KNOCK_OUT_ALLY:
+		case GameEvent.ACTION_DISABLE_ALLY:
 			currChar = mReg.allyPool.GetCharByName(registeredEvent.GetCharName());
 			if (currChar != null) {
 				currChar.SetTurnsStillKnockedOut(1000);
@@ -385,11 +385,11 @@ public class ManagerScenario  {
 			ActionActivateRandomAlly(registeredEvent);
 			return string.Empty;
 			
-		case GameEvent.ACTION_ACTIVATE_ENEMY:
+		case GameEvent.ACTION_ACTIVATE_ENEMY_OR_NEUTRAL:
 			ActionActivateEnemy(registeredEvent);
 			return string.Empty;
 			
-		case GameEvent.ACTION_MAKE_HOSTILE_ALLY:
+		case GameEvent.ACTION_DECLARE_WAR:
 			if (registeredEvent.GetNumber() == 0) {
 				Faction.DeclareWarNeutralAlly(true);
 			}
@@ -403,7 +403,7 @@ public class ManagerScenario  {
 			
 			return string.Empty;
 			
-		case GameEvent.ACTION_MAKE_NEUTRAL:
+		case GameEvent.ACTION_DECLARE_PEACE:
 			if (registeredEvent.GetNumber() == 0) {
 				Faction.DeclareWarNeutralAlly(false);
 			}
@@ -425,11 +425,11 @@ public class ManagerScenario  {
 			ActionDeactivateChar(registeredEvent);
 			return string.Empty;
 			
-		case GameEvent.ACTION_EQUIP:
+		case GameEvent.ACTION_EQUIP_ITEM:
 			ActionEquipItem(registeredEvent);
 			return string.Empty;
 		
-		case GameEvent.ACTION_SCEN_RETREATED:
+		case GameEvent.ACTION_FORCE_END_TURN:
 			if (registeredEvent.GetNumber() == -1) {
 				mReg.game.ExecuteEndOfUserTurn();
 			}
@@ -445,21 +445,21 @@ public class ManagerScenario  {
 			registeredEvent.SetFired(true);
 			return string.Empty;
 
-		case GameEvent.ACTION_JUMP_VIEW_TO:
+		case GameEvent.ACTION_SET_CURSOR:
 			registeredEvent.SetFired(true);
 			mReg.game.ScrollCursorTo(registeredEvent.GetCoord());
 			return string.Empty;
 			
-		case GameEvent.ACTION_SCEN_CONTRIBUTIONS_REFLECT_ARMY:
+		case GameEvent.ACTION_START_NEXT_SCENARIO:
 			scenarioState = STATE_WON_AND_AUTO_START_NEXT;
 			return string.Empty;
 			
-		case GameEvent.ACTION_SPAWN_ALLY:
+		case GameEvent.ACTION_SPAWN_RANDOM_ALLY:
 			SpawnCharacter(0, registeredEvent);
 			registeredEvent.SetFired(true);
 			return string.Empty;
 		
-		case GameEvent.ACTION_SPAWN_ENEMY:
+		case GameEvent.ACTION_SPAWN_RANDOM_ENEMY:
 			SpawnCharacter(1, registeredEvent);
 			registeredEvent.SetFired(true);
 			return string.Empty;
@@ -499,7 +499,7 @@ public class ManagerScenario  {
 		Char ch = null;
 
 		switch (registeredEvent.GetActionType()) {
-		case GameEvent.ACTION_TALK_IF_REACHED:
+		case GameEvent.ACTION_TALK_AFTER_POSITION_REACHED:
 			ch = mReg.charList.GetCharByName(registeredEvent.GetCharName());
 			if (ch != null && registeredEvent.GetCoord().Equals(ch.GetXY())) {
 				ActionTalk(registeredEvent);
@@ -507,7 +507,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_JOIN_POOL:
+		case GameEvent.ACTION_SET_POOL_FLAG_AFTER_POSITION_REACHED:
 			ch = mReg.charList.Get(registeredEvent.GetCoord());
 			if (ch != null && ch.IsAlly()) {
 				registeredEvent.SetFired(true);
@@ -516,7 +516,7 @@ public class ManagerScenario  {
 
 			break;
 			
-		case GameEvent.ACTION_SCEN_WON_IF_REACHED:
+		case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED:
 			ch = mReg.charList.Get(registeredEvent.GetCoord());
 			if (ch != null) {
 				if (registeredEvent.GetCharName().Equals(ch.GetFirstName())) {
@@ -542,7 +542,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_MARK_AS_PRIMARY_TARGET:
+		case GameEvent.ACTION_MARK_AS_HUNTED:
 			if (currEvent.GetNumber() == registeredEvent.GetNumber()) {
 				ActionMarkAsPrimaryTarget(registeredEvent);
 				return string.Empty;
@@ -564,7 +564,7 @@ public class ManagerScenario  {
 			}
 			break;
 
-		case GameEvent.ACTION_SCEN_LOST:
+		case GameEvent.ACTION_SCEN_LOSS_AFTER_POSITION_REACHED:
 			ch = mReg.charList.GetCharByName(registeredEvent.GetCharName());
 			if (ch != null) {
 				if (registeredEvent.GetCoord().Equals(ch.GetXY())) {
@@ -575,7 +575,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_SCEN_LOST_IF_NOT_KILLED:
+		case GameEvent.ACTION_SCEN_LOSS:
 			if (registeredEvent.GetNumber() == turn) {
 				ch = mReg.charList.GetCharByName(registeredEvent.GetCharName());
 				if ((ch == null) || (ch.GetHP() > 0)) {
@@ -593,7 +593,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_ACTIVATE_ENEMY:
+		case GameEvent.ACTION_ACTIVATE_ENEMY_OR_NEUTRAL:
 			if (registeredEvent.GetNumber() == turn) {
 				ActionActivateEnemy(registeredEvent);
 				return string.Empty;
@@ -633,7 +633,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_SCEN_LOST_FACTION_KILLED:
+		case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED:
 			if (registeredEvent.GetNumber() == currEvent.GetNumber()) {
 				if (mReg.charList.GetNoOfFactionMembers(currEvent.GetNumber()) == 0) {
 					scenarioState = STATE_LOST;
@@ -643,7 +643,7 @@ public class ManagerScenario  {
 			}
 			break;
 			
-		case GameEvent.ACTION_SCEN_LOST_IF_KILLED:	// e.g. princess
+		case GameEvent.ACTION_SCEN_LOSS:	// e.g. princess
 			if (registeredEvent.GetCharName().Equals(currEvent.GetCharName())) {
 				scenarioState = STATE_LOST;
 				registeredEvent.SetFired(true);
@@ -667,7 +667,7 @@ public class ManagerScenario  {
 			ActionSetPoolFlagAlly(registeredEvent);
 			break;
 			
-		case GameEvent.ACTION_FORCE_SET_CHAR:
+		case GameEvent.ACTION_FORCE_SET:
 			ActionForceSetChar(registeredEvent);
 			break;
 		
@@ -688,7 +688,7 @@ public class ManagerScenario  {
 			ActionDeactivateChar(registeredEvent);
 			break;		
 		
-		case GameEvent.ACTION_SCEN_MAKE_CAMP_CLASS_AVAILABLE_TO_HIRE:
+		case GameEvent.ACTION_ADD_HIRABLE_MERC:
 			CampaignRecord camp = mReg.cmps.GetCampaignRecord(mReg.sm.GetCampaignId());
 			camp.AddHirableMerc((byte)registeredEvent.GetNumber());
 			if (newClassAvailable.Length == 0) {
