@@ -485,7 +485,7 @@ public class GameController : MonoBehaviour {
 			return;
 		}
 
-		mReg.game.SetButtonMode(GameService.BTN_MODE_NONE);
+		mReg.game.SetButtonMode(GameService.MODE_NONE);
 		mReg.game.isBattlefieldInputActive = false;
 	
 		inGameMenu.Show(mReg, new GUICallbackDelegate(InGameMenuCallbackHandler));
@@ -501,7 +501,7 @@ public class GameController : MonoBehaviour {
 		case 2:
 			mReg.game.SwitchOffBattlefield();
 			mReg.sm.DisplayScenarioDescription(false, new GUICallbackDelegate(mReg.game.CallbackScenarioDescriptionFromBattlfefield));
-			mReg.game.SetButtonMode(GameService.BTN_MODE_NEXT_ALLY);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 			break;
 		// end turn
 		case 1:
@@ -518,7 +518,7 @@ public class GameController : MonoBehaviour {
 		// close
 		default:
 			mReg.game.isBattlefieldInputActive = true;
-			mReg.game.SetButtonMode(GameService.BTN_MODE_NEXT_ALLY);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 			break;
 		}
 	}
@@ -527,7 +527,7 @@ public class GameController : MonoBehaviour {
 	 * Call this method if the user hits the in-game menu within the camp.
 	 */
 	protected void ShowInGameMenuCamp() {
-		mReg.game.SetButtonMode(GameService.BTN_MODE_NONE);
+		mReg.game.SetButtonMode(GameService.MODE_NONE);
 		mReg.game.isBattlefieldInputActive = false;
 	
 		inGameMenuCamp.Show(mReg, new GUICallbackDelegate(InGameMenuCampCallbackHandler));
@@ -550,7 +550,7 @@ public class GameController : MonoBehaviour {
 		// close
 		default:
 			mReg.game.isBattlefieldInputActive = true;
-			mReg.game.SetButtonMode(GameService.BTN_MODE_NEXT_ALLY);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 			break;
 		}
 	}
@@ -558,7 +558,7 @@ public class GameController : MonoBehaviour {
 	protected void RightButtonPressed() {
 		// in hurry up mode, we would handle with input
 		if (mReg.game.IsHurryUpMode()) {
-			mReg.game.SetButtonMode(GameService.BTN_MODE_NEXT_ALLY);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 			mReg.game.ActionHurryUp();
 		}
 
@@ -630,7 +630,7 @@ public class GameController : MonoBehaviour {
 			}
 			// Click on load game point
 			else if (mReg.objList.IsLoadGame(mReg.cursor.GetX(), mReg.cursor.GetY())) {
-				mReg.game.SetButtonMode(GameService.BTN_MODE_NONE);
+				mReg.game.SetButtonMode(GameService.MODE_NONE);
 				try {
 					mReg.game.MenuActionLoad();
 				}
@@ -642,14 +642,14 @@ public class GameController : MonoBehaviour {
 			}
 			// Click on save game point
 			else if (mReg.objList.IsSaveGame(mReg.cursor.GetX(), mReg.cursor.GetY())) {
-				mReg.game.SetButtonMode(GameService.BTN_MODE_NONE);
+				mReg.game.SetButtonMode(GameService.MODE_NONE);
 				mReg.game.MenuActionSave();
 				
 				return;
 			}
 			// Click on options point
 			else if (mReg.objList.IsOptions(mReg.cursor.GetX(), mReg.cursor.GetY())) {
-				mReg.game.SetButtonMode(GameService.BTN_MODE_VIEW_OPTIONS);
+				mReg.game.SetButtonMode(GameService.MODE_CLOSE);
 				mReg.game.MenuActionOptions(true);
 				
 				return;

@@ -5,6 +5,7 @@ public class PanelOptions : MonoBehaviour {
 	protected const string IMG_MENU_BUTTON =			"menu_btn.png";
 	protected const string IMG_MENU_BUTTON_EMPTY =		"menu_btn2.png";
 	protected const string IMG_MENU_ICON_DEFAULT =		"menu_icon.png";
+	public const int COMING_FROM_BTN_CLOSE = 1;
 	
 	protected Button[] button;
 	protected ScreenSprite[] icon;
