@@ -142,7 +142,7 @@ private bool EquipItem(Char chr, int index)
 
 private void CallbackConfirmUnequipItem (int choice)
 {
-    if (choice == (int)GUIQueryBox.CHOICE.YES) 
+    if (choice == DlgYesNo.YES) 
     {
         mReg.items.AddItemToInventory(charPanelCalledFor.equipment[mReg.items.GetItemSlotForCatalogId(itemCatalogId)].type, charPanelCalledFor.equipment[mReg.items.GetItemSlotForCatalogId(itemCatalogId)].lvl);
         mReg.items.UnequipItem(charPanelCalledFor, charPanelCalledFor.equipment[mReg.items.GetItemSlotForCatalogId(itemCatalogId)].type, charPanelCalledFor.equipment[mReg.items.GetItemSlotForCatalogId(itemCatalogId)].lvl);

@@ -113,7 +113,7 @@ public void CallbackIndexClicked(int _clickedIndex)
 
 public void CallbackConfirmSell (int choice)
 {
-    if (choice == (int)GUIQueryBox.CHOICE.YES) 
+    if (choice == DlgYesNo.YES) 
     {
         mReg.items.RemoveItemFromInventory(cursoredItem.type, cursoredItem.lvl);
         try { mReg.mgrSound.PlaySound(9); } catch {}
@@ -159,7 +159,7 @@ private void SellAll()
 
 private void CallbackSellAllConfirmation (int choice)
 {
-    if (choice == (int)GUIQueryBox.CHOICE.YES) 
+    if (choice == DlgYesNo.YES) 
     {
         try { mReg.mgrSound.PlaySound(9); } catch {}
         Char.IncGold(mReg.items.SellAllInventoryItemsButLegendary());

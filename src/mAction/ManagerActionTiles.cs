@@ -155,7 +155,7 @@ public class ManagerActionTiles {
 		while(ic.MoveNext()) {
 			Coord c = (Coord)ic.Current;
 			// support SPMs targeting empty tiles skip tiles that are not walkable (except the centre)
-			if(!flagAttack && ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_EMPTY && !ce.IsWalkable(c.GetX(), c.GetY()) && !c.Equals(centrePos)) {
+			if(!flagAttack && ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_TYPE_UNOCCUPIED_FIELD && !ce.IsWalkable(c.GetX(), c.GetY()) && !c.Equals(centrePos)) {
 				continue;
 			}
 			mReg.rangeTilesSPMAttack.Add(c);
@@ -183,11 +183,11 @@ public class ManagerActionTiles {
 			mReg.affectedAreaTiles = AoE.GetAreaEffectCoords(centrePos, aoeType);
 			bool isAttackSpm = false;
 			switch(type) {
-				case SPM.TARGET_HOSTILE:
+				case SPM.TARGET_TYPE_FOE:
 					isAttackSpm = true;
 					break;
-				case SPM.TARGET_ALLY_OR_SELF:
-				case SPM.TARGET_EMPTY:
+				case SPM.TARGET_TYPE_FRIEND:
+				case SPM.TARGET_TYPE_UNOCCUPIED_FIELD:
 					isAttackSpm = false;
 					break;
 			}

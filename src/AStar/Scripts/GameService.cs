@@ -487,7 +487,7 @@ public class GameService
 	{
 		// recalc walking area, if someone is defeated, who is relevant for the current path
 		// abort, if it is either not user's turn or the state is not ActionState.SELECTED
-		if (!IsUserTurn() || mReg.action.GetUIState() == ManagerAction.UI_IDLE)
+		if (!IsUserTurn() || mReg.action.GetUIState() == ManagerAction.UI_STATE_START)
 		{
 			return;
 		}
@@ -513,7 +513,7 @@ public class GameService
 	public void ExecuteAITurn(int factionId)
 	{
 		// only execute turn, if scenario can still be finished; otherwise orphaned AI list entries cumule and result in an exception
-		if (mReg.sm.GetScenarioState() == GameMaster.SSTATE_UNFINISHED)
+		if (mReg.sm.GetScenarioState() == ManagerScenario.STATE_ONGOING)
 		{
 			mReg.charList.ApplyStartOfTurnActivities(factionId);
 			mReg.ee.CalculateAICharAction(factionId);
@@ -554,11 +554,11 @@ public class GameService
 
 	public void CheckCursorSwitchRequired()
 	{
-		if (mReg.action.GetState() == CursorController.IDLE || mReg.action.GetState() == CursorController.IDLE_OVER_TILE || mReg.action.GetState() == CursorController.MENU)
+		if (mReg.action.GetState() == ManagerAction.ST_START || mReg.action.GetState() == ManagerAction.ST_START || mReg.action.GetState() == ManagerAction.ST_SELECTED)
 		{
 			mReg.cursor.SetCursorNormal();
 		}
-		if (mReg.action.GetState() == CursorController.MOVING || mReg.action.GetState() == CursorController.SPM_EXECUTION_MOVE)
+		if (mReg.action.GetState() == ManagerAction.ST_MOVE_CHOSEN || mReg.action.GetState() == ManagerAction.ST_MOVE_CHOSEN_AFTER_MOVE)
 		{
 			if (mReg.mat.IsRangeTileMov(mReg.cursor.GetXY()))
 			{
@@ -584,7 +584,7 @@ public class GameService
 				}
 			}
 		}
-		if (mReg.action.GetState() == CursorController.MOVED || mReg.action.GetState() == CursorController.SPM_EXECUTION_ATTACK)
+		if (mReg.action.GetState() == ManagerAction.ST_MOVED || mReg.action.GetState() == ManagerAction.ST_ATK_CHOSEN_AFTER_MOVE)
 		{
 			if (mReg.mat.IsRangeTileSPMAttack(mReg.cursor.GetXY()))
 			{
@@ -595,7 +595,7 @@ public class GameService
 				mReg.cursor.SetCursorForbidden();
 			}
 		}
-		if (mReg.action.GetState() == CursorController.ASPECTING || mReg.action.GetState() == CursorController.SPM_EXECUTION_ASPECT)
+		if (mReg.action.GetState() == ManagerAction.ST_SPM_CHOSEN_NO_MOVE || mReg.action.GetState() == ManagerAction.ST_SPM_CHOSEN_AFTER_MOVE)
 		{
 			if (mReg.mat.IsRangeTileSPMAttack(mReg.cursor.GetXY()))
 			{
@@ -691,11 +691,11 @@ public class GameService
 			}
 		}
 		// finish scenario only, if it is allowed; in that case, one allowed state has been set
-		if (mReg.sm.GetScenarioState() >= 1 || mReg.sm.GetScenarioState() == GameMaster.SSTATE_USER_RETREAT)
+		if (mReg.sm.GetScenarioState() >= 1 || mReg.sm.GetScenarioState() == ManagerScenario.STATE_LOST)
 		{
 			// the scenario is finished
 			// in case of scenario on hold: next scenario number needs to be decreased; the current screen is restarted
-			if (mReg.sm.GetScenarioState() == GameMaster.SSTATE_USER_RETREAT)
+			if (mReg.sm.GetScenarioState() == ManagerScenario.STATE_LOST)
 			{
 				mReg.game.nextScenId--;
 			}
@@ -862,7 +862,7 @@ public class GameService
 		flagCharPanelBlock = false;
 		SwitchOnBattlefield();
 		mReg.hud.SetActive(true);
-		if (mReg.action.GetUIState() == ManagerAction.UI_IDLE)
+		if (mReg.action.GetUIState() == ManagerAction.UI_STATE_START)
 		{
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		}
@@ -887,7 +887,7 @@ public class GameService
 	{
 		SwitchOnBattlefield();
 		mReg.hud.SetActive(true);
-		if (mReg.action.GetUIState() == ManagerAction.UI_IDLE)
+		if (mReg.action.GetUIState() == ManagerAction.UI_STATE_START)
 		{
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		}
@@ -909,7 +909,7 @@ public class GameService
 	{
 		SwitchOnBattlefield();
 		mReg.hud.SetActive(true);
-		if (mReg.action.GetUIState() == ManagerAction.UI_IDLE)
+		if (mReg.action.GetUIState() == ManagerAction.UI_STATE_START)
 		{
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		}
@@ -930,7 +930,7 @@ public class GameService
 	{
 		SwitchOnBattlefield();
 		mReg.hud.SetActive(true);
-		if (mReg.action.GetUIState() == ManagerAction.UI_IDLE)
+		if (mReg.action.GetUIState() == ManagerAction.UI_STATE_START)
 		{
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		}
@@ -1015,7 +1015,7 @@ public class GameService
 		}
 		else
 		{
-			CallbackEndTurn(DlgYesNo.ANSWER_YES);
+			CallbackEndTurn(DlgYesNo.YES);
 		}
 	}
 
@@ -1023,7 +1023,7 @@ public class GameService
 	{
 		mReg.game.isBattlefieldInputActive = true;
 		SetButtonMode(MODE_NEXT_ALLY);
-		if (choice == DlgYesNo.ANSWER_YES)
+		if (choice == DlgYesNo.YES)
 		{
 			nextAllyListResetRequired = true;
 			cHurryUpCursorCoord.Set(mReg.cursor.GetX(), mReg.cursor.GetY());
@@ -1039,9 +1039,9 @@ public class GameService
 
 	public void CallbackRetreatConfirmation(int choice)
 	{
-		if (choice == DlgYesNo.ANSWER_YES)
+		if (choice == DlgYesNo.YES)
 		{
-			mReg.sm.SetScenarioState(GameMaster.SSTATE_USER_RETREAT);
+			mReg.sm.SetScenarioState(ManagerScenario.STATE_LOST);
 			mReg.sm.SetCanBeFinished(true);
 			mReg.fader.FadeIn();
 			mReg.sm.DisplayMissionRetreatScreen();
@@ -1147,12 +1147,12 @@ public class GameService
 
 	public void MenuActionExit()
 	{
-		CallbackExitConfirmation(DlgYesNo.ANSWER_YES);
+		CallbackExitConfirmation(DlgYesNo.YES);
 	}
 
 	public void CallbackExitConfirmation(int choice)
 	{
-		if (choice == DlgYesNo.ANSWER_YES)
+		if (choice == DlgYesNo.YES)
 		{
 			SuspendSave();
 			mReg.mat.RemoveAffectedAreaTiles();
@@ -1193,7 +1193,7 @@ public class GameService
 				}
 				else
 				{
-					CallbackNewCampaignConfirmation(DlgYesNo.ANSWER_YES);
+					CallbackNewCampaignConfirmation(DlgYesNo.YES);
 				}
 				break;
 			case 2:
@@ -1227,7 +1227,7 @@ public class GameService
 	private void CallbackNewCampaignConfirmation(int yesNo)
 	{
 		// select campaign
-		if (yesNo == DlgYesNo.ANSWER_YES)
+		if (yesNo == DlgYesNo.YES)
 		{
 			// prevent access to the menu screens during campaign selection; outside battlefield: only campaign screen should be acccessible
 			mReg.game.flagMainUpdateBlocked = true;
@@ -1407,7 +1407,7 @@ public class GameService
 			case 1:
 				if (mReg.allyPool.GetSize() == 0)
 				{
-					mReg.game.dlgMessage.Show(mReg, "Info", "No character available.", DlgMessage.ANSWER_OK, CallbackNotEligibleForTraining);
+					mReg.game.dlgMessage.Show(mReg, "Info", "No character available.", GameConfiguration.COLOR_BLACK, CallbackNotEligibleForTraining);
 					return;
 				}
 				mReg.allyPool.ApplyCurrenSortAlgorithm();
@@ -1445,7 +1445,7 @@ public class GameService
 				}
 				if (trainableAllies.Count == 0)
 				{
-					mReg.game.dlgMessage.Show(mReg, "Info", "No one eligible for training.", DlgMessage.ANSWER_OK, CallbackNotEligibleForTraining);
+					mReg.game.dlgMessage.Show(mReg, "Info", "No one eligible for training.", GameConfiguration.COLOR_BLACK, CallbackNotEligibleForTraining);
 				}
 				else
 				{
@@ -1468,7 +1468,7 @@ public class GameService
 		mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		mReg.game.isBattlefieldInputActive = true;
 
-		if (yesNo == DlgYesNo.ANSWER_YES)
+		if (yesNo == DlgYesNo.YES)
 		{
 			BuyFullVersion();
 		}
@@ -1479,7 +1479,7 @@ public class GameService
 		mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		mReg.game.isBattlefieldInputActive = true;
 
-		if (yesNo == DlgYesNo.ANSWER_YES)
+		if (yesNo == DlgYesNo.YES)
 		{
 			mReg.iap.RestoreTransactions();
 		}
@@ -1522,7 +1522,7 @@ public class GameService
 
 	public void CallbackScenarioDescription(int selectedScenId)
 	{
-		if (selectedScenId == DlgYesNo.ANSWER_CANCEL)
+		if (selectedScenId == DlgYesNo.NO)
 		{
 			panelMissionDescription.SetActive(false);
 			panelScenarioSelection.Show(mReg, CallbackScenarioSelection);
@@ -1546,7 +1546,7 @@ public class GameService
 
 	public void SuspendSave()
 	{
-		if (mReg.action.GetUIState() != ManagerAction.UI_IDLE && !(mReg.ce.GetActionChar().GetXY()).Equals(mReg.ce.GetActionCharOrigCoord()))
+		if (mReg.action.GetUIState() != ManagerAction.UI_STATE_START && !(mReg.ce.GetActionChar().GetXY()).Equals(mReg.ce.GetActionCharOrigCoord()))
 		{
 			return;
 		}

@@ -90,7 +90,7 @@ public class GameController : MonoBehaviour {
 			GameOptions.Load(mReg);
 
 			if (Application.platform == RuntimePlatform.Android && !GameOptions.converted.Equals("converted")) {
-				mReg.fileSource = Platform.FILE_ON_DEVICE_CONTENT;
+				mReg.fileSource = Platform.JAVA;
 				GameOptions.Load(mReg);
 
 				// converted specific
@@ -101,7 +101,7 @@ public class GameController : MonoBehaviour {
 				GameSaveInfo gsInfo = mReg.pm.ReadSlotInfo();
 				mReg.pm.SaveSlotInfo(gsInfo);
 
-				mReg.fileSource = Platform.FILE_ON_DEVICE;
+				mReg.fileSource = Platform.CSHARP;
 			}
 
 			try {
@@ -146,13 +146,13 @@ public class GameController : MonoBehaviour {
 		}
 		
 		// scenario finished
-		if (mReg.sm.GetScenarioState() != ManagerScenario.SCEN_STATE_CONTINUE
+		if (mReg.sm.GetScenarioState() != ManagerScenario.STATE_ONGOING
 		    &&  ! mReg.game.isBusy && mReg.sm.CanBeFinished()) {
 			mReg.sm.SetCanBeFinished(false);
 			mReg.game.FinishScenario();
 		}
 
-		if ( ! mReg.game.IsUserTurn() && mReg.action.GetState() != ManagerAction.ACTIVE_NONE) {
+		if ( ! mReg.game.IsUserTurn() && mReg.action.GetState() != ManagerAction.ST_START) {
 			mReg.camera.Lock(mReg.cursor.transform);
 		}
 		else {
@@ -236,7 +236,7 @@ public class GameController : MonoBehaviour {
 					coordMove = mReg.tileGrid.GetHitPosition(hit);
 				}
 
-				if (mReg.action.uiState != ManagerAction.ACTION_UI_STATE_EXECUTE && mReg.charList.Get(coordMove) == null) {
+				if (mReg.action.uiState != ManagerAction.UI_STATE_START && mReg.charList.Get(coordMove) == null) {
 					mReg.game.previouslyTappedGridPos.Set(mReg.cursor.GetX(), mReg.cursor.GetY());
 					mReg.cursor.SetXY(coordMove);
 					mouseClickStarted = false;
@@ -258,8 +258,8 @@ public class GameController : MonoBehaviour {
 				}
 				
 				if (coordCampObj != null && mReg.objList.IsType(ObjList.ACTION_DECISION_POINT_NEXT_SCEN_OR_DISPLAY_ALLY, coordCampObj.GetX(), coordCampObj.GetY())
-				    && mReg.sm.GetScenarioState() == ManagerScenario.SCEN_STATE_CONTINUE 
-				    && mReg.action.uiState == ManagerAction.ACTION_UI_STATE_EXECUTE) {
+				    && mReg.sm.GetScenarioState() == ManagerScenario.STATE_ONGOING 
+				    && mReg.action.uiState == ManagerAction.UI_STATE_START) {
 
 					// just deactivate any range tiles
 					mReg.mat.RemoveRangeTilesMov();
@@ -280,8 +280,8 @@ public class GameController : MonoBehaviour {
 				Char character;
 				character = mReg.charList.Get(coordCampObj);
 				
-				if (character != null && mReg.sm.GetScenarioState() == ManagerScenario.SCEN_STATE_CONTINUE
-				    && mReg.action.GetUIState() == ManagerAction.ACTION_UI_STATE_EXECUTE) {
+				if (character != null && mReg.sm.GetScenarioState() == ManagerScenario.STATE_ONGOING
+				    && mReg.action.GetUIState() == ManagerAction.UI_STATE_START) {
 
 					// just deactivate any range tiles
 					mReg.mat.RemoveRangeTilesMov();
@@ -380,7 +380,7 @@ public class GameController : MonoBehaviour {
 			mReg.battlefield = GameObject.Find("Battlefield");
 			mReg.hud = GameObject.Find("HUD");
 			
-			mReg.tileGrid = mReg.factory.CreateTileGrid(mReg, ManagerScenario.ENV_ID_DEFAULT, new int[,] { { 1 } });
+			mReg.tileGrid = mReg.factory.CreateTileGrid(mReg, LandscapeType.NULL, new int[,] { { 1 } });
 			tileGridCamera = Camera.main.GetComponent<TileGridCamera>();
 			
 			mReg.cameraMessage = messageCamera;
@@ -481,7 +481,7 @@ public class GameController : MonoBehaviour {
 	 * Call this method if the user hits the in-game menu.
 	 */
 	protected void ShowInGameMenu() {
-		if (mReg.action.GetUIState() != ManagerAction.ACTION_UI_STATE_EXECUTE) {
+		if (mReg.action.GetUIState() != ManagerAction.UI_STATE_START) {
 			return;
 		}
 
@@ -611,7 +611,7 @@ public class GameController : MonoBehaviour {
 		// allow to open a unit barracks
 		if (mReg.ce.GetCharacterCursored() == null
 		    && mReg.objList.IsAllyBarracks(mReg.cursor.GetX(), mReg.cursor.GetY())
-		    && mReg.action.uiState == ManagerAction.ACTION_UI_STATE_EXECUTE) {
+		    && mReg.action.uiState == ManagerAction.UI_STATE_START) {
 			mReg.mat.RemoveRangeTilesMov();
 			mReg.mat.RemoveRangeTilesSPMAttack();
 			mReg.game.ShowCharPanel(false);
@@ -623,7 +623,7 @@ public class GameController : MonoBehaviour {
 		if (mReg.cmps.IsCampScenario(mReg.sm.GetScenId())) {
 			if (mReg.ce.GetCharacterCursored() == null
 			    && mReg.objList.IsDecisionPoint(mReg.cursor.GetX(), mReg.cursor.GetY())
-			    && mReg.action.uiState == ManagerAction.ACTION_UI_STATE_EXECUTE) {
+			    && mReg.action.uiState == ManagerAction.UI_STATE_START) {
 				mReg.game.ShowDecisionPanel();
 				
 				return;

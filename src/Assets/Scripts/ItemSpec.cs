@@ -2,6 +2,11 @@ public class ItemSpec
 {
     public const int ITEM_MAX_LEVEL = 18;
 
+    public enum TYPE
+    {
+        EMPTY = 0
+    }
+
 
     static string[] METAL_ARMOR_TYPE = {
 "",
@@ -191,135 +196,135 @@ public class ItemSpec
         item.lvl = itemLvl;
         switch (itemType)
         {
-            case ItemType.BLADE:
+            case Item.TYPE_WPN_SWORD:
                 item.name = BLADE_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 3 + itemLvl * 2;
                 item.price = GetWpnBuyPrice(item.atk, itemLvl);
                 break;
 
-            case ItemType.EDGED:
+            case Item.TYPE_WPN_SWORD_2:
                 item.name = "Edged " + BLADE_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 3 + itemLvl * 3 / 2;
                 item.critChance = 1 + itemLvl / 2;
                 item.price = GetWpnBuyPrice(item.critChance + item.atk, itemLvl);
                 break;
 
-            case ItemType.SPEAR:
+            case Item.TYPE_WPN_SPEAR:
                 item.name = SPEAR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 3 + itemLvl * 2;
                 item.price = GetWpnBuyPrice(item.atk, itemLvl);
                 break;
 
-            case ItemType.HARD_SPEAR:
+            case Item.TYPE_WPN_SPEAR_2:
                 item.name = "Hard " + SPEAR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 3 + itemLvl * 1;
                 item.defPhy = itemLvl;
                 item.price = GetWpnBuyPrice(3 + itemLvl * 2, itemLvl);
                 break;
 
-            case ItemType.BOW:
+            case Item.TYPE_WPN_BOW:
                 item.name = BOW_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 2 + itemLvl * 2;
                 item.price = GetWpnBuyPrice(item.atk, itemLvl);
                 break;
 
-            case ItemType.CURVED_BOW:
+            case Item.TYPE_WPN_BOW_2:
                 item.name = "Curved " + BOW_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.atk = 1 + itemLvl * 3 / 2;
                 item.critChance = 1 + itemLvl / 2;
                 item.price = GetWpnBuyPrice(item.critChance + item.atk, itemLvl);
                 break;
 
-            case ItemType.STAFF:
+            case Item.TYPE_WPN_STAFF:
                 item.name = STAFF_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.pow = 4 + itemLvl * 2;
                 item.price = GetWpnBuyPrice(item.pow, itemLvl);
                 break;
 
-            case ItemType.STURDY_STAFF:
+            case Item.TYPE_WPN_STAFF_2:
                 item.name = "Sturdy " + STAFF_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.pow = 2 + itemLvl * 3 / 2;
                 item.atk = 2 + itemLvl * 3 / 2;
                 item.price = GetWpnBuyPrice(item.pow + item.atk, itemLvl);
                 break;
 
-            case ItemType.ROBE:
+            case Item.TYPE_ARMOR_ROBE:
                 item.name = CLOTH_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Robe";
                 item.defMag = 4 + itemLvl * 5 / 2;
                 item.price = item.defMag * 6;
                 break;
 
-            case ItemType.TUNIC:
+            case Item.TYPE_ARMOR_TUNIC:
                 item.name = CLOTH_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Tunic";
                 item.defMag = 2 + itemLvl * 3 / 2;
                 item.defPhy = 2 + itemLvl * 1;
                 item.price = (item.defMag + item.defPhy) * 6;
                 break;
 
-            case ItemType.LEATHER:
+            case Item.TYPE_ARMOR_LEATHER:
                 item.name = LEATHER_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Leather";
                 item.defBow = 4 + itemLvl * 5 / 2;
                 item.price = item.defBow * 6;
                 break;
 
-            case ItemType.SUEDE:
+            case Item.TYPE_ARMOR_SUEDE:
                 item.name = LEATHER_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Suede";
                 item.defBow = 2 + itemLvl * 3 / 2;
                 item.defMag = 2 + itemLvl * 1;
                 item.price = (item.defBow + item.defMag) * 6;
                 break;
 
-            case ItemType.PLATE:
+            case Item.TYPE_ARMOR_PLATE:
                 item.name = METAL_ARMOR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " (Plate)";
                 item.defPhy = 4 + itemLvl * 5 / 2;
                 item.price = item.defPhy * 7;
                 break;
 
-            case ItemType.CHAIN_ARMOR:
+            case Item.TYPE_ARMOR_CHAIN:
                 item.name = METAL_ARMOR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " (Chain)";
                 item.defPhy = 2 + itemLvl * 3 / 2;
                 item.defBow = 2 + itemLvl * 1;
                 item.price = (item.defPhy + item.defBow) * 7;
                 break;
 
-            case ItemType.HP_AMULET:
+            case Item.TYPE_AMULET_HEALTH:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " HP Amulet";
                 item.hp = itemLvl * 2;
                 item.price = GetAmuletBuyPrice(item.hp, itemLvl);
                 break;
 
-            case ItemType.SP_AMULET:
+            case Item.TYPE_AMULET_SKILLS:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " SP Amulet";
                 item.sp = itemLvl * 2;
                 item.price = GetAmuletBuyPrice(item.sp, itemLvl);
                 break;
 
-            case ItemType.RUBY_AMULET:
+            case Item.TYPE_AMULET_DUAL_HOLY:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Charm";
                 item.hp = itemLvl * 11 / 8;
                 item.sp = itemLvl * 11 / 8;
                 item.price = GetAmuletBuyPrice(item.hp + item.sp, itemLvl);
                 break;
 
-            case ItemType.RUBY_RING:
+            case Item.TYPE_RING_LUCK:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Luck Ring";
                 item.critChance = itemLvl;
                 item.price = GetRingBuyPrice(item.critChance, itemLvl);
                 break;
 
-            case ItemType.EMERALD_RING:
+            case Item.TYPE_RING_ATK:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Brute Ring";
                 item.atk = itemLvl;
                 item.price = GetRingBuyPrice(item.atk, itemLvl);
                 break;
 
-            case ItemType.MAGIC_RING:
+            case Item.TYPE_RING_POW:
                 item.name = GEM_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Magic Ring";
                 item.pow = itemLvl;
                 item.price = GetRingBuyPrice(item.pow, itemLvl);
                 break;
 
-            case ItemType.HERO_AMULET:
+            case Item.TYPE_AMULET_UNIQUE:
                 if(itemLvl%2==0)
                 {
                     item.defPhy = 2 + itemLvl;
@@ -337,7 +342,7 @@ public class ItemSpec
                 }
                 break;
 
-            case ItemType.RAINBOW_AMULET:
+            case Item.TYPE_AMULET_LEGENDARY:
                 item.hp = itemLvl * 2;
                 item.sp = itemLvl * 2;
                 item.hpRegen = itemLvl * 2;
@@ -345,7 +350,7 @@ public class ItemSpec
                 item.name = "Rainbow Amulet +" + item.hpRegen;
                 break;
 
-            case ItemType.SON_RING:
+            case Item.TYPE_RING_UNIQUE:
                 item.movRange = 1;
                 if (itemLvl % 2 == 0)
                 {
@@ -361,7 +366,7 @@ public class ItemSpec
                 }
                 break;
 
-            case ItemType.ROYAL_RING:
+            case Item.TYPE_RING_LEGENDARY:
                 item.movRange = 1;
                 item.atk = itemLvl;
                 item.pow = itemLvl;
@@ -369,14 +374,14 @@ public class ItemSpec
                 item.name = "Royal Ring +" + item.pow;
                 break;
 
-            case ItemType.RUNE_BLADE:
+            case Item.TYPE_WPN_SWORD_UNIQUE:
                 item.atk = 7 + itemLvl * 2;
                 item.critChance = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.critChance, itemLvl);
                 item.name = "Rune " + BLADE_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.ROYAL_ROBE:
+            case Item.TYPE_ARMOR_ROBE_LEGENDARY:
                 item.name = "Utlimate " + CLOTH_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Robe";
                 item.defMag = 5 + itemLvl * 3 / 2;
                 item.defPhy = 5 + itemLvl * 3 / 2;
@@ -384,7 +389,7 @@ public class ItemSpec
                 item.price = (item.defMag + item.defPhy + item.defBow) * 8;
                 break;
 
-            case ItemType.ROYAL_LEATHER:
+            case Item.TYPE_ARMOR_LEATHER_LEGENDARY:
                 item.name = "Utlimate " + LEATHER_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Leather";
                 item.defBow = 5 + itemLvl * 3 / 2;
                 item.defMag = 5 + itemLvl * 3 / 2;
@@ -392,7 +397,7 @@ public class ItemSpec
                 item.price = (item.defMag + item.defPhy + item.defBow) * 8;
                 break;
 
-            case ItemType.ROYAL_PLATE:
+            case Item.TYPE_ARMOR_PLATE_LEGENDARY:
                 item.name = "Ultimate " + METAL_ARMOR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.defPhy = 5 + itemLvl * 3 / 2;
                 item.defBow = 5 + itemLvl * 3 / 2;
@@ -400,21 +405,21 @@ public class ItemSpec
                 item.price = (item.defMag + item.defPhy + item.defBow) * 9;
                 break;
 
-            case ItemType.KEEN_SABRE:
+            case Item.TYPE_WPN_SPEAR_UNIQUE:
                 item.atk = 6 + itemLvl * 2;
                 item.defPhy = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.defPhy, itemLvl);
                 item.name = "Keen " + SPEAR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.SWIFT_SABRE:
+            case Item.TYPE_WPN_BOW_UNIQUE:
                 item.atk = 5 + itemLvl * 2;
                 item.critChance = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.critChance, itemLvl);
                 item.name = "Elite " + BOW_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.MYSTIC_STAFF:
+            case Item.TYPE_WPN_STAFF_UNIQUE:
                 item.pow = 7 + itemLvl * 2;
                 item.atk = itemLvl;
                 item.critChance = itemLvl;
@@ -422,28 +427,28 @@ public class ItemSpec
                 item.name = "Grand " + STAFF_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.HOLY_BLADE:
+            case Item.TYPE_WPN_SWORD_LEGENDARY:
                 item.atk = 7 + itemLvl * 2;
                 item.critChance = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.critChance, itemLvl);
                 item.name = "Holy " + BLADE_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.HOLY_SABRE:
+            case Item.TYPE_WPN_SPEAR_LEGENDARY:
                 item.atk = 6 + itemLvl * 2;
                 item.defPhy = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.defPhy, itemLvl);
                 item.name = "Holy " + SPEAR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.HOLY_BOW:
+            case Item.TYPE_WPN_BOW_LEGENDARY:
                 item.atk = 5 + itemLvl * 2;
                 item.critChance = itemLvl;
                 item.price = GetWpnBuyPrice(item.atk + item.critChance, itemLvl);
                 item.name = "Holy " + BOW_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.HOLY_STAFF:
+            case Item.TYPE_WPN_STAFF_LEGENDARY:
                 item.pow = 7 + itemLvl * 2;
                 item.atk = 8 + itemLvl;
                 item.critChance = itemLvl;
@@ -451,21 +456,21 @@ public class ItemSpec
                 item.name = "Holy " + STAFF_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 break;
 
-            case ItemType.SOOTHE_TUNIC:
+            case Item.TYPE_ARMOR_ROBE_UNIQUE:
                 item.name = "Superb " + CLOTH_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Tunic";
                 item.defMag = 5 + itemLvl * 3 / 2;
                 item.defPhy = 5 + itemLvl * 3 / 2;
                 item.price = (item.defMag + item.defPhy) * 8;
                 break;
 
-            case ItemType.SAGE_SUEDE:
+            case Item.TYPE_ARMOR_LEATHER_UNIQUE:
                 item.name = "Hardened " + LEATHER_QUALITY[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)] + " Suede";
                 item.defBow = 5 + itemLvl * 3 / 2;
                 item.defMag = 5 + itemLvl * 3 / 2;
                 item.price = (item.defBow + item.defMag) * 8;
                 break;
 
-            case ItemType.ANCIENT_CHAIN:
+            case Item.TYPE_ARMOR_PLATE_UNIQUE:
                 item.name = "Ancient " + METAL_ARMOR_TYPE[UnityEngine.Mathf.Min(ITEM_MAX_LEVEL, itemLvl)];
                 item.defPhy = 5 + itemLvl * 3 / 2;
                 item.defBow = 5 + itemLvl * 3 / 2;
@@ -496,21 +501,21 @@ public class ItemSpec
         switch(itemCatalogId)
         {
             //canvas item catalog id
-            case ItemCatalogId.BLADE:
-            case ItemCatalogId.SPEAR:
-            case ItemCatalogId.BOW:
-            case ItemCatalogId.STAFF:
+            case Item.CATALOG_ID_SWORDS:
+            case Item.CATALOG_ID_SPEARS:
+            case Item.CATALOG_ID_BOWS:
+            case Item.CATALOG_ID_STAFFS:
                 return (byte)ItemSlot.weapon;
 
-            case ItemCatalogId.TUNIC:
-            case ItemCatalogId.LEATHER:
-            case ItemCatalogId.PLATE:
+            case Item.CATALOG_ID_ROBES:
+            case Item.CATALOG_ID_LEATHERS:
+            case Item.CATALOG_ID_PLATES:
                 return (byte)ItemSlot.armor;
 
-            case ItemCatalogId.RING:
+            case Item.CATALOG_ID_RINGS:
                 return (byte)ItemSlot.ring;
 
-            case ItemCatalogId.AMULET:
+            case Item.CATALOG_ID_AMULETS:
                 return (byte)ItemSlot.amulet;
         }
 
@@ -523,53 +528,53 @@ public class ItemSpec
         switch(itemType)
         {
             // weapon
-            case ItemType.BLADE:
-            case ItemType.EDGED:
-            case ItemType.SPEAR:
-            case ItemType.HARD_SPEAR:
-            case ItemType.BOW:
-            case ItemType.CURVED_BOW:
-            case ItemType.STAFF:
-            case ItemType.STURDY_STAFF:
-            case ItemType.RUNE_BLADE:
-            case ItemType.SWIFT_SABRE:
-            case ItemType.KEEN_SABRE:
-            case ItemType.MYSTIC_STAFF:
-            case ItemType.HOLY_BLADE:
-            case ItemType.HOLY_SABRE:
-            case ItemType.HOLY_BOW:
-            case ItemType.HOLY_STAFF:
+            case Item.TYPE_WPN_SWORD:
+            case Item.TYPE_WPN_SWORD_2:
+            case Item.TYPE_WPN_SPEAR:
+            case Item.TYPE_WPN_SPEAR_2:
+            case Item.TYPE_WPN_BOW:
+            case Item.TYPE_WPN_BOW_2:
+            case Item.TYPE_WPN_STAFF:
+            case Item.TYPE_WPN_STAFF_2:
+            case Item.TYPE_WPN_SWORD_UNIQUE:
+            case Item.TYPE_WPN_BOW_UNIQUE:
+            case Item.TYPE_WPN_SPEAR_UNIQUE:
+            case Item.TYPE_WPN_STAFF_UNIQUE:
+            case Item.TYPE_WPN_SWORD_LEGENDARY:
+            case Item.TYPE_WPN_SPEAR_LEGENDARY:
+            case Item.TYPE_WPN_BOW_LEGENDARY:
+            case Item.TYPE_WPN_STAFF_LEGENDARY:
                 return (byte)ItemSlot.weapon;
 
             // armor
-            case ItemType.ROBE:
-            case ItemType.TUNIC:
-            case ItemType.LEATHER:
-            case ItemType.SUEDE:
-            case ItemType.PLATE:
-            case ItemType.CHAIN_ARMOR:
-            case ItemType.SOOTHE_TUNIC:
-            case ItemType.SAGE_SUEDE:
-            case ItemType.ANCIENT_CHAIN:
-            case ItemType.ROYAL_ROBE:
-            case ItemType.ROYAL_LEATHER:
-            case ItemType.ROYAL_PLATE:
+            case Item.TYPE_ARMOR_ROBE:
+            case Item.TYPE_ARMOR_TUNIC:
+            case Item.TYPE_ARMOR_LEATHER:
+            case Item.TYPE_ARMOR_SUEDE:
+            case Item.TYPE_ARMOR_PLATE:
+            case Item.TYPE_ARMOR_CHAIN:
+            case Item.TYPE_ARMOR_ROBE_UNIQUE:
+            case Item.TYPE_ARMOR_LEATHER_UNIQUE:
+            case Item.TYPE_ARMOR_PLATE_UNIQUE:
+            case Item.TYPE_ARMOR_ROBE_LEGENDARY:
+            case Item.TYPE_ARMOR_LEATHER_LEGENDARY:
+            case Item.TYPE_ARMOR_PLATE_LEGENDARY:
                 return (byte)ItemSlot.armor;
 
             // amulet
-            case ItemType.HP_AMULET:
-            case ItemType.SP_AMULET:
-            case ItemType.RUBY_AMULET:
-            case ItemType.HERO_AMULET:
-            case ItemType.RAINBOW_AMULET:
+            case Item.TYPE_AMULET_HEALTH:
+            case Item.TYPE_AMULET_SKILLS:
+            case Item.TYPE_AMULET_DUAL_HOLY:
+            case Item.TYPE_AMULET_UNIQUE:
+            case Item.TYPE_AMULET_LEGENDARY:
                 return (byte)ItemSlot.amulet;
 
             // ring
-            case ItemType.RUBY_RING:
-            case ItemType.EMERALD_RING:
-            case ItemType.MAGIC_RING:
-            case ItemType.SON_RING:
-            case ItemType.ROYAL_RING:
+            case Item.TYPE_RING_LUCK:
+            case Item.TYPE_RING_ATK:
+            case Item.TYPE_RING_POW:
+            case Item.TYPE_RING_UNIQUE:
+            case Item.TYPE_RING_LEGENDARY:
                 return (byte)ItemSlot.ring;
         }
 
@@ -580,31 +585,31 @@ public class ItemSpec
     {
         switch (itemCatalogId)
         {
-            case ItemCatalogId.BLADE:
+            case Item.CATALOG_ID_SWORDS:
                 return 0;
 
-            case ItemCatalogId.SPEAR:
+            case Item.CATALOG_ID_SPEARS:
                 return 4;
 
-            case ItemCatalogId.BOW:
+            case Item.CATALOG_ID_BOWS:
                 return 8;
 
-            case ItemCatalogId.STAFF:
+            case Item.CATALOG_ID_STAFFS:
                 return 12;
 
-            case ItemCatalogId.TUNIC:
+            case Item.CATALOG_ID_ROBES:
                 return 16;
 
-            case ItemCatalogId.LEATHER:
+            case Item.CATALOG_ID_LEATHERS:
                 return 20;
 
-            case ItemCatalogId.PLATE:
+            case Item.CATALOG_ID_PLATES:
                 return 24;
 
-            case ItemCatalogId.AMULET:
+            case Item.CATALOG_ID_AMULETS:
                 return 28;
 
-            case ItemCatalogId.RING:
+            case Item.CATALOG_ID_RINGS:
                 return 32;
         }
 
@@ -615,118 +620,118 @@ public class ItemSpec
     {
         switch (itemType)
         {
-            case ItemType.BLADE:
+            case Item.TYPE_WPN_SWORD:
                 return 1;
 
-            case ItemType.EDGED:
+            case Item.TYPE_WPN_SWORD_2:
                 return 2;
 
-            case ItemType.RUNE_BLADE:
+            case Item.TYPE_WPN_SWORD_UNIQUE:
                 return 3;
 
-            case ItemType.HOLY_BLADE:
+            case Item.TYPE_WPN_SWORD_LEGENDARY:
                 return 37;
 
-            case ItemType.SPEAR:
+            case Item.TYPE_WPN_SPEAR:
                 return 5;
 
-            case ItemType.HARD_SPEAR:
+            case Item.TYPE_WPN_SPEAR_2:
                 return 6;
 
-            case ItemType.KEEN_SABRE:
+            case Item.TYPE_WPN_SPEAR_UNIQUE:
                 return 7;
 
-            case ItemType.HOLY_SABRE:
+            case Item.TYPE_WPN_SPEAR_LEGENDARY:
                 return 38;
 
-            case ItemType.BOW:
+            case Item.TYPE_WPN_BOW:
                 return 9;
 
-            case ItemType.CURVED_BOW:
+            case Item.TYPE_WPN_BOW_2:
                 return 10;
 
-            case ItemType.SWIFT_SABRE:
+            case Item.TYPE_WPN_BOW_UNIQUE:
                 return 10;
                 
-            case ItemType.HOLY_BOW:
+            case Item.TYPE_WPN_BOW_LEGENDARY:
                 return 11;
 
-            case ItemType.STAFF:
+            case Item.TYPE_WPN_STAFF:
                 return 13;
 
-            case ItemType.STURDY_STAFF:
+            case Item.TYPE_WPN_STAFF_2:
                 return 14;
 
-            case ItemType.MYSTIC_STAFF:
+            case Item.TYPE_WPN_STAFF_UNIQUE:
                 return 15;
 
-            case ItemType.HOLY_STAFF:
+            case Item.TYPE_WPN_STAFF_LEGENDARY:
                 return 39;
 
-            case ItemType.ROBE:
+            case Item.TYPE_ARMOR_ROBE:
                 return 17;
 
-            case ItemType.TUNIC:
+            case Item.TYPE_ARMOR_TUNIC:
                 return 18;
 
-            case ItemType.ROYAL_ROBE:
+            case Item.TYPE_ARMOR_ROBE_LEGENDARY:
                 return 18;
 
-            case ItemType.SOOTHE_TUNIC:
+            case Item.TYPE_ARMOR_ROBE_UNIQUE:
                 return 19;
 
-            case ItemType.LEATHER:
+            case Item.TYPE_ARMOR_LEATHER:
                 return 21;
 
-            case ItemType.SUEDE:
+            case Item.TYPE_ARMOR_SUEDE:
                 return 22;
 
-            case ItemType.ROYAL_LEATHER:
+            case Item.TYPE_ARMOR_LEATHER_LEGENDARY:
                 return 22;
 
-            case ItemType.SAGE_SUEDE:
+            case Item.TYPE_ARMOR_LEATHER_UNIQUE:
                 return 23;
 
-            case ItemType.PLATE:
+            case Item.TYPE_ARMOR_PLATE:
                 return 25;
 
-            case ItemType.CHAIN_ARMOR:
+            case Item.TYPE_ARMOR_CHAIN:
                 return 26;
 
-            case ItemType.ROYAL_PLATE:
+            case Item.TYPE_ARMOR_PLATE_LEGENDARY:
                 return 26;
 
-            case ItemType.ANCIENT_CHAIN:
+            case Item.TYPE_ARMOR_PLATE_UNIQUE:
                 return 27;
 
-            case ItemType.HP_AMULET:
+            case Item.TYPE_AMULET_HEALTH:
                 return 29;
 
-            case ItemType.SP_AMULET:
+            case Item.TYPE_AMULET_SKILLS:
                 return 30;
 
-            case ItemType.RUBY_AMULET:
+            case Item.TYPE_AMULET_DUAL_HOLY:
                 return 31;
 
-            case ItemType.HERO_AMULET:
+            case Item.TYPE_AMULET_UNIQUE:
                 return 31;
 
-            case ItemType.RAINBOW_AMULET:
+            case Item.TYPE_AMULET_LEGENDARY:
                 return 30;
 
-            case ItemType.RUBY_RING:
+            case Item.TYPE_RING_LUCK:
                 return 33;
 
-            case ItemType.EMERALD_RING:
+            case Item.TYPE_RING_ATK:
                 return 34;
 
-            case ItemType.MAGIC_RING:
+            case Item.TYPE_RING_POW:
                 return 35;
 
-            case ItemType.SON_RING:
+            case Item.TYPE_RING_UNIQUE:
                 return 35;
 
-            case ItemType.ROYAL_RING:
+            case Item.TYPE_RING_LEGENDARY:
                 return 34;
         }
 
@@ -737,118 +742,118 @@ public class ItemSpec
     {
         switch (itemType)
         {
-            case ItemType.BLADE:
+            case Item.TYPE_WPN_SWORD:
                 return "Sword";
 
-            case ItemType.EDGED:
+            case Item.TYPE_WPN_SWORD_2:
                 return "Sword";
 
-            case ItemType.RUNE_BLADE:
+            case Item.TYPE_WPN_SWORD_UNIQUE:
                 return "Sword";
 
-            case ItemType.HOLY_BLADE:
+            case Item.TYPE_WPN_SWORD_LEGENDARY:
                 return "Sword";
 
-            case ItemType.SPEAR:
+            case Item.TYPE_WPN_SPEAR:
                 return "Spear";
 
-            case ItemType.HARD_SPEAR:
+            case Item.TYPE_WPN_SPEAR_2:
                 return "Spear";
 
-            case ItemType.KEEN_SABRE:
+            case Item.TYPE_WPN_SPEAR_UNIQUE:
                 return "Spear";
 
-            case ItemType.HOLY_SABRE:
+            case Item.TYPE_WPN_SPEAR_LEGENDARY:
                 return "Spear";
 
-            case ItemType.BOW:
+            case Item.TYPE_WPN_BOW:
                 return "Bow";
 
-            case ItemType.CURVED_BOW:
+            case Item.TYPE_WPN_BOW_2:
                 return "Bow";
 
-            case ItemType.SWIFT_SABRE:
+            case Item.TYPE_WPN_BOW_UNIQUE:
                 return "Bow";
 
-            case ItemType.HOLY_BOW:
+            case Item.TYPE_WPN_BOW_LEGENDARY:
                 return "Bow";
 
-            case ItemType.STAFF:
+            case Item.TYPE_WPN_STAFF:
                 return "Staff";
 
-            case ItemType.STURDY_STAFF:
+            case Item.TYPE_WPN_STAFF_2:
                 return "Staff";
 
-            case ItemType.MYSTIC_STAFF:
+            case Item.TYPE_WPN_STAFF_UNIQUE:
                 return "Staff";
 
-            case ItemType.HOLY_STAFF:
+            case Item.TYPE_WPN_STAFF_LEGENDARY:
                 return "Staff";
 
-            case ItemType.ROBE:
+            case Item.TYPE_ARMOR_ROBE:
                 return "Robe";
 
-            case ItemType.TUNIC:
+            case Item.TYPE_ARMOR_TUNIC:
                 return "Tunic";
 
-            case ItemType.ROYAL_ROBE:
+            case Item.TYPE_ARMOR_ROBE_LEGENDARY:
                 return "Robe";
 
-            case ItemType.SOOTHE_TUNIC:
+            case Item.TYPE_ARMOR_ROBE_UNIQUE:
                 return "Robe";
 
-            case ItemType.LEATHER:
+            case Item.TYPE_ARMOR_LEATHER:
                 return "Leather";
 
-            case ItemType.SUEDE:
+            case Item.TYPE_ARMOR_SUEDE:
                 return "Suede";
 
-            case ItemType.ROYAL_LEATHER:
+            case Item.TYPE_ARMOR_LEATHER_LEGENDARY:
                 return "Leather";
 
-            case ItemType.SAGE_SUEDE:
+            case Item.TYPE_ARMOR_LEATHER_UNIQUE:
                 return "Leather";
 
-            case ItemType.PLATE:
+            case Item.TYPE_ARMOR_PLATE:
                 return "Plate";
 
-            case ItemType.CHAIN_ARMOR:
+            case Item.TYPE_ARMOR_CHAIN:
                 return "Chain";
 
-            case ItemType.ROYAL_PLATE:
+            case Item.TYPE_ARMOR_PLATE_LEGENDARY:
                 return "Plate";
 
-            case ItemType.ANCIENT_CHAIN:
+            case Item.TYPE_ARMOR_PLATE_UNIQUE:
                 return "Plate";
 
-            case ItemType.HP_AMULET:
+            case Item.TYPE_AMULET_HEALTH:
                 return "Amulet";
 
-            case ItemType.SP_AMULET:
+            case Item.TYPE_AMULET_SKILLS:
                 return "Amulet";
 
-            case ItemType.RUBY_AMULET:
+            case Item.TYPE_AMULET_DUAL_HOLY:
                 return "Amulet";
 
-            case ItemType.HERO_AMULET:
+            case Item.TYPE_AMULET_UNIQUE:
                 return "Amulet";
 
-            case ItemType.RAINBOW_AMULET:
+            case Item.TYPE_AMULET_LEGENDARY:
                 return "Amulet";
 
-            case ItemType.RUBY_RING:
+            case Item.TYPE_RING_LUCK:
                 return "Ring";
 
-            case ItemType.EMERALD_RING:
+            case Item.TYPE_RING_ATK:
                 return "Ring";
 
-            case ItemType.MAGIC_RING:
+            case Item.TYPE_RING_POW:
                 return "Ring";
 
-            case ItemType.SON_RING:
+            case Item.TYPE_RING_UNIQUE:
                 return "Ring";
 
-            case ItemType.ROYAL_RING:
+            case Item.TYPE_RING_LEGENDARY:
                 return "Ring";
         }
         return "UNKNOWN";

@@ -83,14 +83,14 @@ public class ManagerAction {
 				else {
 					// only state not part of action is clicking on those tiles where a character resides already
 					Coord tempc = mReg.cursor.GetXY();
-					if(mReg.charList.Get(tempc) == null && ce.GetActionChar().GetSPMUsed().GetTargetType() != SPM.TARGET_EMPTY) {
+					if(mReg.charList.Get(tempc) == null && ce.GetActionChar().GetSPMUsed().GetTargetType() != SPM.TARGET_TYPE_UNOCCUPIED_FIELD) {
 						// if not click inside SPMs zone: walk, but only if target is not selectable
 						if(!mReg.mat.IsCharInAffectedZone() || !mReg.mat.IsRangeTileSPMAttack(tempc)) {
 							Move();
 							return;
 						}
 					}
-					else if(mReg.charList.Get(tempc) == null && ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_EMPTY) {
+					else if(mReg.charList.Get(tempc) == null && ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_TYPE_UNOCCUPIED_FIELD) {
 						// walk too...
 						if(!mReg.mat.IsRangeTileSPMAttack(tempc)) {
 							Move();
@@ -102,7 +102,7 @@ public class ManagerAction {
 						mReg.cursor.SetCursorForbidden();
 					}
 					// for SPMs targeting empty tiles allow only targeting self among occupied tiles
-					if(ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_EMPTY
+					if(ce.GetActionChar().GetSPMUsed().GetTargetType() == SPM.TARGET_TYPE_UNOCCUPIED_FIELD
 						&& !ce.GetActionChar().GetXY().Equals(mReg.cursor.GetXY())
 						&& mReg.charList.Get(mReg.cursor.GetXY()) != null) {
 							mReg.cursor.SetCursorForbidden();
@@ -175,7 +175,7 @@ public class ManagerAction {
 		// default path: active selection
 		uiState = UI_STATE_SELECTED;
 		VisualizeSelectedMode(charPosTapped);
-		mReg.game.SetButtonMode(GameZen.MODE_ENABLE_ALL_BUTTONS);
+		mReg.game.SetButtonMode(GameService.MODE_CANCEL);
 	}
 
 	/// <summary>
@@ -274,7 +274,7 @@ public class ManagerAction {
 		if(chr.GetSPMUsed() != null) {
 			// using SPM range instead of attack range
 			mat.RemoveRangeTilesSPMAttack();
-			if(chr.GetSPMUsed().GetTargetType() == SPM.TARGET_HOSTILE) {
+			if(chr.GetSPMUsed().GetTargetType() == SPM.TARGET_TYPE_FOE) {
 				mat.SetAttackRangeTiles(chr.GetXY(), chr.GetSPMUsed().GetRangeType());
 			}
 			else {
@@ -341,11 +341,11 @@ public class ManagerAction {
 	/// DialogPanelYesNo.NO_BUTTON, DialogPanelYesNo.YES_BUTTON.
 	/// </param>
 	protected void CallbackConfirmAttack(int choice) {
-		if(choice == DialogPanelYesNo.YES_BUTTON) {
+		if(choice == DlgYesNo.YES) {
 			// if asking for attacking an ally confirm then force off fast mode
 			bCriticalUserInput = true;
 		}
-		if(choice != DialogPanelYesNo.CANCEL_BUTTON) {
+		if(choice != DlgYesNo.NO) {
 			ce.GetActionChar().SetCharBlockedForThisTurn();
 			uiState = UI_STATE_START;
 			VisualizeStartMode();
@@ -380,7 +380,7 @@ public class ManagerAction {
 			return false;
 		}
 		switch(theSPM.GetTargetType()) {
-			case SPM.TARGET_HOSTILE:
+			case SPM.TARGET_TYPE_FOE:
 				if(!mReg.mat.IsCharInAffectedZone()) {
 					// exit if user clicked on an empty zone
 					return false;
@@ -394,19 +394,19 @@ public class ManagerAction {
 					}
 				}
 				// steal requires an adjacent character
-				if(theSPM.GetId() == SPM.SPM_ID_STEAL && ce.GetAdjacentCharacter(ce.GetActionChar().GetXY(), 2) == null) {
+				if(theSPM.GetId() == SPMType.ID_PURSE_STRIKE && ce.GetAdjacentCharacter(ce.GetActionChar().GetXY(), 2) == null) {
 					return false;
 				}
 				// Thief's assassination not allowed if no free LOS
 				if(
-					theSPM.GetId() == SPM.SPM_ID_ASSASSINATE && !ce.IsFreeLineOfSight(ce.GetActionChar().GetXY(), mReg.cursor.GetXY())
+					theSPM.GetId() == SPMType.ID_ASSASSINATE && !ce.IsFreeLineOfSight(ce.GetActionChar().GetXY(), mReg.cursor.GetXY())
 				) {
 					mReg.game.ShowMessageBox("Info", "Free line of sight is required between attacker and opponent.", null);
 					return false;
 				}
 				// check other cases where SPM not allowed
 				//* terrain condition destroy barrack (SPM allowed to target, that is, but not to attack attributes) 
-				if(theSPM.GetId() == SPM.SPM_ID_TRAP || theSPM.GetId() == SPM.SPM_ID_WEAKEN) {
+				if(theSPM.GetId() == SPM.SPM_ID_TRAP || theSPM.GetId() == SPMType.ID_MASS_WEAKEN) {
 					if(mReg.objList.IsBarracks(ce.GetActionChar().GetX(), ce.GetActionChar().GetY()) || mReg.objList.IsPalisade(ce.GetActionChar().GetX(), ce.GetActionChar().GetY())) {
 						mReg.game.ShowMessageBox("Info", "'" + theSPM.GetName() + "' cannot be used on top of barracks or palisades.", null);
 						return false;
@@ -432,7 +432,7 @@ public class ManagerAction {
 					}
 				}
 				break;
-			case SPM.TARGET_ALLY_OR_SELF:
+			case SPM.TARGET_TYPE_FRIEND:
 				if(!mReg.mat.IsCharInAffectedZone()) {
 					return false;
 				}
@@ -441,7 +441,7 @@ public class ManagerAction {
 					return false;
 				}
 				//* cannot sacrifice enemies (nor self either)
-				if(ce.GetActionChar().GetSPMUsed().GetId() == SPM.SPM_ID_SACRIFICE) {
+				if(ce.GetActionChar().GetSPMUsed().GetId() == SPMType.ID_SACRIFICE) {
 					Char targetedChar = ce.GetCharacterCursored();
 					if(targetedChar != null) {
 						if(Faction.IsWarBetween(targetedChar.GetFaction(), ce.GetActionChar().GetFaction())) {
@@ -455,14 +455,14 @@ public class ManagerAction {
 					}
 				}
 				//* tell "no gain" for upgrading weapons when weapon already maxxed out
-				if(ce.GetActionChar().GetSPMUsed().GetId() == SPM.SPM_ID_ATTACK || ce.GetActionChar().GetSPMUsed().GetId() == SPM.SPM_ID_SHIELD) {
-					if(ce.GetActionChar().GetAtkType() == ManagerCharGen.ATK_TYPE_HOLY) {
+				if(ce.GetActionChar().GetSPMUsed().GetId() == SPMType.ID_CHANGE_BLADE || ce.GetActionChar().GetSPMUsed().GetId() == SPMType.ID_CHANGE_SPEAR) {
+					if(ce.GetActionChar().GetAtkType() == CharConstants.ATK_TYPE_HOLY) {
 						mReg.game.ShowMessageBox("Info", "You decide to keep your superior Holy damage weapon.", null);
 						return false;
 					}
 				}
 				//* cannot apply intervene to enemies
-				if(ce.GetActionChar().GetSPMUsed().GetId() == SPM.SPM_ID_INTERVENE) {
+				if(ce.GetActionChar().GetSPMUsed().GetId() == SPMType.ID_INTERVENTION) {
 					Char targetedChar = ce.GetCharacterCursored();
 					if(targetedChar != null) {
 						if(Faction.IsWarBetween(targetedChar.GetFaction(), ce.GetActionChar().GetFaction())) {
@@ -472,7 +472,7 @@ public class ManagerAction {
 					}
 				}
 				//* no can do SPMs on barracks 
-				if(theSPM.GetId() == SPM.SPM_ID_RALLY || theSPM.GetId() == SPM.SPM_ID_REVERSAL || theSPM.GetId() == SPM.SPM_ID_INTERVENE || theSPM.GetId() == SPM.SPM_ID_PRESENT) {
+				if(theSPM.GetId() == SPM.SPM_ID_RALLY || theSPM.GetId() == SPMType.ID_CHANGE_POSITIONS || theSPM.GetId() == SPMType.ID_INTERVENTION || theSPM.GetId() == SPM.SPM_ID_PRESENT) {
 					if(mReg.objList.IsBarracks(mReg.cursor.GetX(), mReg.cursor.GetY()) || mReg.objList.IsPalisade(mReg.cursor.GetX(), mReg.cursor.GetY())) {
 						mReg.game.ShowMessageBox("Info", "'" + theSPM.GetName() + "' cannot be used on top of barracks or palisades.", null);
 						return false;
@@ -484,25 +484,25 @@ public class ManagerAction {
 					bCriticalUserInput = true;
 				}
 				break;
-			case SPM.TARGET_EMPTY:
+			case SPM.TARGET_TYPE_UNOCCUPIED_FIELD:
 				if(!mReg.ce.IsWalkable(mReg.cursor.GetX(), mReg.cursor.GetY())) {
 					return false;
 				}
 				//* can't spell Call and Call Reinforcements on a map with no camps or when max. allied units are reached
-				if(theSPM.GetId() == SPM.SPM_ID_CALL || theSPM.GetId() == SPM.SPM_ID_CALL_BACK_UP) {
+				if(theSPM.GetId() == SPMType.ID_SUMMON || theSPM.GetId() == SPMType.ID_ALLY_CALL) {
 					if(mReg.charList.GetNoOfAllies() >= mReg.allyPool.GetMaxActiveFactionMembers()) {
 						mReg.game.ShowMessageBox("Info", "Maximum of active allies reached (" + mReg.charList.GetNoOfAllies() + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").", null);
 						return false;
 					}
 				}
 				//* terrain condition can't call onto barrack
-				if(theSPM.GetId() == SPM.SPM_ID_CALL || theSPM.GetId() == SPM.SPM_ID_CALL_BACK_UP) {
+				if(theSPM.GetId() == SPMType.ID_SUMMON || theSPM.GetId() == SPMType.ID_ALLY_CALL) {
 					if(mReg.objList.IsBarracks(mReg.cursor.GetX(), mReg.cursor.GetY()) || mReg.objList.IsPalisade(mReg.cursor.GetX(), mReg.cursor.GetY())) {
 						mReg.game.ShowMessageBox("Info", "'" + theSPM.GetName() + "' cannot be used on top of barracks or palisades.", null);
 						return false;
 					}
 				}
-				if(theSPM.GetId() == SPM.SPM_ID_CALL_BACK_UP) {
+				if(theSPM.GetId() == SPMType.ID_ALLY_CALL) {
 					allyCallName = null;
 					if(mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS).GetSize() == 0) {
 						mReg.game.ShowMessageBox("Info", "The Ally faction doesn't have any barracks here.", null);
@@ -523,7 +523,7 @@ public class ManagerAction {
 	/// Executes a SPM on an ally or selfs
 	/// </summary>
 	public void CallbackCharPoolSPMAlly(int choice) {
-		if(choice != DialogPanelYesNo.CANCEL_BUTTON) {
+		if(choice != DlgYesNo.NO) {
 			ce.GetActionChar().SetCharBlockedForThisTurn();
 			ce.GetActionChar().GetSPMUsed().Execute(ce.GetActionChar(), mReg.cursor.GetXY());
 			// critical since we have summoned and/or switched off the battlefield etc
@@ -538,11 +538,11 @@ public class ManagerAction {
 			}
 			// switch on battlefield again
 			mReg.game.SwitchOnBattlefield();
-			mReg.game.SetButtonMode(GameZen.MODE_DISABLE_SPM_DEFEND_WAIT);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 		}
 		else {
 			mReg.game.SwitchOnBattlefield();
-			mReg.game.SetButtonMode(GameZen.MODE_ENABLE_ALL_BUTTONS);
+			mReg.game.SetButtonMode(GameService.MODE_CANCEL);
 		}
 	}
 
@@ -550,13 +550,13 @@ public class ManagerAction {
 	/// Executes a SPM on an enemy
 	/// </summary>
 	protected void CallbackConfirmSPMAttack(int choice) {
-		if(choice == DialogPanelYesNo.YES_BUTTON) {
+		if(choice == DlgYesNo.YES) {
 			// if asking for attacking an ally confirm then force off fast mode
 			bCriticalUserInput = true;
 			uiState = UI_STATE_START;
 			mReg.cursor.SetCursorNormal();
 		}
-		if(choice != DialogPanelYesNo.CANCEL_BUTTON) {
+		if(choice != DlgYesNo.NO) {
 			ce.GetActionChar().SetCharBlockedForThisTurn();
 			ce.GetActionChar().GetSPMUsed().Execute(ce.GetActionChar(), mReg.cursor.GetXY());
 			VisualizeStartMode();
@@ -592,7 +592,7 @@ public class ManagerAction {
 		mat.RemoveRangeTilesSPMAttack();
 		mReg.game.CheckCursorSwitchRequired();
 		if(mReg.game.IsUserTurn()) {
-			mReg.game.SetButtonMode(GameZen.MODE_DISABLE_SPM_DEFEND_WAIT);
+			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 		}
 		mReg.game.SetTextUsedSPM(string.Empty);
 		mReg.game.panelQuickInfo.EnforceUpdate();
@@ -636,7 +636,7 @@ public class ManagerAction {
 	}
 
 	public void VisualizeSpecialMoveMode(Char chr) {
-		if(chr.GetSPMUsed().GetTargetType() == SPM.TARGET_HOSTILE) {
+		if(chr.GetSPMUsed().GetTargetType() == SPM.TARGET_TYPE_FOE) {
 			mat.SetAttackRangeTiles(chr.GetXY(), chr.GetSPMUsed().GetRangeType());
 		}
 		else {

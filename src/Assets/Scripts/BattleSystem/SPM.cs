@@ -10,6 +10,13 @@ abstract public class SPM
 	public const byte TARGET_TYPE_FOE = 1;
 	public const byte TARGET_TYPE_FRIEND = 2;
 	public const byte TARGET_TYPE_UNOCCUPIED_FIELD = 3;
+
+	public const int SPM_ID_TRAP = -1;
+	public const int SPM_ID_BERSERK = -1;
+	public const int SPM_ID_BOOST_AS = -1;
+	public const int SPM_ID_PRESENT = -1;
+	public const int SPM_ID_RALLY = -1;
+	public const int SPM_ID_HEAVY_ARMOR = -1;
 		
 	protected int id;
 	protected byte targetType;

@@ -53,6 +53,10 @@ public class DlgYesNo : MonoBehaviour {
         gameObject.SetActive(true);
     }
 
+    public void Show (SystemRegistry reg, string _text, GUICallbackDelegate _callbackFunction) {
+        Show(reg, "Query", _text, _callbackFunction);
+    }
+
 
     private void InitElements (string header, string message) {
         font.Init(mReg, mReg.game.orthoCamera);

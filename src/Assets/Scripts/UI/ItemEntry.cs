@@ -22,7 +22,7 @@ public class ItemEntry {
     }
 
 
-    public void Create (int _entryIndex, Item item, byte shopMode) {
+    public void Create (int _entryIndex, Item item, byte shopMode = 0) {
         entryIndex = _entryIndex;
 
         spriteItem = mReg.factory.CreateScreenSprite(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), 4, 10, "items.png", localScale);
@@ -50,7 +50,7 @@ public class ItemEntry {
         fontAttributes.SetPosition(COL_2, yPos + 0.087f, -2f);
     }
 
-    public void Assign (Item item, byte shopMode) {
+    public void Assign (Item item, byte shopMode = 0) {
         if (item == null) {
             return;
         }

@@ -9,6 +9,7 @@ public class PanelAction : MonoBehaviour
 {
 	protected const string IMG_MENU_BUTTON = "menu_btn.png";
 	protected const string IMG_MENU_BUTTON_EMPTY = "menu_btn2.png";
+	public const int ACTION_END_TURN = 0;
 
 	private Button[] button;
 	private ScreenSprite[] icon;

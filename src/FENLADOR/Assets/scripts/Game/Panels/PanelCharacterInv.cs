@@ -254,7 +254,7 @@ public class PanelCharacterInv : PanelCharacters
 		// Amulet
 		if (this.itemAmulet == null)
 		{
-			this.iconAmulet.ReplaceFirstFrame(ItemSpec.GetFrameForCatalogId(Item.CATALOG_ID_AMULET));
+			this.iconAmulet.ReplaceFirstFrame(ItemSpec.GetFrameForCatalogId(Item.CATALOG_ID_AMULETS));
 		}
 		else
 		{
@@ -275,7 +275,7 @@ public class PanelCharacterInv : PanelCharacters
 		// Ring
 		if (this.itemRing == null)
 		{
-			this.iconRing.ReplaceFirstFrame(ItemSpec.GetFrameForCatalogId(Item.CATALOG_ID_RING));
+			this.iconRing.ReplaceFirstFrame(ItemSpec.GetFrameForCatalogId(Item.CATALOG_ID_RINGS));
 		}
 		else
 		{
@@ -455,8 +455,8 @@ public class PanelCharacterInv : PanelCharacters
 
 		this.noUnequippedWeapons = mReg.items.GetNoOfUnequipedItems(chr.GetWpnCatalog());
 		this.noUnequippedArmor = mReg.items.GetNoOfUnequipedItems(chr.GetArmorCatalog());
-		this.noUnequippedAmulet = mReg.items.GetNoOfUnequipedItems(Item.CATALOG[Item.CATALOG_ID_AMULET]);
-		this.noUnequippedRing = mReg.items.GetNoOfUnequipedItems(Item.CATALOG[Item.CATALOG_ID_RING]);
+		this.noUnequippedAmulet = mReg.items.GetNoOfUnequipedItems(Item.CATALOG[Item.CATALOG_ID_AMULETS]);
+		this.noUnequippedRing = mReg.items.GetNoOfUnequipedItems(Item.CATALOG[Item.CATALOG_ID_RINGS]);
 	}
 
 	private byte GetSelectedItemCatalogId(Char chr, int cursorPos)
@@ -468,9 +468,9 @@ public class PanelCharacterInv : PanelCharacters
 		case Constants.INV_CURSOR_ARMOR:
 			return chr.GetArmorCatalogId();
 		case Constants.INV_CURSOR_AMULET:
-			return Item.CATALOG_ID_AMULET;
+			return Item.CATALOG_ID_AMULETS;
 		case Constants.INV_CURSOR_RING:
-			return Item.CATALOG_ID_RING;
+			return Item.CATALOG_ID_RINGS;
 		default:
 			return 0;
 		}

@@ -1,0 +1,3 @@
+public class DialogPanelYesNo {
+	public const int NO_BUTTON = 0;
+}

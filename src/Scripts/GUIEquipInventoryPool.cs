@@ -1,0 +1,7 @@
+public class GUIEquipInventoryPool
+{
+	public enum CHOICE
+	{
+		INVALID = -1
+	}
+}

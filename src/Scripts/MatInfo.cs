@@ -1,0 +1,8 @@
+public class MatInfo
+{
+	public enum COL
+	{
+		WHITE_UI = GameConfiguration.COLOR_WHITE,
+		NOCOLOR = 255
+	}
+}
