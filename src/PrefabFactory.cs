@@ -257,7 +257,7 @@ public class PrefabFactory : MonoBehaviour
         return sprite;
     }
 
-    public Button CreateButton(SystemRegistry reg, Camera usedCamera, string textureName, float scale)
+    public Button CreateButton(SystemRegistry reg, Camera usedCamera, string textureName, float scale = 1f)
     {
         Texture texture = GetTexture(textureName);
 

@@ -1421,7 +1421,7 @@ public class GameService
 			// buy armor
 			case 3:
 				mReg.allyPool.ApplyCurrenSortAlgorithm();
-				mReg.game.ShowItemMerchant(Mercenary.CATA_ID_WEAPON, Mercenary.CATA_ID_ARMOR);
+				mReg.game.ShowItemMerchant(Item.CATALOG_ID_ALL_WEAPONS, Item.CATALOG_ID_ALL_ARMOR);
 				break;
 			// manage items
 			case 2:

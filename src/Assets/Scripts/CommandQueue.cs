@@ -322,7 +322,7 @@ public class CommandQueue
 	/// <param name="param2">Parameter 2.</param>
 	/// <param name="param3">Parameter 3.</param>
 	/// <param name="flagParallel">Flag parallel.</param>
-	public void AddEffect(int effectId, bool flagPlaySound, int x, int y, System.Object param1, System.Object param2, System.Object param3, bool flagParallel) {
+	public void AddEffect(int effectId, bool flagPlaySound, int x, int y, System.Object param1 = null, System.Object param2 = null, System.Object param3 = null, bool flagParallel = false) {
 		CommandRecord cr = new CommandRecord();
 		cr.flagParallel = flagParallel;
 		cr.type = CommandRecord.CT_ADD_EFFECT;
@@ -341,7 +341,7 @@ public class CommandQueue
 	/// Add effect to playfield with CT_ADD_EFFECT_LOW_PRIO priority.
 	/// </summary>
 	/// <see cref="AddEffect()"/>
-	public void AddEffectLowPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1, System.Object param2, System.Object param3, bool flagParallel) {
+	public void AddEffectLowPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1 = null, System.Object param2 = null, System.Object param3 = null, bool flagParallel = false) {
 		CommandRecord cr = new CommandRecord();
 		cr.flagParallel = flagParallel;
 		cr.type = CommandRecord.CT_ADD_EFFECT_LOW_PRIO;
@@ -360,7 +360,7 @@ public class CommandQueue
 	/// Add effect to playfield with CT_ADD_EFFECT_LOWER_PRIO priority.
 	/// </summary>
 	/// <see cref="AddEffect()"/>
-	public void AddEffectLowerPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1, System.Object param2, System.Object param3, bool flagParallel) {
+	public void AddEffectLowerPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1 = null, System.Object param2 = null, System.Object param3 = null, bool flagParallel = false) {
 		CommandRecord cr = new CommandRecord();
 		cr.flagParallel = flagParallel;
 		cr.type = CommandRecord.CT_ADD_EFFECT_LOWER_PRIO;
@@ -379,7 +379,7 @@ public class CommandQueue
 	/// Add effect to playfield with CT_ADD_EFFECT_LOWEST_PRIO priority.
 	/// </summary>
 	/// <see cref="AddEffect()"/>
-	public void AddEffectLowestPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1, System.Object param2, System.Object param3, bool flagParallel) {
+	public void AddEffectLowestPrio(int effectId, bool flagPlaySound, int x, int y, System.Object param1 = null, System.Object param2 = null, System.Object param3 = null, bool flagParallel = false) {
 		CommandRecord cr = new CommandRecord();
 		cr.flagParallel = flagParallel;
 		cr.type = CommandRecord.CT_ADD_EFFECT_LOWEST_PRIO;

@@ -696,13 +696,13 @@ public class EngineCharacter : IEngineCharacter {
     private int CalculateHPLoss(Char chrDefender, int effectiveDmg, int atkType) {
         int defense;
         switch(atkType) {
-            case Weapon.ATK_PHY:
+            case CharConstants.ATK_TYPE_PHYSICAL:
                 defense = Mathf.Min(100, chrDefender.GetDefPhy());
                 break;
-            case Weapon.ATK_MAG:
+            case CharConstants.ATK_TYPE_MAGICAL:
                 defense = Mathf.Min(100, chrDefender.GetDefMag());
                 break;
-            case Weapon.ATK_BOW:
+            case CharConstants.ATK_TYPE_BOW:
                 defense = Mathf.Min(100, chrDefender.GetDefBow());
                 break;
             default:
@@ -715,11 +715,11 @@ public class EngineCharacter : IEngineCharacter {
     private void AddAttackAnimation(Char chrAttacker, Char chrDefender, int hpLoss, int effectId, bool flagPlaySound, bool flagCritical, bool flagCounterPossible, bool flagSPMAttack) {
 
         // Effect flames in front of defender(!)
-        if (effectId == (int) Weapon.EffectID.PHY || effectId == (int) Weapon.EffectID.MAG || effectId == (int) Weapon.EffectID.DRK || effectId == (int) Weapon.EffectID.BMD || effectId == (int) Weapon.EffectID.THR) {
+        if (effectId == EffectFactory.ATK_SLASH || effectId == EffectFactory.ATK_FIRE || effectId == EffectFactory.ATK_BLOOD_BOLT || effectId == EffectFactory.ATK_ARROW || effectId == EffectFactory.ATK_THUNDER) {
 
             mReg.cmdQueue.StartFrameSequenceAttack(chrAttacker, chrDefender.GetXY());
 
-            if (effectId == (int)Weapon.EffectID.BMD) {                
+            if (effectId == EffectFactory.ATK_ARROW) {                
                 byte speed = 2;
                 mReg.cmdQueue.AddEffect(effectId, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), chrAttacker.GetXY(), "ef_arrow.png", speed, false);
 
@@ -743,7 +743,7 @@ public class EngineCharacter : IEngineCharacter {
         }
 
         // Half Step back in hit stance
-        if (effectId == (int)Weapon.EffectID.PHY || effectId == (int)Weapon.EffectID.MAG || effectId == (int)Weapon.EffectID.DRK || effectId == (int)Weapon.EffectID.THR) {
+        if (effectId == EffectFactory.ATK_SLASH || effectId == EffectFactory.ATK_FIRE || effectId == EffectFactory.ATK_BLOOD_BOLT || effectId == EffectFactory.ATK_THUNDER) {
             commandQueue.HalfStep(chrAttacker, chrAttacker.GetX(), chrAttacker.GetY());
         }
 
@@ -752,14 +752,14 @@ public class EngineCharacter : IEngineCharacter {
 
             // Then call damage effect, process damage
             // NECESSARILY AFTER OTHER EFFECT because commandQueue iterates commands in BACKWARDS order!
-            mReg.cmdQueue.AddEffect((int)EffectTypes.DAMAGE, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), hpLoss, flagCritical, null, false);
+            mReg.cmdQueue.AddEffect(EffectFactory.BAS_HP_LOSS, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), hpLoss, flagCritical, null, false);
             mReg.cmdQueue.DoHPChange(chrDefender, hpLoss);
 
         }
         // Low priority for counter attack calls, AFTER the original call was added
         else {
             // Counter damage animation will happen block-by-block
-            mReg.cmdQueue.AddEffectLowPrio((int)EffectTypes.DAMAGE, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), hpLoss, flagCritical, null, true);
+            mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_HP_LOSS, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), hpLoss, flagCritical, null, true);
             mReg.cmdQueue.DoHPChangeLowPrio(chrDefender, hpLoss);
         }
 
@@ -786,9 +786,9 @@ public class EngineCharacter : IEngineCharacter {
                 Item booty = mReg.items.GetRandomItem(chrDefender, chrDefender.GetLvl()-2, chrDefender.GetLvl()+1);
                 mReg.items.AddItemToInventory(booty.type, booty.lvl);
                 label = mReg.items.GetItemTypeLabel(booty.type);
-                if (booty.type >= ItemType.MILITARY_BEGIN) {
+                if (booty.type >= Item.LEGENDARY_ITEMS_MIN_ID) {
                     label = label + "**";
-                } else if (booty.type >= ItemType.PARTY_ITEMS_BEGIN) {
+                } else if (booty.type >= Item.UNIQUE_ITEMS_MIN_ID) {
                     label = label + "*";
                 }
             }
@@ -799,7 +799,7 @@ public class EngineCharacter : IEngineCharacter {
                 label = goldValue + " Gold";
             }
 
-            mReg.cmdQueue.AddEffectLowestPrio((int)EffectTypes.SHOW_BOOTY, true, chrDefender.GetX(), chrDefender.GetY(), label, null, null, true);
+            mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_GET_KILL_REWARD, true, chrDefender.GetX(), chrDefender.GetY(), label, null, null, true);
         }
     }
 

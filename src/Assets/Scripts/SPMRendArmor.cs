@@ -31,11 +31,11 @@ public class SPMRendArmor : SPM{
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk() * 12/10, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);						
 			chrActor.IncAgg(chrActor.GetAtk()/2);			
 			int buffValue = -(chrActor.GetPow() * 9/10);						
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_PHY_DEF, buffValue, BuffConstants.TURN));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_MAG_DEF, buffValue, BuffConstants.TURN));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_BOW_DEF, buffValue, BuffConstants.TURN));						
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DPHY, buffValue, BuffConstants.TURN));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DMAG, buffValue, BuffConstants.TURN));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DBOW, buffValue, BuffConstants.TURN));						
 			
-			mReg.cmdQueue.AddEffectLowPrio(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),	"Def", buffValue, true/*flag Strong*/);
+			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),	"Def", buffValue, true/*flag Strong*/);
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){
 				Debug.Log("Exception SPMRendArmor");

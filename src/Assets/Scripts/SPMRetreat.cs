@@ -28,7 +28,7 @@ public class SPMRetreat : SPM{
 		try{		
 			Char source = mReg.charList.Get(target);	
 			
-			if(ItemConstants.WPN_CAT_SPEAR == chrActor.GetWpnCatalogId()){
+			if(Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
 			mReg.cmdQueue.AddEffect(203, flagPlaySound, chrActor.GetX(), chrActor.GetY());

@@ -29,8 +29,8 @@ public class SPMSacrifice : SPM{
 			Char chrTarget = mReg.charList.Get(target);	
 			int addHP = chrTarget.GetHP()/2;
 			addHP = Mathf.Max(0,Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
-			mReg.ce.Attack(chrActor, chrTarget, 999, ItemConstants.WPN_CAT_BARE_HAND, EffectConstants.NEGATIVE_POWER_ABSORB_ANIMATION, flagPlaySound, false, false, true);
-			mReg.cmdQueue.AddEffectLowestPrio(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrActor.GetX(), chrActor.GetY(),	"HP",addHP, true/*flag Strong*/);
+			mReg.ce.Attack(chrActor, chrTarget, 999, Item.CATALOG_ID_NONE, EffectFactory.ATK_BLOOD_BOLT, flagPlaySound, false, false, true);
+			mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrActor.GetX(), chrActor.GetY(),	"HP",addHP, true/*flag Strong*/);
 			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

@@ -25,11 +25,11 @@ public class SPMSayGoodbye : SPM{
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
 		Char source = mReg.charList.Get(target);	
 		Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, source, 
-			Randomizer.getInt(chrActor.GetHPMax()/4, chrActor.GetHPMax()),EffectAttribute.ATTRIBUTE_MAGICAL, false);  //No crit.
+			Randomizer.getInt(chrActor.GetHPMax()/4, chrActor.GetHPMax()),CharConstants.ATK_TYPE_MAGICAL, false);  //No crit.
 		if(source == chrActor){
 			dmg.amount = chrActor.GetHP(); //Self destruction no transcend.
 		}
 		mReg.ce.AttackWithPrecalculatedDmg(chrActor, source, dmg.amount,
-				dmg.flagCritical, EffectConstants.SAY_GOODBYE_ANIMATION, flagPlaySound, false, true);		//Skip counter, true means this is extra action.		
+				dmg.flagCritical, EffectFactory.ATK_EXPLODE, flagPlaySound, false, true);		//Skip counter, true means this is extra action.		
 	}
 }

@@ -28,10 +28,10 @@ public class SPMShield : SPM{
 			Char chrTarget = mReg.charList.Get(target);
 			int defBuffValue = Mathf.Min(chrActor.GetPow()/2, Mathf.Max(0, 75 - chrTarget.GetDefPhy()));
 			int bowDefBuffValue = Mathf.Min(chrActor.GetPow()/2, Mathf.Max(0, 75 - chrTarget.GetDefBow()));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_PHY_DEF, defBuffValue, BuffConstants.TURN));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_BOW_DEF, bowDefBuffValue, BuffConstants.TURN));            			
-			mReg.cmdQueue.AddEffect(EffectConstants.BUFF_TARGET_ANIMATION, flagPlaySound, chrTarget.GetX(), chrTarget.GetY());
-			mReg.cmdQueue.AddEffect(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DPHY, defBuffValue, BuffConstants.TURN));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DBOW, bowDefBuffValue, BuffConstants.TURN));            			
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, chrTarget.GetX(), chrTarget.GetY());
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
 				"Def%", Mathf.Max(defBuffValue,bowDefBuffValue), false);
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

@@ -32,7 +32,7 @@ public class SPMSkillStrike : SPM{
 							flagPlaySound, true, true, true); //Add flag SPM. No Transcend.
 			int spReduction = - Randomizer.getInt(1, chrActor.GetPow());
 			source.SetSP(Mathf.Max(0, source.GetSP() + spReduction));
-			mReg.cmdQueue.AddEffectLowPrio(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, source.GetX(), source.GetY(),
+			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, source.GetX(), source.GetY(),
 				"SP", spReduction, true/*flag Strong*/);			
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

@@ -31,7 +31,7 @@ public class SPMStealthShot : SPM{
 		try{
 			int rnd = Randomizer.getInt(1, 100);		
 			if(rnd <= 75){
-				mReg.cmdQueue.AddEffectLowPrio(EffectConstants.HIDE_ANIMATION, flagPlaySound, chrActor.GetX(), chrActor.GetY());
+				mReg.cmdQueue.AddEffectLowPrio(EffectFactory.SPM_STEALTH, flagPlaySound, chrActor.GetX(), chrActor.GetY());
 				mReg.cmdQueue.SetHidden(chrActor, true);
 			} else {
 				mReg.cmdQueue.AddEffect(0 /*no animation*/, flagPlaySound, chrActor.GetX(), chrActor.GetY());

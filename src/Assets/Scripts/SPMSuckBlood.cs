@@ -29,13 +29,13 @@ public class SPMSuckBlood : SPM{
 			Char chrTarget = mReg.charList.Get(target);		
 			
 			//For blood absorbation the target receives damage with effectAttributeConstants Magical.
-			Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow(), EffectAttribute.ATTRIBUTE_MAGICAL, true);	//Magical, absorb.
+			Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow(), CharConstants.ATK_TYPE_MAGICAL, true);	//Magical, absorb.
 			int addHP = Mathf.Min(((2*dmg.amount)/3), chrTarget.GetHP());							
 			addHP = Mathf.Max(0,Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
 			chrActor.IncAgg((addHP * 3)/5);
 			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, dmg.amount,
 				dmg.flagCritical, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true);	//Calculates effect animation, flag spm
-			mReg.cmdQueue.AddEffectLowPrio(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrActor.GetX(), chrActor.GetY(),
+			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrActor.GetX(), chrActor.GetY(),
 				"HP", addHP, true/*flag Strong*/);
 			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 			

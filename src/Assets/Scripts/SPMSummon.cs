@@ -26,16 +26,16 @@ public class SPMSummon : SPM{
 
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
 		try{					
-			if(ItemConstants.WPN_CAT_SPEAR == chrActor.GetWpnCatalogId()){
+			if(Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
 			mReg.cmdQueue.AddEffect(203, flagPlaySound, target.GetX(), target.GetY(), null, null, null, true);
-			byte catalogId = StatConstants.ID_EVIL_BAT; //Default bat minion.
-			if (Race.ID_BEAST == chrActor.GetRace()){
-				catalogId = StatConstants.ID_URCHIN;				
+			byte catalogId = GameConfiguration.CLASS_ZOMBIE; //Default bat minion.
+			if (CharConstants.RACE_ANIMAL == chrActor.GetRace()){
+				catalogId = GameConfiguration.CLASS_WOLF;				
 			}
-			if (ItemConstants.WPN_CAT_LANCE == chrActor.GetWpnCatalogId()){
-				catalogId = StatConstants.ID_WHELP;				
+			if (Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
+				catalogId = GameConfiguration.CLASS_GRIFFIN;				
 			}			
 			int spawnlvl = Mathf.Max(1, mReg.sm.GetSpawnLvl());				
 			spawnlvl = Mathf.Min(spawnlvl, chrActor.GetLvl());						

@@ -28,7 +28,7 @@ public class SPMThunder : SPM{
 		try{		
 			Char chrTarget = mReg.charList.Get(target);			
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 11/10, 
-				EffectAttribute.ATTRIBUTE_MAGICAL,EffectConstants.THUNDER_ANIMATION, flagPlaySound, false, true, true); //SPM, treat generally as extra action.			
+				CharConstants.ATK_TYPE_MAGICAL,EffectFactory.ATK_THUNDER, flagPlaySound, false, true, true); //SPM, treat generally as extra action.			
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){
 				Debug.Log("Exception SPMThunder");

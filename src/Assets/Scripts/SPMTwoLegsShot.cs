@@ -30,8 +30,8 @@ public class SPMTwoLegsShot : SPM{
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), 
 				chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true); //SPM.		// No counter.
 			int buffAmount = -Mathf.Max(2, chrTarget.GetMovRange() * 50/100);				
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_MOVE, buffAmount, BuffConstants.TURN));
-			mReg.cmdQueue.AddEffect(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.MOV_RG, buffAmount, BuffConstants.TURN));
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
 				"Mov", buffAmount, true/*flag Strong*/);					
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

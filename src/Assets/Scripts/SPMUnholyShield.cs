@@ -30,12 +30,12 @@ public class SPMUnholyShield : SPM{
 			int bowDefBuffValue = Mathf.Min(20, Mathf.Max(0, 75 - chrTarget.GetDefBow()));
 			int magDefBuffValue = Mathf.Min(20, Mathf.Max(0, 75 - chrTarget.GetDefMag()));
 			
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_PHY_DEF, defBuffValue, BuffConstants.TURN));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_BOW_DEF, bowDefBuffValue, BuffConstants.TURN));            			
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Buff.TARGET_MAG_DEF, magDefBuffValue, BuffConstants.TURN));            
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DPHY, defBuffValue, BuffConstants.TURN));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DBOW, bowDefBuffValue, BuffConstants.TURN));            			
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DMAG, magDefBuffValue, BuffConstants.TURN));            
 			
-			mReg.cmdQueue.AddEffect(EffectConstants.BUFF_TARGET_ANIMATION, flagPlaySound, chrTarget.GetX(), chrTarget.GetY());
-			mReg.cmdQueue.AddEffect(EffectConstants.SHOWSTR_COLOR_SPM, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, chrTarget.GetX(), chrTarget.GetY());
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
 				"Def%", Mathf.Max(defBuffValue, bowDefBuffValue), false);
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

@@ -715,7 +715,7 @@ public class ManagerScenario  {
 	private void ActionActivateAlly(GameEvent registeredEvent) {
 		Char ch = mReg.allyPool.GetCharByName(registeredEvent.GetCharName());
 		int result = mReg.allyPool.Activate(ch, currLandscape, registeredEvent.GetCoord());
-		if (result != AllyPool.ERR_NO_ERROR) {
+		if (result != CharPool.ACT_OK) {
 			mReg.game.ShowMessageBox("Error","Activation error for "+registeredEvent.GetCharName()+": "+mReg.allyPool.GetErrorText(result), null);
 		}
 		registeredEvent.SetFired(true);
@@ -730,7 +730,7 @@ public class ManagerScenario  {
 		try {
 			Char ch = mReg.allyPool.GetChar(rndI);
 			int result = mReg.allyPool.Activate(ch, currLandscape, registeredEvent.GetCoord());
-			if (result != AllyPool.ERR_NO_ERROR) {
+			if (result != CharPool.ACT_OK) {
 				mReg.game.ShowMessageBox("Error","Activation error for "+registeredEvent.GetCharName()+": "+mReg.allyPool.GetErrorText(result), null);
 			}
 			registeredEvent.SetFired(true);

@@ -204,7 +204,7 @@ public class ManagerPersistency {
       sm.SetTurnNo(Platform.ReadInt(br, sourceType));
       mReg.enemyPool.SetSpawnProbability(Platform.ReadInt(br, sourceType));
         Char.SetGold(Platform.ReadInt(br, sourceType));
-      if (slotNo == GameSaveInfo.BATTLE_ARENA_SLOT) {
+      if (slotNo == GameSaveInfo.SLOT_AUTOSAVE) {
          retVal = sm.CreateScenario(campaignId, 0, true);
       } else {
          retVal = sm.CreateScenario(campaignId, scenId, false);
@@ -213,7 +213,7 @@ public class ManagerPersistency {
 
       int cx = Platform.ReadInt(br, sourceType);
       int cy = Platform.ReadInt(br, sourceType);
-      if (slotNo != GameSaveInfo.BATTLE_ARENA_SLOT) {
+      if (slotNo != GameSaveInfo.SLOT_AUTOSAVE) {
          mReg.cursor.SetXY(cx, cy);
       }
 
@@ -323,11 +323,11 @@ public class ManagerPersistency {
       switch (slotNo) {
       case 0 : case 1 : case 2 : case 3 :
          return "slot" + slotNo;
-      case GameSaveInfo.BATTLE_ARENA_SLOT :
+      case GameSaveInfo.SLOT_AUTOSAVE :
          return "slot4";
-      case GameSaveInfo.BATTLE_SIMULATOR_SLOT :
+      case GameSaveInfo.SLOT_SUSPENSION :
          return "slot5";
-      case GameSaveInfo.COMO_SLOT :
+      case GameSaveInfo.SLOT_5 :
          return "slot6";
       default :
           return "unknown";
@@ -345,9 +345,9 @@ public class ManagerPersistency {
       }
       catch {
          retVal.SetSlotLabelEmpty(0); retVal.SetSlotLabelEmpty(1); retVal.SetSlotLabelEmpty(2); retVal.SetSlotLabelEmpty(3); 
-         retVal.SetSlotLabelEmpty(GameSaveInfo.BATTLE_ARENA_SLOT);
-         retVal.SetSlotLabelEmpty(GameSaveInfo.BATTLE_SIMULATOR_SLOT);
-         retVal.SetSlotLabelEmpty(GameSaveInfo.COMO_SLOT);
+         retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_AUTOSAVE);
+         retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_SUSPENSION);
+         retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_5);
          retVal.SetConversionState("converted");
          SaveSlotInfo(retVal);
          return retVal;
@@ -365,9 +365,9 @@ public class ManagerPersistency {
          retVal.SetSlotLabel(1, Platform.ReadString(br, mReg.fileSource));
          retVal.SetSlotLabel(2, Platform.ReadString(br, mReg.fileSource));
          retVal.SetSlotLabel(3, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(GameSaveInfo.BATTLE_ARENA_SLOT, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(GameSaveInfo.BATTLE_SIMULATOR_SLOT, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(GameSaveInfo.COMO_SLOT, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_AUTOSAVE, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_SUSPENSION, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_5, Platform.ReadString(br, mReg.fileSource));
          try {
             retVal.SetConversionState(Platform.ReadString(br, mReg.fileSource));
          } catch {}
@@ -376,7 +376,7 @@ public class ManagerPersistency {
       }
       }
       catch {
-         retVal.SetSlotLabelEmpty(GameSaveInfo.COMO_SLOT);
+         retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_5);
       }
       
       return retVal;
@@ -392,9 +392,9 @@ public class ManagerPersistency {
          bw.Write(gameSaveInfo.GetSlotLabel(1));
          bw.Write(gameSaveInfo.GetSlotLabel(2));
          bw.Write(gameSaveInfo.GetSlotLabel(3));
-         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.BATTLE_ARENA_SLOT));
-         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.BATTLE_SIMULATOR_SLOT));
-         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.COMO_SLOT));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_AUTOSAVE));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_SUSPENSION));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_5));
          bw.Write("converted");
          bw.Close();
       } // using

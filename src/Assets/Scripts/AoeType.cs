@@ -1,0 +1,3 @@
+public class AoeType {
+	public const int ChessAoe = 5;
+}

@@ -1,0 +1,3 @@
+public class BuffConstants {
+	public const int TURN = 1;
+}

@@ -1,0 +1,3 @@
+public class ComparatorCharEquippedSkills {
+	public const int SORT_BY_ID = 1;
+}
