@@ -1,6 +1,5 @@
 // The start: builds what King's Turn's Unity scene would hold, runs the frame loop, feeds input and prints the screen.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -55,6 +54,7 @@ namespace KingsTurn.Host
 			}
 			GameConfiguration.IS_LOG_ON = true;
 
+			Unload(new List<GameObject>());
 			Scene scene = new Scene();
 			scene.Create(cloudDir);
 			return scene;
@@ -76,10 +76,10 @@ namespace KingsTurn.Host
 			messageCamera = CreateCamera("Message Camera", LAYER_MESSAGE, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
 			Camera scrollCamera = CreateCamera("Scroll List Camera", LAYER_SCROLL_LIST, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
 			scrollListCamera = scrollCamera.gameObject.AddComponent<ScrollListCamera>();
-			scrollListCamera.scrollBar = CreateSceneSprite("scroll bar", scrollCamera.gameObject, LAYER_SCROLL_LIST, 16, 560);
-			scrollListCamera.scrollSlider = CreateSceneSprite("scroll slider", scrollCamera.gameObject, LAYER_SCROLL_LIST, 48, 96);
-			scrollListCamera.selectionCursor = CreateSceneSprite("selection cursor", scrollCamera.gameObject, LAYER_SCROLL_LIST, 600, 160);
-			scrollCamera.gameObject.SetActive(false);
+			scrollListCamera.scrollBar = CreateSceneSprite("scroll bar", null, LAYER_ORTHO, 16, 560);
+			scrollListCamera.scrollSlider = CreateSceneSprite("scroll slider", null, LAYER_ORTHO, 48, 96);
+			scrollListCamera.selectionCursor = CreateSceneSprite("selection cursor", null, LAYER_SCROLL_LIST, 600, 160);
+			scrollListCamera.SetActive(false);
 
 			controller.hudCamera = hudCamera;
 			controller.orthoCamera = orthoCamera;
@@ -348,10 +348,17 @@ namespace KingsTurn.Host
 		// destroys every object of the scene, so that a new one can be built in the same process
 		public void Dispose()
 		{
+			Unload(sceneObjects);
+		}
+
+		// as when Unity loads a scene: whatever the engine still holds goes first
+		private static void Unload(List<GameObject> objects)
+		{
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>()) {
-				UnityEngine.Object.Destroy(t.gameObject);
+				objects.Add(t.gameObject);
 			}
-			foreach (GameObject go in sceneObjects) {
+			foreach (GameObject go in objects) {
+				go.SetActive(false);
 				UnityEngine.Object.Destroy(go);
 			}
 			PlayerLoop.RunFrame();

@@ -57,11 +57,15 @@ public class BoxitWrapper : IMyCloud
 
 	public void SynchronizePull(bool silentMode)
 	{
-		Restore();
-		if (!silentMode)
+		if (silentMode)
 		{
-			mReg.game.panelLoadSave.CallbackSynchronizePullComplete();
+			RestoreFiles();
 		}
+		else
+		{
+			Restore();
+		}
+		mReg.game.panelLoadSave.CallbackSynchronizePullComplete();
 	}
 
 	public string GetCloudName()
@@ -108,8 +112,17 @@ public class BoxitWrapper : IMyCloud
 		}
 	}
 
-	// replaces all local game saves with the ones in the cloud, if there are any
 	public void Restore()
+	{
+		RestoreFiles();
+		if (flagBackupError)
+		{
+			mReg.game.DisplayIAPMessage("Restore from Dropbox failed!", 3.0f);
+		}
+	}
+
+	// replaces all local game saves with the ones in the cloud, if there are any
+	private void RestoreFiles()
 	{
 		flagBackupError = false;
 		try

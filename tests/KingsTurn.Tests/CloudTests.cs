@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
+using KingsTurn.Host;
 using UnityEngine;
 using Xunit;
 
@@ -62,16 +64,55 @@ namespace KingsTurn.Tests
 			Assert.False(File.Exists(Path.Combine(dataDir, "slot2")));
 		}
 
-		[Fact]
-		public void RestoreFromAnEmptyCloudReportsTheErrorAndKeepsTheLocalSaves()
+		// taps the centre of the text, button or sprite labelled 'label' on the printed screen
+		private static void Tap(Scene scene, string label)
 		{
-			WriteSave("Info", new byte[] { 1, 2, 3 });
+			string screen = scene.PrintScreen();
+			Match m = Regex.Match(screen, "(\"" + Regex.Escape(label) + "\"|sprite " + Regex.Escape(label) + ") \\[[^\\]]*\\] @(\\d+),(\\d+)");
+			Assert.True(m.Success, label + " is not on the screen:\n" + screen);
+			scene.Execute("tap " + m.Groups[2].Value + " " + m.Groups[3].Value);
+		}
 
-			cloud.Restore();
+		private static bool FramesUntilShown(Scene scene, string text, float seconds)
+		{
+			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+			while (DateTime.UtcNow < end) {
+				if (scene.PrintScreen().Contains(text)) {
+					return true;
+				}
+				scene.Frame();
+			}
+			return false;
+		}
 
-			// PanelLoadSave asks IsBackupError() to tell the player that the cloud operation failed
-			Assert.True(cloud.IsBackupError());
-			Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(dataDir, "Info")));
+		[Fact]
+		public void RestoreFromAnEmptyCloudOnTheLoadScreenReportsTheError()
+		{
+			string root = Path.GetDirectoryName(dataDir);
+			using (Scene scene = Scene.Build(Path.Combine(root, "game"), null, Path.Combine(root, "emptycloud"))) {
+				scene.Execute("wait");
+				Tap(scene, "Load");
+				scene.Execute("wait");
+				Tap(scene, "Link");
+				scene.Execute("wait");
+				Tap(scene, "Yes");
+				Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
+				scene.Execute("wait");
+
+				string info = Path.Combine(Application.persistentDataPath, "Info");
+				byte[] infoBefore = File.Exists(info) ? File.ReadAllBytes(info) : null;
+				Tap(scene, "Restore");
+				if (infoBefore != null) {
+					scene.Execute("wait");
+					Tap(scene, "Yes");
+				}
+
+				Assert.True(FramesUntilShown(scene, "Restore from Dropbox failed!", 15f));
+				Assert.True(scene.GetRegistry().myCloud.IsBackupError());
+				if (infoBefore != null) {
+					Assert.Equal(infoBefore, File.ReadAllBytes(info));
+				}
+			}
 		}
 
 		[Fact]
