@@ -1,0 +1,274 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using KingsTurn.Host;
+using Xunit;
+
+// the battle jobs, played in the first battle (Prologue, scene 1 "First Blood"):
+// Aldric the Fighter (2,4), Bera the Archer (2,5), Dara the Priest in the barracks (1,6), Grosk and two bandits
+public class BattleJobTests
+{
+	private const string MENU = "tap 90 57";
+	private const string RIGHT_BUTTON = "tap 550 57";
+	private const string MENU_CHARACTER_INFO = "tap 320 864";
+	private const string MENU_END_TURN = "tap 320 744";
+	private const string MENU_BRIEFING = "tap 320 624";
+	private const string MENU_RETREAT = "tap 320 504";
+	private const string MENU_EXIT = "tap 320 384";
+	private const string DIALOG_PANEL = "tap 320 194";
+
+	private static string TapLabel(Scene scene, string screen, string label)
+	{
+		Match m = Regex.Match(screen, "\"" + Regex.Escape(label) + "\" \\[[^\\]]*\\] @(\\d+),(\\d+)");
+		Assert.True(m.Success, "\"" + label + "\" is not on the screen:\n" + screen);
+		scene.Execute("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
+		return scene.Execute("wait");
+	}
+
+	private static string Do(Scene scene, string command)
+	{
+		scene.Execute(command);
+		return scene.Execute("wait");
+	}
+
+	// the skills are singletons holding the registry of the scene that first created them
+	private static void ForgetSkillSingletons()
+	{
+		foreach (Type t in typeof(SPM).Assembly.GetTypes()) {
+			FieldInfo f = t.GetField("singleton", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+			if (typeof(SPM).IsAssignableFrom(t) && f != null) {
+				f.SetValue(null, null);
+			}
+		}
+	}
+
+	// main menu -> New campaign -> Prologue -> briefing -> battle; runs frames until the opening dialogue shows
+	private static Scene StartFirstBattle(out string screen)
+	{
+		ForgetSkillSingletons();
+		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
+		Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"));
+		screen = scene.Execute("wait");
+		screen = TapLabel(scene, screen, "New campaign");
+		screen = TapLabel(scene, screen, "Prologue");
+		scene.Execute("tap 320 480");
+		for (int i = 0; i < 4000 && !scene.controller.quickInfoPanel.IsBusy(); i++) {
+			scene.Frame();
+		}
+		screen = scene.PrintScreen();
+		return scene;
+	}
+
+	// the first battle with the opening dialogue tapped through
+	private static Scene StartFirstBattle()
+	{
+		string screen;
+		Scene scene = StartFirstBattle(out screen);
+		for (int i = 0; i < 10 && scene.controller.quickInfoPanel.IsBusy(); i++) {
+			scene.Execute(DIALOG_PANEL);
+		}
+		scene.Execute("wait");
+		return scene;
+	}
+
+	private static Char CharAt(Scene scene, int x, int y)
+	{
+		return scene.GetRegistry().charList.Get(x, y);
+	}
+
+	[Fact]
+	public void OpeningDialogueAdvancesByTapsAndEnds()
+	{
+		string screen;
+		using (Scene scene = StartFirstBattle(out screen)) {
+			Assert.Contains("Bandits at the mill! Bera, stay behind me.", screen);
+
+			screen = scene.Execute(DIALOG_PANEL);
+			Assert.Contains("Dara waits at the barracks if we need her.", screen);
+			screen = scene.Execute(DIALOG_PANEL);
+			Assert.Contains("Take everything that shines!", screen);
+			scene.Execute(DIALOG_PANEL);
+
+			Assert.False(scene.controller.quickInfoPanel.IsBusy());
+		}
+	}
+
+	[Fact]
+	public void MagnifyZoomsTheMapAndTheBarracksDeploysDara()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			float z = scene.mainCamera.transform.position.z;
+			Do(scene, "tap 370 55");
+			Assert.True(scene.mainCamera.transform.position.z > z);
+
+			string screen = Do(scene, "tile 1 6");
+			Assert.Contains("text \"Dara\"", screen);
+			screen = Do(scene, "tap 320 890");
+			screen = Do(scene, "tap 320 890");
+
+			Assert.Matches("ally Dara the Priest \\(1,6\\)", screen);
+			Assert.True(CharAt(scene, 1, 6).IsAlly());
+		}
+	}
+
+	[Fact]
+	public void SelectedUnitMovesCancelReturnsItAndStayEndsItsTurn()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Char aldric = CharAt(scene, 2, 4);
+			Do(scene, "tile 2 4");
+			string screen = Do(scene, "tile 4 4");
+			Assert.Contains("ally Aldric the Fighter (4,4)", screen);
+			Assert.Contains("button \"Cancel\"", screen);
+
+			screen = Do(scene, RIGHT_BUTTON);
+			Assert.Contains("ally Aldric the Fighter (2,4)", screen);
+
+			Do(scene, "tile 2 4");
+			screen = Do(scene, "tile 2 4");
+			screen = TapLabel(scene, screen, "Stay");
+			Assert.True(aldric.HasFinishedTurn());
+			Assert.Contains("ally Aldric the Fighter (2,4) HP 40/40 done", screen);
+		}
+	}
+
+	[Fact]
+	public void ArcherShotLowersTheEnemysHPAndEndsHerTurn()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Char bera = CharAt(scene, 2, 5);
+			Char bandit = CharAt(scene, 7, 6);
+			int hp = bandit.GetHP();
+			Do(scene, "tile 2 5");
+			Do(scene, "tile 5 5");
+			Do(scene, "tile 7 6");
+			Do(scene, "tile 7 6");
+
+			Assert.True(bandit.GetHP() < hp);
+			Assert.True(bera.HasFinishedTurn());
+		}
+	}
+
+	[Fact]
+	public void AimedShotCostsSPAndLowersTheEnemysHP()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Char bera = CharAt(scene, 2, 5);
+			Char bandit = CharAt(scene, 7, 6);
+			int hp = bandit.GetHP();
+			int sp = bera.GetSP();
+			Do(scene, "tile 2 5");
+			Do(scene, "tile 5 5");
+			string screen = Do(scene, "tile 5 5");
+			Assert.Contains("text \"Stay\"", screen);
+			TapLabel(scene, screen, "Aimed Shot  8/14");
+			Do(scene, "tile 7 6");
+			screen = Do(scene, "tile 7 6");
+
+			Assert.Equal(sp - 8, bera.GetSP());
+			Assert.True(bandit.GetHP() < hp);
+			Assert.True(bera.HasFinishedTurn());
+		}
+	}
+
+	[Fact]
+	public void EndTurnWithHurryUpLetsTheAIMoveAndReturnsTurnTwo()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			SystemRegistry reg = scene.GetRegistry();
+			Do(scene, MENU);
+			string screen = Do(scene, MENU_END_TURN);
+			Assert.Contains("End ally turn #1 anyway?", screen);
+			screen = scene.Execute("tap 218 480");
+			Assert.Contains("button \"Hurry Up\"", screen);
+			scene.Execute(RIGHT_BUTTON);
+			string banner = null;
+			for (int i = 0; i < 4000 && banner == null; i++) {
+				scene.Frame();
+				Match m = Regex.Match(scene.PrintScreen(), "== message\n  (.*)");
+				banner = m.Success ? m.Groups[1].Value : null;
+			}
+			// the "Player Turn" banner
+			Assert.StartsWith("sprite msg_victory_defeat", banner);
+			screen = scene.Execute("wait");
+
+			Assert.Contains("turn 2, player's turn", screen);
+			Assert.True(reg.game.IsUserTurn());
+			Assert.Equal(2, reg.sm.GetTurnNo());
+			Assert.Null(CharAt(scene, 7, 6));
+		}
+	}
+
+	[Fact]
+	public void CharacterInfoAndMissionBriefingOpenAndCloseInBattle()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Do(scene, MENU);
+			string screen = Do(scene, MENU_CHARACTER_INFO);
+			Assert.Contains("text \"Aldric\"", screen);
+			Assert.Contains("text \"Fighter Lv.1\"", screen);
+			screen = Do(scene, RIGHT_BUTTON);
+			Assert.Contains("button \"Menu\"", screen);
+
+			Do(scene, MENU);
+			screen = Do(scene, MENU_BRIEFING);
+			Assert.Contains("text \"First Blood\"", screen);
+			Assert.Contains("text \"Defeat Grosk.\"", screen);
+			screen = Do(scene, "tap 320 480");
+			Assert.Contains("== battlefield 8x8", screen);
+			Assert.Contains("button \"Menu\"", screen);
+		}
+	}
+
+	[Fact]
+	public void RetreatShowsTheResultAndLeadsToTheCamp()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Do(scene, MENU);
+			string screen = Do(scene, MENU_RETREAT);
+			screen = Do(scene, "tap 218 480");
+			Assert.Contains("text \"You retreated from battle.\"", screen);
+
+			screen = Do(scene, "tap 320 480");
+			Assert.Contains("== battlefield 6x6", screen);
+			Assert.Contains("object decision point", screen);
+			Assert.Equal(0, scene.GetRegistry().sm.GetScenId());
+		}
+	}
+
+	[Fact]
+	public void ExitLeadsToTheMainMenuWithContinue()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			Do(scene, MENU);
+			string screen = Do(scene, MENU_EXIT);
+			Assert.True(scene.controller.mainMenu.IsActive());
+			Assert.Contains("text \"Continue\"", screen);
+			Assert.DoesNotContain("== battlefield", screen);
+		}
+	}
+
+	[Fact]
+	public void KillingGroskWinsAndTheResultLeadsToTheCamp()
+	{
+		using (Scene scene = StartFirstBattle()) {
+			// Grosk's HP is set low so that one shot defeats him
+			CharAt(scene, 8, 4).SetHP(1);
+			Do(scene, "tile 2 5");
+			Do(scene, "tile 5 4");
+			Do(scene, "tile 8 4");
+			string screen = Do(scene, "tile 8 4");
+			Assert.Contains("text \"Victory\"", screen);
+			Assert.Contains("text \"You have defeated Grosk.\"", screen);
+
+			screen = Do(scene, "tap 320 480");
+			CampaignRecord rec = scene.GetRegistry().cmps.GetCampaignRecord("prl");
+			Assert.Contains("available for hire.", screen);
+			Assert.True(Char.GetGold() >= 150);
+			Assert.Equal(1, rec.accomplishedScenarios);
+			Assert.Contains("== battlefield 6x6", screen);
+			Assert.Equal(0, scene.GetRegistry().sm.GetScenId());
+		}
+	}
+}
