@@ -30,9 +30,6 @@ namespace KingsTurn.Host
 
 		public GameController controller;
 		public Camera mainCamera;
-		public Camera hudCamera;
-		public Camera orthoCamera;
-		public Camera messageCamera;
 		public ScrollListCamera scrollListCamera;
 
 		private GameObject prefabs;
@@ -71,9 +68,9 @@ namespace KingsTurn.Host
 
 			mainCamera = CreateCamera("Main Camera", LAYER_MAIN, false, new Rect(0f, 0.3f, 1f, 0.7f), new Vector3(0f, 0f, -700f));
 			mainCamera.gameObject.AddComponent<TileGridCamera>();
-			hudCamera = CreateCamera("HUD Camera", LAYER_HUD, true, new Rect(0f, 0f, 1f, 0.3f), new Vector3(0f, 0f, -10f));
-			orthoCamera = CreateCamera("Ortho Camera", LAYER_ORTHO, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
-			messageCamera = CreateCamera("Message Camera", LAYER_MESSAGE, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
+			Camera hudCamera = CreateCamera("HUD Camera", LAYER_HUD, true, new Rect(0f, 0f, 1f, 0.3f), new Vector3(0f, 0f, -10f));
+			Camera orthoCamera = CreateCamera("Ortho Camera", LAYER_ORTHO, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
+			Camera messageCamera = CreateCamera("Message Camera", LAYER_MESSAGE, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
 			Camera scrollCamera = CreateCamera("Scroll List Camera", LAYER_SCROLL_LIST, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
 			scrollListCamera = scrollCamera.gameObject.AddComponent<ScrollListCamera>();
 			scrollListCamera.scrollBar = CreateSceneSprite("scroll bar", null, LAYER_ORTHO, 16, 560);
@@ -160,7 +157,6 @@ namespace KingsTurn.Host
 			go.transform.position = position;
 			Camera camera = go.AddComponent<Camera>();
 			camera.orthographic = orthographic;
-			camera.fieldOfView = 60f;
 			camera.rect = rect;
 			camera.orthographicSize = SCREEN_HEIGHT / 2;
 			return camera;
@@ -222,10 +218,7 @@ namespace KingsTurn.Host
 		{
 			GameObject go = NewObject(name);
 			go.layer = layer;
-			Material[] colors = CreateColorMaterials();
-			AddRenderer(go, colors[0]);
-			T font = go.AddComponent<T>();
-			font.colorMaterial = colors;
+			T font = AddFont<T>(go);
 			if (parent != null) {
 				go.transform.parent = parent.transform;
 			}
@@ -251,12 +244,17 @@ namespace KingsTurn.Host
 		private GameObject CreateFontPrefab<T>(string name, bool orthoViewFont) where T : ScreenFontBaseClass
 		{
 			GameObject go = CreatePrefab(name);
+			AddFont<T>(go).orthoViewFont = orthoViewFont;
+			return go;
+		}
+
+		private static T AddFont<T>(GameObject go) where T : ScreenFontBaseClass
+		{
 			Material[] colors = CreateColorMaterials();
 			AddRenderer(go, colors[0]);
 			T font = go.AddComponent<T>();
 			font.colorMaterial = colors;
-			font.orthoViewFont = orthoViewFont;
-			return go;
+			return font;
 		}
 
 		private GameObject CreateTileGridPrefab(string name)
@@ -689,9 +687,7 @@ namespace KingsTurn.Host
 			foreach (GridSprite range in UnityEngine.Object.FindObjectsOfType<GridSprite>()) {
 				if (range.name.StartsWith("walk range") && reg.rangeTilesMov != null) {
 					foreach (Coord coord in reg.rangeTilesMov) {
-						if (coord.GetX() >= 1 && coord.GetX() <= cols && coord.GetY() >= 1 && coord.GetY() <= rows) {
-							map[coord.GetY(), coord.GetX()] = '+';
-						}
+						Mark(map, coord.GetX(), coord.GetY(), '+');
 					}
 				}
 			}
@@ -701,9 +697,7 @@ namespace KingsTurn.Host
 				}
 				string name = sprite.name.Replace("(Clone)", "");
 				sb.Append("  object ").Append(name).Append(" (").Append(sprite.GetX()).Append(',').Append(sprite.GetY()).Append(")\n");
-				if (sprite.GetX() >= 1 && sprite.GetX() <= cols && sprite.GetY() >= 1 && sprite.GetY() <= rows) {
-					map[sprite.GetY(), sprite.GetX()] = 'o';
-				}
+				Mark(map, sprite.GetX(), sprite.GetY(), 'o');
 			}
 			foreach (Char chr in reg.charList) {
 				if (chr.IsHidden() && !chr.IsAlly()) {
@@ -716,9 +710,7 @@ namespace KingsTurn.Host
 					sb.Append(" done");
 				}
 				sb.Append('\n');
-				if (chr.GetX() >= 1 && chr.GetX() <= cols && chr.GetY() >= 1 && chr.GetY() <= rows) {
-					map[chr.GetY(), chr.GetX()] = chr.IsAlly() ? 'A' : chr.IsEnemy() ? 'E' : 'N';
-				}
+				Mark(map, chr.GetX(), chr.GetY(), chr.IsAlly() ? 'A' : chr.IsEnemy() ? 'E' : 'N');
 			}
 			sb.Append("  map (A ally, E enemy, N neutral, o object, + walk range, # blocked)\n");
 			for (int r = 1; r <= rows; r++) {
@@ -727,6 +719,13 @@ namespace KingsTurn.Host
 					sb.Append(map[r, c]);
 				}
 				sb.Append('\n');
+			}
+		}
+
+		private static void Mark(char[,] map, int col, int row, char mark)
+		{
+			if (col >= 1 && col < map.GetLength(1) && row >= 1 && row < map.GetLength(0)) {
+				map[row, col] = mark;
 			}
 		}
 	}

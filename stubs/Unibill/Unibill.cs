@@ -4,25 +4,16 @@ using System.Collections.Generic;
 
 public enum UnibillState
 {
-	SUCCESS,
-	SUCCESS_WITH_ERRORS,
-	CRITICAL_ERROR
+	SUCCESS
 }
 
 public class PurchasableItem
 {
-	public string Id { get; private set; }
-
-	internal PurchasableItem(string id)
-	{
-		Id = id;
-	}
 }
 
 public static class Unibiller
 {
-	private static readonly PurchasableItem FULL_VERSION = new PurchasableItem("full_version");
-	private static readonly Dictionary<PurchasableItem, int> purchases = new Dictionary<PurchasableItem, int>();
+	private static readonly PurchasableItem FULL_VERSION = new PurchasableItem();
 
 	public static event Action<UnibillState> onBillerReady;
 	public static event Action<bool> onTransactionsRestored;
@@ -46,8 +37,7 @@ public static class Unibiller
 
 	public static int GetPurchaseCount(PurchasableItem item)
 	{
-		int count;
-		return purchases.TryGetValue(item, out count) ? count : 0;
+		return 0;
 	}
 
 	public static void restoreTransactions()
@@ -58,11 +48,5 @@ public static class Unibiller
 	public static void initiatePurchase(PurchasableItem item, string developerPayload)
 	{
 		if (onPurchaseCancelled != null) onPurchaseCancelled(item);
-	}
-
-	// for tests only: records a purchase of the item as the store would after a payment
-	public static void SetPurchaseCountForTest(PurchasableItem item, int count)
-	{
-		purchases[item] = count;
 	}
 }

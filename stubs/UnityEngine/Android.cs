@@ -1,6 +1,4 @@
 // Stand-in for Unity's AndroidJavaClass/AndroidJavaObject: the device, answering the storage path query of Platform.GetExternalStoragePath.
-using System;
-
 namespace UnityEngine
 {
 	public class AndroidJavaObject
@@ -9,14 +7,12 @@ namespace UnityEngine
 
 		public T CallStatic<T>(string methodName, params object[] args)
 		{
-			if (methodName == "instance") return (T)(object)new AndroidJavaObject();
-			throw new Exception("No static method " + methodName);
+			return (T)(object)new AndroidJavaObject();
 		}
 
 		public T Call<T>(string methodName, params object[] args)
 		{
-			if (methodName == "GetExternalStorageDirectoryPath") return (T)(object)externalStorageDirectory;
-			throw new Exception("No method " + methodName);
+			return (T)(object)externalStorageDirectory;
 		}
 	}
 

@@ -5,29 +5,25 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		private static Camera mainCamera;
-
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
-		// the camera set here, else the first active camera on a GameObject named "MainCamera" or "Main Camera"
+		// the first active camera on a GameObject named "Main Camera"
 		public static Camera main
 		{
 			get
 			{
-				if (mainCamera) return mainCamera;
 				foreach (GameObject go in GameObject.all) {
-					if ((go.name == "MainCamera" || go.name == "Main Camera") && go.activeInHierarchy) {
+					if (go.name == "Main Camera" && go.activeInHierarchy) {
 						Camera c = go.GetComponent<Camera>();
 						if (c != null && c.enabled) return c;
 					}
 				}
 				return null;
 			}
-			set { mainCamera = value; }
 		}
 
 		public Rect pixelRect

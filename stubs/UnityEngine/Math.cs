@@ -94,11 +94,6 @@ namespace UnityEngine
 		{
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
-
-		public override string ToString()
-		{
-			return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
-		}
 	}
 
 	public struct Quaternion
@@ -230,17 +225,8 @@ namespace UnityEngine
 
 	public struct Color
 	{
-		public float r;
-		public float g;
-		public float b;
-		public float a;
-
 		public Color(float r, float g, float b)
 		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			a = 1f;
 		}
 	}
 

@@ -51,7 +51,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class MeshCollider : Collider
@@ -75,8 +74,6 @@ namespace UnityEngine
 	{
 		public Transform transform;
 		public int triangleIndex;
-		public Vector3 point;
-		public float distance;
 	}
 
 	public static class Physics
@@ -89,7 +86,7 @@ namespace UnityEngine
 			foreach (GameObject go in GameObject.all) {
 				if (!go.activeInHierarchy) continue;
 				MeshCollider mc = go.GetComponent<MeshCollider>();
-				if (mc == null || !mc.enabled || mc.sharedMesh == null) continue;
+				if (mc == null || mc.sharedMesh == null) continue;
 				Vector3 pos = go.transform.position;
 				Quaternion rot = go.transform.rotation;
 				Vector3[] v = mc.sharedMesh.vertices;
@@ -100,8 +97,6 @@ namespace UnityEngine
 						best = t;
 						hitInfo.transform = go.transform;
 						hitInfo.triangleIndex = i / 3;
-						hitInfo.distance = t;
-						hitInfo.point = ray.origin + ray.direction * t;
 					}
 				}
 			}

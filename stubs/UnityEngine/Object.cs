@@ -22,23 +22,9 @@ namespace UnityEngine
 			PlayerLoop.QueueDestroy(obj);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject go) {
-				return go.Clone();
-			}
-			if (original is Component c) {
-				GameObject copy = c.gameObject.Clone();
-				return copy.components[c.gameObject.components.IndexOf(c)];
-			}
-			Object o = (Object)original.MemberwiseClone();
-			o.destroyed = false;
-			return o;
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Instantiate((Object)original);
+			return (T)(Object)((GameObject)(Object)original).Clone();
 		}
 
 		public static T FindObjectOfType<T>() where T : Object

@@ -158,12 +158,7 @@ namespace UnityEngine
 				Transform parent = go.transform.parent;
 				if (parent != null) parent.children.Remove(go.transform);
 				MarkDestroyed(go);
-			} else if (obj is Component c && !(obj is Transform)) {
-				if (c is MonoBehaviour mb && mb.IsRunning()) Disable(mb, true);
-				c.gameObject.components.Remove(c);
-				c.destroyed = true;
-				if (c is MonoBehaviour mb2) behaviours.Remove(mb2);
-			} else if (!(obj is Transform)) {
+			} else {
 				obj.destroyed = true;
 			}
 		}

@@ -33,7 +33,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Texture mainTexture;
-		public Color color = new Color(1, 1, 1);
+		public Color color;
 		public int renderQueue = 2000;
 
 		public Material()
@@ -44,7 +44,6 @@ namespace UnityEngine
 		{
 			name = source.name;
 			mainTexture = source.mainTexture;
-			color = source.color;
 			renderQueue = source.renderQueue;
 		}
 	}

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 public class CoordList : FlexList {
 
-	public CoordList() : base() {
-	}
-
 	public new Coord Get(int index) {
 		return (Coord)this[index];
 	}

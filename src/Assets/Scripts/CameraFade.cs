@@ -8,10 +8,6 @@ public class CameraFade : MonoBehaviour
 	private const float FADE_IN_TIME = 0.5f;
 	private float alpha;
 
-	public CameraFade()
-	{
-	}
-
 	public void FadeIn()
 	{
 		alpha = 1f;

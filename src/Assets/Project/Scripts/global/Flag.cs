@@ -5,7 +5,4 @@ using UnityEngine;
  */
 public class Flag : GridSprite
 {
-	public Flag()
-	{
-	}
 }

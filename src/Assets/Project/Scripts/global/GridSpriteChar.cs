@@ -25,10 +25,6 @@ public class GridSpriteChar : GridSprite
 	private float mSavedFrameSequenceSpeed;
 	private bool mSavedFlagFlip;
 
-	public GridSpriteChar()
-	{
-	}
-
 	public void Init(TileGrid tileGrid, Material material)
 	{
 		GetComponent<Renderer>().sharedMaterial = material;

@@ -5,7 +5,6 @@ public class ScreenSprite : MonoBehaviour
 	public float scale = 1f;
 	protected SystemRegistry mReg;
 	protected Transform myTransform;
-	protected Camera theCamera;
 	protected float screenHeightHalf;
 	protected float screenWidthHalf;
 	protected float screenX;
@@ -26,10 +25,6 @@ public class ScreenSprite : MonoBehaviour
 
 	protected static Vector3 BACK_VECTOR_3D = new Vector3(0f, 0f, -1f);
 
-	public ScreenSprite()
-	{
-	}
-
 	public void Init(SystemRegistry reg, Camera usedCamera, int noOfCols, int noOfRows, Texture texture)
 	{
 		colsCount = noOfCols;
@@ -45,8 +40,7 @@ public class ScreenSprite : MonoBehaviour
 	{
 		mReg = reg;
 		myTransform = transform;
-		theCamera = usedCamera;
-		screenHeightHalf = theCamera.orthographicSize;
+		screenHeightHalf = usedCamera.orthographicSize;
 		screenWidthHalf = (float)Screen.width / (float)Screen.height * screenHeightHalf;
 		gameScaleX = mReg.scaleX;
 		gameScaleY = mReg.scaleY;

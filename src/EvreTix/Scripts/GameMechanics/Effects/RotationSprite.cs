@@ -10,10 +10,6 @@ public class RotationSprite : GridSprite
 	private bool mFlagArc;
 	private float mArcHeight;
 
-	public RotationSprite()
-	{
-	}
-
 	public void SetRotationTowardsXY(int x, int y)
 	{
 		float width = mTileGrid.GetTileWidthInWorldSpace();

@@ -30,22 +30,9 @@ public class GridSprite : MonoBehaviour
 	protected float mMoveDuration;
 	protected float mTimeElapsedSinceMoveActivation;
 
-	protected static Vector3 BACK_VECTOR_3D = new Vector3(0f, 0f, -1f);
-
-	public GridSprite()
-	{
-	}
-
 	public void Init(TileGrid tileGrid)
 	{
-		mTileGrid = tileGrid;
-		mf = GetComponent<MeshFilter>();
-		mFrameSequence = new int[] { 0 };
-		mFrameIndex = 0;
-		mFrameTimer = 0f;
-		mFlagFrameCycleFinished = false;
-		mFlagMoveActive = false;
-		CalculateFrameRows();
+		ResetState(tileGrid);
 		if (mTileGrid != null)
 		{
 			BuildMesh();
@@ -64,6 +51,12 @@ public class GridSprite : MonoBehaviour
 		{
 			SetTexture(texture);
 		}
+		ResetState(tileGrid);
+		SetMesh(patternMesh);
+	}
+
+	private void ResetState(TileGrid tileGrid)
+	{
 		mTileGrid = tileGrid;
 		mf = GetComponent<MeshFilter>();
 		mFrameSequence = new int[] { 0 };
@@ -72,12 +65,6 @@ public class GridSprite : MonoBehaviour
 		mFlagFrameCycleFinished = false;
 		mFlagMoveActive = false;
 		CalculateFrameRows();
-		mesh = patternMesh;
-		mQuadsCount = mesh.vertices.Length / 4;
-		uv = new Vector2[4 * mQuadsCount];
-		SetFrameUV();
-		mesh.uv = uv;
-		mf.mesh = mesh;
 	}
 
 	private void SetTexture(Texture texture)
@@ -100,24 +87,18 @@ public class GridSprite : MonoBehaviour
 		}
 	}
 
+	// one quad of the size of a tile
 	protected void BuildMesh()
 	{
-		float width = mTileGrid.GetTileWidthInWorldSpace();
-		float height = mTileGrid.GetTileHeightInWorldSpace();
-		mesh = new Mesh();
-		mQuadsCount = 1;
-		Vector3[] vertices = new Vector3[4];
-		vertices[0] = new Vector3(0f, 0f, 0f);
-		vertices[1] = new Vector3(width, 0f, 0f);
-		vertices[2] = new Vector3(0f, height, 0f);
-		vertices[3] = new Vector3(width, height, 0f);
-		int[] triangles = { 0, 2, 1, 2, 3, 1 };
-		Vector3[] normals = { BACK_VECTOR_3D, BACK_VECTOR_3D, BACK_VECTOR_3D, BACK_VECTOR_3D };
-		uv = new Vector2[4];
+		SetMesh(GridMeshMaker.CreatePatternMesh(mTileGrid, new int[,] { { 0, 0 } }));
+	}
+
+	private void SetMesh(Mesh quadsMesh)
+	{
+		mesh = quadsMesh;
+		mQuadsCount = mesh.vertices.Length / 4;
+		uv = new Vector2[4 * mQuadsCount];
 		SetFrameUV();
-		mesh.vertices = vertices;
-		mesh.triangles = triangles;
-		mesh.normals = normals;
 		mesh.uv = uv;
 		mf.mesh = mesh;
 	}
