@@ -6,8 +6,8 @@ using Xunit;
 
 public class CampJobTests
 {
-	// a new Prologue campaign, retreated from the first battle: the player stands in the camp with 50 gold
-	private static Scene ReachCamp(out string screen)
+	// a new Prologue campaign in the first battle, the opening dialogue tapped through
+	private static Scene StartFirstBlood(out string screen)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
 		Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"));
@@ -19,6 +19,13 @@ public class CampJobTests
 			scene.Execute("tap 320 194");
 			screen = scene.Execute("wait");
 		}
+		return scene;
+	}
+
+	// a new Prologue campaign, retreated from the first battle: the player stands in the camp with 50 gold
+	private static Scene ReachCamp(out string screen)
+	{
+		Scene scene = StartFirstBlood(out screen);
 		screen = Tap(scene, screen, "Menu");
 		screen = Tap(scene, screen, "Retreat from battle");
 		screen = Tap(scene, screen, "Yes");
@@ -27,6 +34,28 @@ public class CampJobTests
 		Assert.Contains("object decision point (4,2)", screen);
 		Assert.Equal(0, scene.GetRegistry().sm.GetScenId());
 		Assert.Equal(50, Char.GetGold());
+		return scene;
+	}
+
+	// First Blood won by Bera's shot at Grosk (his HP set to 1, her experience to 99 so that the kill raises her
+	// to Lv.2): the player stands in the camp with the rewards and all six classes hirable
+	private static Scene ReachCampAfterVictory(out string screen)
+	{
+		Scene scene = StartFirstBlood(out screen);
+		scene.GetRegistry().charList.Get(8, 4).SetHP(1);
+		scene.GetRegistry().charList.Get(2, 5).SetExp(99);
+		TapTile(scene, 2, 5);
+		TapTile(scene, 5, 4);
+		TapTile(scene, 8, 4);
+		screen = TapTile(scene, 8, 4);
+		Assert.Contains("You have defeated Grosk.", screen);
+		scene.Execute("tap 320 480");
+		screen = scene.Execute("wait");
+		Assert.Contains("available for hire.", screen);
+		scene.Execute("tap 320 480");
+		screen = scene.Execute("wait");
+		Assert.Contains("object decision point (4,2)", screen);
+		Assert.Equal(2, scene.GetRegistry().allyPool.GetCharByName("Bera").GetLvl());
 		return scene;
 	}
 
@@ -116,6 +145,45 @@ public class CampJobTests
 
 			Assert.Equal(4 + 46 * 30 / 100, Char.GetGold());
 			Assert.Contains("0 unused items", screen);
+		}
+	}
+
+	[Fact]
+	public void HiredArcherIsTrainedUpToBerasLevel()
+	{
+		string screen;
+		using (Scene scene = ReachCampAfterVictory(out screen)) {
+			CharPool pool = scene.GetRegistry().allyPool;
+			int gold = Char.GetGold();
+			screen = TapTile(scene, 4, 2);
+			screen = Tap(scene, screen, "Mercenaries");
+			Assert.Contains("6 merc type(s) can be hired.", screen);
+			screen = Tap(scene, screen, "Archer");
+			screen = Tap(scene, screen, "Archer");
+			Assert.Contains("Hire Archer for 70 gold?", screen);
+			screen = Tap(scene, screen, "Yes");
+
+			Assert.Equal(gold - 70, Char.GetGold());
+			Assert.Equal(4, pool.GetSize());
+			Char archer = null;
+			foreach (Char c in pool.GetChars()) {
+				if (c.GetClassName() == "Archer" && c.GetFirstName() != "Bera") {
+					archer = c;
+				}
+			}
+			Assert.Equal(1, archer.GetLvl());
+
+			screen = Tap(scene, screen, "Close");
+			screen = Tap(scene, screen, "Training");
+			Assert.Contains("\"" + archer.GetFirstName() + "\"", screen);
+			Assert.Contains("Level up to Lv.2 for 50 Gold", screen);
+			screen = Tap(scene, screen, "Training");
+			Assert.Contains("Pay 50 gold for training?", screen);
+			screen = Tap(scene, screen, "Yes");
+
+			Assert.Equal(2, archer.GetLvl());
+			Assert.Equal(gold - 70 - 50, Char.GetGold());
+			Assert.Contains("\"Archer Lv.2\"", screen);
 		}
 	}
 
