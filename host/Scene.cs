@@ -71,7 +71,7 @@ namespace KingsTurn.Host
 			Camera hudCamera = CreateCamera("HUD Camera", LAYER_HUD, true, new Rect(0f, 0f, 1f, 0.3f), new Vector3(0f, 0f, -10f));
 			Camera orthoCamera = CreateCamera("Ortho Camera", LAYER_ORTHO, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
 			Camera messageCamera = CreateCamera("Message Camera", LAYER_MESSAGE, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
-			Camera scrollCamera = CreateCamera("Scroll List Camera", LAYER_SCROLL_LIST, true, new Rect(0f, 0f, 1f, 1f), new Vector3(0f, 0f, -10f));
+			Camera scrollCamera = CreateCamera("Scroll List Camera", LAYER_SCROLL_LIST, true, new Rect(0f, 0.12f, 1f, 0.76f), new Vector3(0f, 0f, -10f));
 			scrollListCamera = scrollCamera.gameObject.AddComponent<ScrollListCamera>();
 			scrollListCamera.scrollBar = CreateSceneSprite("scroll bar", null, LAYER_ORTHO, 16, 560);
 			scrollListCamera.scrollSlider = CreateSceneSprite("scroll slider", null, LAYER_ORTHO, 48, 96);
@@ -567,12 +567,28 @@ namespace KingsTurn.Host
 			return "[" + px + "," + py + " " + pw + "x" + ph + "] @" + (px + pw / 2) + "," + (py + ph / 2);
 		}
 
-		private float GetScrollOffset(int layer)
+		// a rectangle in the game's screen units of the Scroll List Camera as that camera shows it on the screen,
+		// cut to the camera's viewport; false if nothing of it is in the viewport
+		private bool ToScrollListScreen(ref float x, ref float y, ref float w, ref float h)
 		{
-			if (layer != LAYER_SCROLL_LIST) {
-				return 0f;
+			Camera camera = scrollListCamera.GetComponent<Camera>();
+			float halfH = camera.orthographicSize;
+			float halfW = (float)SCREEN_WIDTH / SCREEN_HEIGHT * halfH;
+			Vector3 topLeft = camera.WorldToScreenPoint(new Vector3(-halfW + x * 2f * halfW, halfH - y * 2f * halfH, 0f));
+			Vector3 bottomRight = camera.WorldToScreenPoint(new Vector3(-halfW + (x + w) * 2f * halfW, halfH - (y + h) * 2f * halfH, 0f));
+			Rect view = camera.pixelRect;
+			float left = Math.Max(topLeft.x, view.x);
+			float right = Math.Min(bottomRight.x, view.x + view.width);
+			float top = Math.Min(topLeft.y, view.y + view.height);
+			float bottom = Math.Max(bottomRight.y, view.y);
+			if (left >= right || bottom >= top) {
+				return false;
 			}
-			return scrollListCamera.transform.position.y / SCREEN_HEIGHT;
+			x = left / SCREEN_WIDTH;
+			y = 1f - top / SCREEN_HEIGHT;
+			w = (right - left) / SCREEN_WIDTH;
+			h = (top - bottom) / SCREEN_HEIGHT;
+			return true;
 		}
 
 		private static bool IsOnScreen(float x, float y, float w, float h)
@@ -582,8 +598,7 @@ namespace KingsTurn.Host
 
 		private void AddEntry(List<Entry> entries, int layer, float x, float y, float w, float h, string what)
 		{
-			y += GetScrollOffset(layer);
-			if (!IsOnScreen(x, y, w, h)) {
+			if (layer == LAYER_SCROLL_LIST ? !ToScrollListScreen(ref x, ref y, ref w, ref h) : !IsOnScreen(x, y, w, h)) {
 				return;
 			}
 			Entry e = new Entry();

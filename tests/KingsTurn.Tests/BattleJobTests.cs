@@ -104,8 +104,8 @@ public class BattleJobTests
 
 			string screen = Do(scene, "tile 1 6");
 			Assert.Contains("text \"Dara\"", screen);
-			screen = Do(scene, "tap 320 890");
-			screen = Do(scene, "tap 320 890");
+			screen = TapLabel(scene, screen, "Dara");
+			screen = TapLabel(scene, screen, "Dara");
 
 			Assert.Matches("ally Dara the Priest \\(1,6\\)", screen);
 			Assert.True(CharAt(scene, 1, 6).IsAlly());
