@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using KingsTurn.Host;
 using Xunit;
@@ -18,60 +15,6 @@ public class BattleJobTests
 	private const string MENU_EXIT = "tap 320 384";
 	private const string DIALOG_PANEL = "tap 320 194";
 
-	private static string TapLabel(Scene scene, string screen, string label)
-	{
-		Match m = Regex.Match(screen, "\"" + Regex.Escape(label) + "\" \\[[^\\]]*\\] @(\\d+),(\\d+)");
-		Assert.True(m.Success, "\"" + label + "\" is not on the screen:\n" + screen);
-		scene.Execute("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
-		return scene.Execute("wait");
-	}
-
-	private static string Do(Scene scene, string command)
-	{
-		scene.Execute(command);
-		return scene.Execute("wait");
-	}
-
-	// the skills are singletons holding the registry of the scene that first created them
-	private static void ForgetSkillSingletons()
-	{
-		foreach (Type t in typeof(SPM).Assembly.GetTypes()) {
-			FieldInfo f = t.GetField("singleton", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
-			if (typeof(SPM).IsAssignableFrom(t) && f != null) {
-				f.SetValue(null, null);
-			}
-		}
-	}
-
-	// main menu -> New campaign -> Prologue -> briefing -> battle; runs frames until the opening dialogue shows
-	private static Scene StartFirstBattle(out string screen)
-	{
-		ForgetSkillSingletons();
-		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
-		Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"));
-		screen = scene.Execute("wait");
-		screen = TapLabel(scene, screen, "New campaign");
-		screen = TapLabel(scene, screen, "Prologue");
-		scene.Execute("tap 320 480");
-		for (int i = 0; i < 4000 && !scene.controller.quickInfoPanel.IsBusy(); i++) {
-			scene.Frame();
-		}
-		screen = scene.PrintScreen();
-		return scene;
-	}
-
-	// the first battle with the opening dialogue tapped through
-	private static Scene StartFirstBattle()
-	{
-		string screen;
-		Scene scene = StartFirstBattle(out screen);
-		for (int i = 0; i < 10 && scene.controller.quickInfoPanel.IsBusy(); i++) {
-			scene.Execute(DIALOG_PANEL);
-		}
-		scene.Execute("wait");
-		return scene;
-	}
-
 	private static Char CharAt(Scene scene, int x, int y)
 	{
 		return scene.GetRegistry().charList.Get(x, y);
@@ -81,7 +24,7 @@ public class BattleJobTests
 	public void OpeningDialogueAdvancesByTapsAndEnds()
 	{
 		string screen;
-		using (Scene scene = StartFirstBattle(out screen)) {
+		using (Scene scene = Play.StartFirstBattle(out screen)) {
 			Assert.Contains("Bandits at the mill! Bera, stay behind me.", screen);
 
 			screen = scene.Execute(DIALOG_PANEL);
@@ -97,15 +40,15 @@ public class BattleJobTests
 	[Fact]
 	public void MagnifyZoomsTheMapAndTheBarracksDeploysDara()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			float z = scene.mainCamera.transform.position.z;
-			Do(scene, "tap 370 55");
+			Play.Do(scene, "tap 370 55");
 			Assert.True(scene.mainCamera.transform.position.z > z);
 
-			string screen = Do(scene, "tile 1 6");
+			string screen = Play.Do(scene, "tile 1 6");
 			Assert.Contains("text \"Dara\"", screen);
-			screen = TapLabel(scene, screen, "Dara");
-			screen = TapLabel(scene, screen, "Dara");
+			screen = Play.TapLabel(scene, screen, "Dara");
+			screen = Play.TapLabel(scene, screen, "Dara");
 
 			Assert.Matches("ally Dara the Priest \\(1,6\\)", screen);
 			Assert.True(CharAt(scene, 1, 6).IsAlly());
@@ -115,19 +58,19 @@ public class BattleJobTests
 	[Fact]
 	public void SelectedUnitMovesCancelReturnsItAndStayEndsItsTurn()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			Char aldric = CharAt(scene, 2, 4);
-			Do(scene, "tile 2 4");
-			string screen = Do(scene, "tile 4 4");
+			Play.Do(scene, "tile 2 4");
+			string screen = Play.Do(scene, "tile 4 4");
 			Assert.Contains("ally Aldric the Fighter (4,4)", screen);
 			Assert.Contains("button \"Cancel\"", screen);
 
-			screen = Do(scene, RIGHT_BUTTON);
+			screen = Play.Do(scene, RIGHT_BUTTON);
 			Assert.Contains("ally Aldric the Fighter (2,4)", screen);
 
-			Do(scene, "tile 2 4");
-			screen = Do(scene, "tile 2 4");
-			screen = TapLabel(scene, screen, "Stay");
+			Play.Do(scene, "tile 2 4");
+			screen = Play.Do(scene, "tile 2 4");
+			screen = Play.TapLabel(scene, screen, "Stay");
 			Assert.True(aldric.HasFinishedTurn());
 			Assert.Contains("ally Aldric the Fighter (2,4) HP 40/40 done", screen);
 		}
@@ -136,14 +79,14 @@ public class BattleJobTests
 	[Fact]
 	public void ArcherShotLowersTheEnemysHPAndEndsHerTurn()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			Char bera = CharAt(scene, 2, 5);
 			Char bandit = CharAt(scene, 7, 6);
 			int hp = bandit.GetHP();
-			Do(scene, "tile 2 5");
-			Do(scene, "tile 5 5");
-			Do(scene, "tile 7 6");
-			Do(scene, "tile 7 6");
+			Play.Do(scene, "tile 2 5");
+			Play.Do(scene, "tile 5 5");
+			Play.Do(scene, "tile 7 6");
+			Play.Do(scene, "tile 7 6");
 
 			Assert.True(bandit.GetHP() < hp);
 			Assert.True(bera.HasFinishedTurn());
@@ -153,18 +96,18 @@ public class BattleJobTests
 	[Fact]
 	public void AimedShotCostsSPAndLowersTheEnemysHP()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			Char bera = CharAt(scene, 2, 5);
 			Char bandit = CharAt(scene, 7, 6);
 			int hp = bandit.GetHP();
 			int sp = bera.GetSP();
-			Do(scene, "tile 2 5");
-			Do(scene, "tile 5 5");
-			string screen = Do(scene, "tile 5 5");
+			Play.Do(scene, "tile 2 5");
+			Play.Do(scene, "tile 5 5");
+			string screen = Play.Do(scene, "tile 5 5");
 			Assert.Contains("text \"Stay\"", screen);
-			TapLabel(scene, screen, "Aimed Shot  8/14");
-			Do(scene, "tile 7 6");
-			screen = Do(scene, "tile 7 6");
+			Play.TapLabel(scene, screen, "Aimed Shot  8/14");
+			Play.Do(scene, "tile 7 6");
+			screen = Play.Do(scene, "tile 7 6");
 
 			Assert.Equal(sp - 8, bera.GetSP());
 			Assert.True(bandit.GetHP() < hp);
@@ -175,10 +118,10 @@ public class BattleJobTests
 	[Fact]
 	public void EndTurnWithHurryUpLetsTheAIMoveAndReturnsTurnTwo()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			SystemRegistry reg = scene.GetRegistry();
-			Do(scene, MENU);
-			string screen = Do(scene, MENU_END_TURN);
+			Play.Do(scene, MENU);
+			string screen = Play.Do(scene, MENU_END_TURN);
 			Assert.Contains("End ally turn #1 anyway?", screen);
 			screen = scene.Execute("tap 218 480");
 			Assert.Contains("button \"Hurry Up\"", screen);
@@ -203,19 +146,19 @@ public class BattleJobTests
 	[Fact]
 	public void CharacterInfoAndMissionBriefingOpenAndCloseInBattle()
 	{
-		using (Scene scene = StartFirstBattle()) {
-			Do(scene, MENU);
-			string screen = Do(scene, MENU_CHARACTER_INFO);
+		using (Scene scene = Play.StartFirstBattle()) {
+			Play.Do(scene, MENU);
+			string screen = Play.Do(scene, MENU_CHARACTER_INFO);
 			Assert.Contains("text \"Aldric\"", screen);
 			Assert.Contains("text \"Fighter Lv.1\"", screen);
-			screen = Do(scene, RIGHT_BUTTON);
+			screen = Play.Do(scene, RIGHT_BUTTON);
 			Assert.Contains("button \"Menu\"", screen);
 
-			Do(scene, MENU);
-			screen = Do(scene, MENU_BRIEFING);
+			Play.Do(scene, MENU);
+			screen = Play.Do(scene, MENU_BRIEFING);
 			Assert.Contains("text \"First Blood\"", screen);
 			Assert.Contains("text \"Defeat Grosk.\"", screen);
-			screen = Do(scene, "tap 320 480");
+			screen = Play.Do(scene, "tap 320 480");
 			Assert.Contains("== battlefield 8x8", screen);
 			Assert.Contains("button \"Menu\"", screen);
 		}
@@ -224,13 +167,13 @@ public class BattleJobTests
 	[Fact]
 	public void RetreatShowsTheResultAndLeadsToTheCamp()
 	{
-		using (Scene scene = StartFirstBattle()) {
-			Do(scene, MENU);
-			string screen = Do(scene, MENU_RETREAT);
-			screen = Do(scene, "tap 218 480");
+		using (Scene scene = Play.StartFirstBattle()) {
+			Play.Do(scene, MENU);
+			string screen = Play.Do(scene, MENU_RETREAT);
+			screen = Play.Do(scene, "tap 218 480");
 			Assert.Contains("text \"You retreated from battle.\"", screen);
 
-			screen = Do(scene, "tap 320 480");
+			screen = Play.Do(scene, "tap 320 480");
 			Assert.Contains("== battlefield 6x6", screen);
 			Assert.Contains("object decision point", screen);
 			Assert.Equal(0, scene.GetRegistry().sm.GetScenId());
@@ -240,9 +183,9 @@ public class BattleJobTests
 	[Fact]
 	public void ExitLeadsToTheMainMenuWithContinue()
 	{
-		using (Scene scene = StartFirstBattle()) {
-			Do(scene, MENU);
-			string screen = Do(scene, MENU_EXIT);
+		using (Scene scene = Play.StartFirstBattle()) {
+			Play.Do(scene, MENU);
+			string screen = Play.Do(scene, MENU_EXIT);
 			Assert.True(scene.controller.mainMenu.IsActive());
 			Assert.Contains("text \"Continue\"", screen);
 			Assert.DoesNotContain("== battlefield", screen);
@@ -252,17 +195,17 @@ public class BattleJobTests
 	[Fact]
 	public void KillingGroskWinsAndTheResultLeadsToTheCamp()
 	{
-		using (Scene scene = StartFirstBattle()) {
+		using (Scene scene = Play.StartFirstBattle()) {
 			// Grosk's HP is set low so that one shot defeats him
 			CharAt(scene, 8, 4).SetHP(1);
-			Do(scene, "tile 2 5");
-			Do(scene, "tile 5 4");
-			Do(scene, "tile 8 4");
-			string screen = Do(scene, "tile 8 4");
+			Play.Do(scene, "tile 2 5");
+			Play.Do(scene, "tile 5 4");
+			Play.Do(scene, "tile 8 4");
+			string screen = Play.Do(scene, "tile 8 4");
 			Assert.Contains("text \"Victory\"", screen);
 			Assert.Contains("text \"You have defeated Grosk.\"", screen);
 
-			screen = Do(scene, "tap 320 480");
+			screen = Play.Do(scene, "tap 320 480");
 			CampaignRecord rec = scene.GetRegistry().cmps.GetCampaignRecord("prl");
 			Assert.Contains("available for hire.", screen);
 			Assert.True(Char.GetGold() >= 150);

@@ -1,34 +1,17 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using KingsTurn.Host;
 using Xunit;
 
 public class CampJobTests
 {
-	// a new Prologue campaign in the first battle, the opening dialogue tapped through
-	private static Scene StartFirstBlood(out string screen)
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
-		Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"));
-		screen = scene.Execute("wait");
-		screen = Tap(scene, screen, "New campaign");
-		screen = Tap(scene, screen, "Prologue");
-		screen = Tap(scene, screen, "First Blood");
-		for (int i = 0; i < 4; i++) {
-			scene.Execute("tap 320 194");
-			screen = scene.Execute("wait");
-		}
-		return scene;
-	}
-
 	// a new Prologue campaign, retreated from the first battle: the player stands in the camp with 50 gold
 	private static Scene ReachCamp(out string screen)
 	{
-		Scene scene = StartFirstBlood(out screen);
-		screen = Tap(scene, screen, "Menu");
-		screen = Tap(scene, screen, "Retreat from battle");
-		screen = Tap(scene, screen, "Yes");
+		Scene scene = Play.StartFirstBattle();
+		screen = scene.PrintScreen();
+		screen = Play.TapLabel(scene, screen, "Menu");
+		screen = Play.TapLabel(scene, screen, "Retreat from battle");
+		screen = Play.TapLabel(scene, screen, "Yes");
 		scene.Execute("tap 320 480");
 		screen = scene.Execute("wait");
 		Assert.Contains("object decision point (4,2)", screen);
@@ -41,7 +24,8 @@ public class CampJobTests
 	// to Lv.2): the player stands in the camp with the rewards and all six classes hirable
 	private static Scene ReachCampAfterVictory(out string screen)
 	{
-		Scene scene = StartFirstBlood(out screen);
+		Scene scene = Play.StartFirstBattle();
+		screen = scene.PrintScreen();
 		scene.GetRegistry().charList.Get(8, 4).SetHP(1);
 		scene.GetRegistry().charList.Get(2, 5).SetExp(99);
 		TapTile(scene, 2, 5);
@@ -59,19 +43,9 @@ public class CampJobTests
 		return scene;
 	}
 
-	// taps the centre of the text, button or sprite labelled 'label' on the printed screen
-	private static string Tap(Scene scene, string screen, string label)
-	{
-		Match m = Regex.Match(screen, "(\"" + Regex.Escape(label) + "\"|sprite " + Regex.Escape(label) + ") \\[[^\\]]*\\] @(-?\\d+),(-?\\d+)");
-		Assert.True(m.Success, label + " is not on the screen:\n" + screen);
-		scene.Execute("tap " + m.Groups[2].Value + " " + m.Groups[3].Value);
-		return scene.Execute("wait");
-	}
-
 	private static string TapTile(Scene scene, int col, int row)
 	{
-		scene.Execute("tile " + col + " " + row);
-		return scene.Execute("wait");
+		return Play.Do(scene, "tile " + col + " " + row);
 	}
 
 	private static Char Aldric(Scene scene)
@@ -83,17 +57,17 @@ public class CampJobTests
 	private static string BuyMilitarySword(Scene scene, string screen)
 	{
 		screen = TapTile(scene, 4, 2);
-		screen = Tap(scene, screen, "Item Merchant");
+		screen = Play.TapLabel(scene, screen, "Item Merchant");
 		Assert.Contains("\"Gold: 50\"", screen);
-		screen = Tap(scene, screen, "Military Sword");
-		screen = Tap(scene, screen, "Military Sword");
+		screen = Play.TapLabel(scene, screen, "Military Sword");
+		screen = Play.TapLabel(scene, screen, "Military Sword");
 		Assert.Contains("Buy Military Sword?", screen);
-		screen = Tap(scene, screen, "Yes");
+		screen = Play.TapLabel(scene, screen, "Yes");
 		Assert.Contains("Equip Aldric with item?", screen);
-		screen = Tap(scene, screen, "No");
+		screen = Play.TapLabel(scene, screen, "No");
 		Assert.Equal(50 - 46, Char.GetGold());
 		Assert.Contains("\"Gold: 4\"", screen);
-		return Tap(scene, screen, "Close");
+		return Play.TapLabel(scene, screen, "Close");
 	}
 
 	[Fact]
@@ -102,8 +76,8 @@ public class CampJobTests
 		string screen;
 		using (Scene scene = ReachCamp(out screen)) {
 			screen = TapTile(scene, 4, 2);
-			screen = Tap(scene, screen, "Next scenario");
-			screen = Tap(scene, screen, "First Blood (Lv.1)");
+			screen = Play.TapLabel(scene, screen, "Next scenario");
+			screen = Play.TapLabel(scene, screen, "First Blood (Lv.1)");
 			Assert.Contains("Defeat Grosk.", screen);
 			scene.Execute("tap 320 600");
 			screen = scene.Execute("wait");
@@ -120,11 +94,11 @@ public class CampJobTests
 		string screen;
 		using (Scene scene = ReachCamp(out screen)) {
 			screen = BuyMilitarySword(scene, screen);
-			screen = Tap(scene, screen, "Equip items");
-			screen = Tap(scene, screen, "equip_bg");
+			screen = Play.TapLabel(scene, screen, "Equip items");
+			screen = Play.TapLabel(scene, screen, "equip_bg");
 			Assert.Contains("Aldric - Equipable Swords", screen);
-			screen = Tap(scene, screen, "Military Sword");
-			screen = Tap(scene, screen, "Military Sword");
+			screen = Play.TapLabel(scene, screen, "Military Sword");
+			screen = Play.TapLabel(scene, screen, "Military Sword");
 
 			Assert.Equal("Military Sword", Aldric(scene).GetEquippedItem(Item.CATALOG_ID_ALL_WEAPONS).name);
 		}
@@ -136,12 +110,12 @@ public class CampJobTests
 		string screen;
 		using (Scene scene = ReachCamp(out screen)) {
 			screen = BuyMilitarySword(scene, screen);
-			screen = Tap(scene, screen, "Manage unused items");
+			screen = Play.TapLabel(scene, screen, "Manage unused items");
 			Assert.Contains("1 unused items    Gold: 4", screen);
-			screen = Tap(scene, screen, "Military Sword");
-			screen = Tap(scene, screen, "Military Sword");
+			screen = Play.TapLabel(scene, screen, "Military Sword");
+			screen = Play.TapLabel(scene, screen, "Military Sword");
 			Assert.Contains("Sell Military Sword?", screen);
-			screen = Tap(scene, screen, "Yes");
+			screen = Play.TapLabel(scene, screen, "Yes");
 
 			Assert.Equal(4 + 46 * 30 / 100, Char.GetGold());
 			Assert.Contains("0 unused items", screen);
@@ -156,12 +130,12 @@ public class CampJobTests
 			CharPool pool = scene.GetRegistry().allyPool;
 			int gold = Char.GetGold();
 			screen = TapTile(scene, 4, 2);
-			screen = Tap(scene, screen, "Mercenaries");
+			screen = Play.TapLabel(scene, screen, "Mercenaries");
 			Assert.Contains("6 merc type(s) can be hired.", screen);
-			screen = Tap(scene, screen, "Archer");
-			screen = Tap(scene, screen, "Archer");
+			screen = Play.TapLabel(scene, screen, "Archer");
+			screen = Play.TapLabel(scene, screen, "Archer");
 			Assert.Contains("Hire Archer for 70 gold?", screen);
-			screen = Tap(scene, screen, "Yes");
+			screen = Play.TapLabel(scene, screen, "Yes");
 
 			Assert.Equal(gold - 70, Char.GetGold());
 			Assert.Equal(4, pool.GetSize());
@@ -173,13 +147,13 @@ public class CampJobTests
 			}
 			Assert.Equal(1, archer.GetLvl());
 
-			screen = Tap(scene, screen, "Close");
-			screen = Tap(scene, screen, "Training");
+			screen = Play.TapLabel(scene, screen, "Close");
+			screen = Play.TapLabel(scene, screen, "Training");
 			Assert.Contains("\"" + archer.GetFirstName() + "\"", screen);
 			Assert.Contains("Level up to Lv.2 for 50 Gold", screen);
-			screen = Tap(scene, screen, "Training");
+			screen = Play.TapLabel(scene, screen, "Training");
 			Assert.Contains("Pay 50 gold for training?", screen);
-			screen = Tap(scene, screen, "Yes");
+			screen = Play.TapLabel(scene, screen, "Yes");
 
 			Assert.Equal(2, archer.GetLvl());
 			Assert.Equal(gold - 70 - 50, Char.GetGold());
@@ -193,13 +167,13 @@ public class CampJobTests
 		string screen;
 		using (Scene scene = ReachCamp(out screen)) {
 			screen = TapTile(scene, 2, 2);
-			screen = Tap(scene, screen, "Aldric");
-			screen = Tap(scene, screen, "Aldric");
+			screen = Play.TapLabel(scene, screen, "Aldric");
+			screen = Play.TapLabel(scene, screen, "Aldric");
 			Assert.Contains("Attribute focus (green frame)", screen);
 			byte focus = Aldric(scene).GetFocussedAttrib();
 			string crit = Regex.Match(screen, "text \"Crit\".*\\n\\s*text \"(\\d+)%\"").Groups[1].Value;
 
-			screen = Tap(scene, screen, "Crit");
+			screen = Play.TapLabel(scene, screen, "Crit");
 
 			Assert.NotEqual(focus, Aldric(scene).GetFocussedAttrib());
 			Assert.NotEqual(crit, Regex.Match(screen, "text \"Crit\".*\\n\\s*text \"(\\d+)%\"").Groups[1].Value);
@@ -214,16 +188,16 @@ public class CampJobTests
 		using (Scene scene = ReachCamp(out screen)) {
 			screen = TapTile(scene, 3, 5);
 			Assert.Contains("Save game", screen);
-			screen = Tap(scene, screen, "<empty slot 1>");
+			screen = Play.TapLabel(scene, screen, "<empty slot 1>");
 			Assert.Contains("object save game (3,5)", screen);
 			screen = BuyMilitarySword(scene, screen);
-			screen = Tap(scene, screen, "Cancel");
+			screen = Play.TapLabel(scene, screen, "Cancel");
 
 			screen = TapTile(scene, 2, 5);
 			Assert.Contains("Prologue", screen);
-			screen = Tap(scene, screen, "Prologue");
+			screen = Play.TapLabel(scene, screen, "Prologue");
 			Assert.Contains("You will lose the recent game progess.", screen);
-			screen = Tap(scene, screen, "Yes");
+			screen = Play.TapLabel(scene, screen, "Yes");
 
 			Assert.Equal(50, Char.GetGold());
 			Assert.Equal(0, scene.GetRegistry().sm.GetScenId());

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using KingsTurn.Host;
 using UnityEngine;
 using Xunit;
@@ -64,15 +63,6 @@ namespace KingsTurn.Tests
 			Assert.False(File.Exists(Path.Combine(dataDir, "slot2")));
 		}
 
-		// taps the centre of the text, button or sprite labelled 'label' on the printed screen
-		private static void Tap(Scene scene, string label)
-		{
-			string screen = scene.PrintScreen();
-			Match m = Regex.Match(screen, "(\"" + Regex.Escape(label) + "\"|sprite " + Regex.Escape(label) + ") \\[[^\\]]*\\] @(\\d+),(\\d+)");
-			Assert.True(m.Success, label + " is not on the screen:\n" + screen);
-			scene.Execute("tap " + m.Groups[2].Value + " " + m.Groups[3].Value);
-		}
-
 		private static bool FramesUntilShown(Scene scene, string text, float seconds)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(seconds);
@@ -89,22 +79,22 @@ namespace KingsTurn.Tests
 		public void RestoreFromAnEmptyCloudOnTheLoadScreenReportsTheError()
 		{
 			string root = Path.GetDirectoryName(dataDir);
-			using (Scene scene = Scene.Build(Path.Combine(root, "game"), null, Path.Combine(root, "emptycloud"))) {
+			using (Scene scene = Play.NewScene(Path.Combine(root, "game"))) {
 				scene.Execute("wait");
-				Tap(scene, "Load");
+				Play.Tap(scene, scene.PrintScreen(), "Load");
 				scene.Execute("wait");
-				Tap(scene, "Link");
+				Play.Tap(scene, scene.PrintScreen(), "Link");
 				scene.Execute("wait");
-				Tap(scene, "Yes");
+				Play.Tap(scene, scene.PrintScreen(), "Yes");
 				Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
 				scene.Execute("wait");
 
 				string info = Path.Combine(Application.persistentDataPath, "Info");
 				byte[] infoBefore = File.Exists(info) ? File.ReadAllBytes(info) : null;
-				Tap(scene, "Restore");
+				Play.Tap(scene, scene.PrintScreen(), "Restore");
 				if (infoBefore != null) {
 					scene.Execute("wait");
-					Tap(scene, "Yes");
+					Play.Tap(scene, scene.PrintScreen(), "Yes");
 				}
 
 				Assert.True(FramesUntilShown(scene, "Restore from Dropbox failed!", 15f));

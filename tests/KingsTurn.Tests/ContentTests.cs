@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.IO;
 using KingsTurn.Host;
 using UnityEngine;
 using Xunit;
@@ -9,15 +7,6 @@ public class ContentTests
 {
 	// every class the scenarios, their spawn lists, their hire rewards and the code's hard-coded ids use
 	private static byte[] CLASS_IDS = { 1, 2, 3, 4, 19, 20, 22, 26, 28, 50, 60, 100, 102, 126, 127 };
-
-	// the game's own scene as the start program builds it
-	private static Scene BuildScene()
-	{
-		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
-		Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"));
-		scene.Execute("wait");
-		return scene;
-	}
 
 	[Fact]
 	public void CampaignFileLoads()
@@ -38,7 +27,8 @@ public class ContentTests
 	[InlineData(2)]
 	public void ScenarioFileLoads(int scenId)
 	{
-		using (Scene scene = BuildScene()) {
+		using (Scene scene = Play.NewScene()) {
+			scene.Execute("wait");
 			SystemRegistry reg = scene.GetRegistry();
 			Scenario scen = new Scenario(reg, "PRL", scenId, true);
 

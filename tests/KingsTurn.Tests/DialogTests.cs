@@ -1,19 +1,9 @@
-using System;
-using System.IO;
-using System.Text.RegularExpressions;
 using KingsTurn.Host;
 using UnityEngine;
 using Xunit;
 
 public class DialogTests
 {
-	private static void TapLabel(Scene scene, string screen, string label)
-	{
-		Match m = Regex.Match(screen, "\"" + Regex.Escape(label) + "\" \\[[^\\]]*\\] @(\\d+),(\\d+)");
-		Assert.True(m.Success, "\"" + label + "\" is not on the screen:\n" + screen);
-		scene.Execute("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
-	}
-
 	// taps the dialogue box of the quick info panel
 	private static void TapDialog(Scene scene, PanelQuickInfo panel)
 	{
@@ -26,12 +16,11 @@ public class DialogTests
 	[Fact]
 	public void StoryDialogStaysBusyUntilTheLastLineIsTappedAway()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "kingsturn-tests-" + Guid.NewGuid().ToString("N"));
-		using (Scene scene = Scene.Build(Path.Combine(dir, "data"), null, Path.Combine(dir, "cloud"))) {
+		using (Scene scene = Play.NewScene()) {
 			string screen = scene.Execute("wait");
-			TapLabel(scene, screen, "New campaign");
-			TapLabel(scene, scene.Execute("wait"), "Prologue");
-			TapLabel(scene, scene.Execute("wait"), "First Blood");
+			Play.Tap(scene, screen, "New campaign");
+			Play.Tap(scene, scene.Execute("wait"), "Prologue");
+			Play.Tap(scene, scene.Execute("wait"), "First Blood");
 			PanelQuickInfo panel = scene.GetRegistry().game.panelQuickInfo;
 			// the battle may open with its own story dialogue: tap it away
 			for (int i = 0; i < 200 && !panel.IsBusy(); i++) {

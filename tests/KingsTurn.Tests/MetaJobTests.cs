@@ -11,7 +11,6 @@ public class MetaJobTests : IDisposable
 {
 	private const string MENU = "tap 90 57";
 	private const string MENU_EXIT = "tap 320 384";
-	private const string DIALOG_PANEL = "tap 320 194";
 	private const string RIGHT_BUTTON = "tap 550 57";
 
 	private readonly string root = Path.Combine(Path.GetTempPath(), "kingsturn-meta-" + Guid.NewGuid().ToString("N"));
@@ -36,26 +35,12 @@ public class MetaJobTests : IDisposable
 		return Scene.Build(dataDir, android ? androidDir : null, cloudDir);
 	}
 
-	private static string TapLabel(Scene scene, string screen, string label)
-	{
-		Match m = Regex.Match(screen, "\"" + Regex.Escape(label) + "\" \\[[^\\]]*\\] @(\\d+),(\\d+)");
-		Assert.True(m.Success, "\"" + label + "\" is not on the screen:\n" + screen);
-		scene.Execute("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
-		return scene.Execute("wait");
-	}
-
 	private static string TapSprite(Scene scene, string screen, string name)
 	{
 		Match m = Regex.Match(screen, "sprite " + Regex.Escape(name) + " \\[[^\\]]*\\] @(\\d+),(\\d+)");
 		Assert.True(m.Success, "sprite " + name + " is not on the screen:\n" + screen);
 		scene.Execute("tap " + m.Groups[1].Value + " " + m.Groups[2].Value);
 		return scene.PrintScreen();
-	}
-
-	private static string Do(Scene scene, string command)
-	{
-		scene.Execute(command);
-		return scene.Execute("wait");
 	}
 
 	private static void RunFrames(Scene scene, float seconds)
@@ -69,22 +54,14 @@ public class MetaJobTests : IDisposable
 	// first battle: Aldric moves from (2,4) to (4,4) and stays; then Menu -> Exit to main menu (suspend save)
 	private static string PlayAndExitToMainMenu(Scene scene)
 	{
-		string screen = scene.Execute("wait");
-		screen = TapLabel(scene, screen, "New campaign");
-		screen = TapLabel(scene, screen, "Prologue");
-		Do(scene, "tap 320 480");
-		for (int i = 0; i < 4000 && !scene.controller.quickInfoPanel.IsBusy(); i++) {
-			scene.Frame();
-		}
-		for (int i = 0; i < 10 && scene.controller.quickInfoPanel.IsBusy(); i++) {
-			scene.Execute(DIALOG_PANEL);
-		}
-		Do(scene, "tile 2 4");
-		Do(scene, "tile 4 4");
-		screen = Do(scene, "tile 4 4");
-		screen = TapLabel(scene, screen, "Stay");
-		Do(scene, MENU);
-		return Do(scene, MENU_EXIT);
+		Play.OpenFirstBattle(scene);
+		Play.SkipDialogue(scene);
+		Play.Do(scene, "tile 2 4");
+		Play.Do(scene, "tile 4 4");
+		string screen = Play.Do(scene, "tile 4 4");
+		screen = Play.TapLabel(scene, screen, "Stay");
+		Play.Do(scene, MENU);
+		return Play.Do(scene, MENU_EXIT);
 	}
 
 	[Fact]
@@ -96,7 +73,7 @@ public class MetaJobTests : IDisposable
 		}
 		using (Scene scene = Start(false)) {
 			string screen = scene.Execute("wait");
-			screen = TapLabel(scene, screen, "Continue");
+			screen = Play.TapLabel(scene, screen, "Continue");
 
 			Assert.Contains("== battlefield", screen);
 			Assert.Contains("ally Aldric the Fighter (4,4) HP 40/40 done", screen);
@@ -119,16 +96,16 @@ public class MetaJobTests : IDisposable
 		using (Scene scene = Start(false)) {
 			string screen = scene.Execute("wait");
 			Assert.DoesNotContain("\"Continue\"", screen);
-			screen = TapLabel(scene, screen, "Load");
-			screen = TapLabel(scene, screen, "Link");
+			screen = Play.TapLabel(scene, screen, "Load");
+			screen = Play.TapLabel(scene, screen, "Link");
 			screen = TapSprite(scene, screen, "Yes");
 			Assert.Contains("Dropbox linked successfully.", screen);
 			RunFrames(scene, 2.5f);
 
-			screen = TapLabel(scene, scene.PrintScreen(), "Restore");
+			screen = Play.TapLabel(scene, scene.PrintScreen(), "Restore");
 			TapSprite(scene, screen, "Yes");
 			RunFrames(scene, 6.5f);
-			screen = Do(scene, RIGHT_BUTTON);
+			screen = Play.Do(scene, RIGHT_BUTTON);
 
 			Assert.Contains("text \"Continue\"", screen);
 			Assert.True(File.Exists(Path.Combine(dataDir, "slot5")));
@@ -140,20 +117,20 @@ public class MetaJobTests : IDisposable
 	{
 		using (Scene scene = Start(false)) {
 			PlayAndExitToMainMenu(scene);
-			string screen = TapLabel(scene, scene.PrintScreen(), "Continue");
-			Do(scene, MENU);
-			Do(scene, "tap 320 504");
-			Do(scene, "tap 218 480");
-			screen = Do(scene, "tap 320 480");
+			string screen = Play.TapLabel(scene, scene.PrintScreen(), "Continue");
+			Play.Do(scene, MENU);
+			Play.Do(scene, "tap 320 504");
+			Play.Do(scene, "tap 218 480");
+			screen = Play.Do(scene, "tap 320 480");
 			Assert.Contains("object decision point", screen);
-			screen = Do(scene, MENU);
-			screen = TapLabel(scene, screen, "Save game");
+			screen = Play.Do(scene, MENU);
+			screen = Play.TapLabel(scene, screen, "Save game");
 
-			screen = TapLabel(scene, screen, "Backup");
+			screen = Play.TapLabel(scene, screen, "Backup");
 			screen = TapSprite(scene, screen, "Yes");
 			Assert.Contains("Dropbox linked successfully.", screen);
 			RunFrames(scene, 2.5f);
-			screen = TapLabel(scene, scene.PrintScreen(), "Backup");
+			screen = Play.TapLabel(scene, scene.PrintScreen(), "Backup");
 			TapSprite(scene, screen, "Yes");
 			RunFrames(scene, 6.5f);
 
@@ -188,19 +165,19 @@ public class MetaJobTests : IDisposable
 
 		using (Scene scene = Start(true)) {
 			string screen = scene.Execute("wait");
-			screen = TapLabel(scene, screen, "Options");
-			screen = TapLabel(scene, screen, "Import old game saves");
-			screen = TapLabel(scene, screen, "Import");
+			screen = Play.TapLabel(scene, screen, "Options");
+			screen = Play.TapLabel(scene, screen, "Import old game saves");
+			screen = Play.TapLabel(scene, screen, "Import");
 			TapSprite(scene, screen, "Yes");
 			screen = scene.Execute("wait");
 
 			Assert.Contains("Slot 1 entry found.^Import complete.", screen);
 			Assert.Equal(new byte[] { 7, 1, 2 }, File.ReadAllBytes(Path.Combine(dataDir, "slot0")));
 
-			screen = TapLabel(scene, screen, "Close");
+			screen = Play.TapLabel(scene, screen, "Close");
 			Assert.Contains("text \"Blocking buddies - On\"", screen);
-			screen = Do(scene, RIGHT_BUTTON);
-			screen = TapLabel(scene, screen, "Load");
+			screen = Play.Do(scene, RIGHT_BUTTON);
+			screen = Play.TapLabel(scene, screen, "Load");
 			Assert.Contains("text \"#1 Won: 2  old\"", screen);
 		}
 	}
@@ -210,11 +187,11 @@ public class MetaJobTests : IDisposable
 	{
 		using (Scene scene = Start(false)) {
 			string screen = scene.Execute("wait");
-			screen = TapLabel(scene, screen, "Options");
-			screen = TapLabel(scene, screen, "Difficulty - 3 Strategist");
-			screen = TapLabel(scene, screen, "Perma Knockout - Off");
-			screen = TapLabel(scene, screen, "Blocking buddies - On");
-			screen = Do(scene, RIGHT_BUTTON);
+			screen = Play.TapLabel(scene, screen, "Options");
+			screen = Play.TapLabel(scene, screen, "Difficulty - 3 Strategist");
+			screen = Play.TapLabel(scene, screen, "Perma Knockout - Off");
+			screen = Play.TapLabel(scene, screen, "Blocking buddies - On");
+			screen = Play.Do(scene, RIGHT_BUTTON);
 			Assert.Contains("text \"New campaign\"", screen);
 		}
 		// a new process starts with the initial values (reset again at the end for the other tests)
@@ -222,7 +199,7 @@ public class MetaJobTests : IDisposable
 			ResetOptions();
 			using (Scene scene = Start(false)) {
 				string screen = scene.Execute("wait");
-				screen = TapLabel(scene, screen, "Options");
+				screen = Play.TapLabel(scene, screen, "Options");
 
 				Assert.Contains("text \"Difficulty - 4 Master\"", screen);
 				Assert.Contains("text \"Perma Knockout - On\"", screen);
@@ -251,7 +228,7 @@ public class MetaJobTests : IDisposable
 			string screen = scene.Execute("wait");
 			Console.SetOut(output);
 			try {
-				screen = TapLabel(scene, screen, "Manual (video & pdf)");
+				screen = Play.TapLabel(scene, screen, "Manual (video & pdf)");
 			}
 			finally {
 				Console.SetOut(console);
