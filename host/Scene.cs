@@ -319,7 +319,7 @@ namespace KingsTurn.Host
 			factory.transparentTile = CreateGridSpritePrefab<GridSprite>("transparent tile", "ra5", 2);
 
 			factory.effectFrameSequence = CreateGridSpritePrefab<EffectFrameSequence>("effect", "ef1", 4);
-			factory.effectFrameSequence8 = CreateGridSpritePrefab<EffectFrameSequence>("effect 8", "ef1", 4);
+			factory.effectFrameSequence8 = CreateGridSpritePrefab<EffectFrameSequence>("effect 8", "ef4", 8);
 			factory.effectScrollingImage = CreateGridSpritePrefab<EffectScrollingImage>("scrolling image", "ef1", 4);
 			factory.effectScrollingText = CreateFontPrefab<EffectScrollingText>("scrolling text", false);
 			factory.effectHPLoss = CreateGridSpritePrefab<EffectHPLoss>("hp loss effect", "ef9", 4);
