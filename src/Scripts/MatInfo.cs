@@ -3,6 +3,6 @@ public class MatInfo
 	public enum COL
 	{
 		WHITE_UI = GameConfiguration.COLOR_WHITE,
-		NOCOLOR = 255
+		NOCOLOR = 2
 	}
 }

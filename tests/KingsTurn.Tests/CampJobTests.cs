@@ -112,6 +112,7 @@ public class CampJobTests
 			screen = BuyMilitarySword(scene, screen);
 			screen = Play.TapLabel(scene, screen, "Manage unused items");
 			Assert.Contains("1 unused items    Gold: 4", screen);
+			Assert.Contains("text \"" + 46 * 30 / 100 + "\"", screen);
 			screen = Play.TapLabel(scene, screen, "Military Sword");
 			screen = Play.TapLabel(scene, screen, "Military Sword");
 			Assert.Contains("Sell Military Sword?", screen);
