@@ -85,6 +85,13 @@ public class CampJobTests
 			Assert.Equal(1, scene.GetRegistry().sm.GetScenId());
 			Assert.Contains("== battlefield 8x8", screen);
 			Assert.Contains("enemy Grosk the Bandit", screen);
+			Assert.Contains("ally Aldric the Fighter (2,4)", screen);
+			Assert.Contains("ally Bera the Archer (2,5)", screen);
+			Play.SkipDialogue(scene);
+			screen = scene.Execute("wait");
+			Assert.DoesNotContain("Error", screen);
+			screen = Play.TapLabel(scene, screen, "Menu");
+			Assert.Contains("Retreat from battle", screen);
 		}
 	}
 

@@ -40,6 +40,12 @@ public class ContentTests
 			foreach (byte classId in scen.GetSpawnClassIds()) {
 				Assert.Contains(classId, CLASS_IDS);
 			}
+			// the scenario list and the briefing show the same level
+			foreach (ScenarioRecord rec in new Campaigns(null).GetCampaignRecord("prl").GetBonusScenarios()) {
+				if (rec.id == scenId) {
+					Assert.Equal(rec.level, scen.GetSpawnLvl());
+				}
+			}
 			IEnumerator e = scen.registeredEvents.GetEnumerator();
 			while (e.MoveNext()) {
 				GameEvent ge = (GameEvent)e.Current;
