@@ -28,6 +28,10 @@ namespace KingsTurn.Host
 		private const float WAIT_MAX_SECONDS = 60f;
 		private const int FRAME_MILLISECONDS = 5;
 
+		private static readonly string[] BANNERS = { "victory", "defeat", "player turn" };
+		private static readonly FieldInfo SPRITE_COLS = typeof(ScreenSprite).GetField("colsCount", BindingFlags.Instance | BindingFlags.NonPublic);
+		private static readonly FieldInfo SPRITE_ROWS = typeof(ScreenSprite).GetField("rowsCount", BindingFlags.Instance | BindingFlags.NonPublic);
+
 		public GameController controller;
 		public Camera mainCamera;
 		public ScrollListCamera scrollListCamera;
@@ -477,29 +481,42 @@ namespace KingsTurn.Host
 			return reg.game.flagMainUpdateBlocked || reg.game.panelQuickInfo.IsBusy() || !reg.game.isBusy;
 		}
 
-		// runs frames until nothing is busy and the printed screen has not changed for a while
-		public void Wait()
+		// runs frames until nothing is busy and the printed screen has not changed for a while; returns each banner
+		// and floating text that showed meanwhile
+		public string Wait()
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds(WAIT_MAX_SECONDS);
 			string last = null;
 			DateTime stableSince = DateTime.UtcNow;
+			StringBuilder shown = new StringBuilder();
+			HashSet<string> showing = new HashSet<string>();
 			while (DateTime.UtcNow < end) {
 				Frame();
-				string screen = PrintScreen();
+				List<Entry> entries = GetEntries();
+				HashSet<string> now = new HashSet<string>();
+				foreach (Entry e in entries) {
+					if (e.passing && now.Add(e.what) && !showing.Contains(e.what)) {
+						shown.Append("  ").Append(e.line).Append('\n');
+					}
+				}
+				showing = now;
+				string screen = Print(entries);
 				if (screen != last || !IsIdle()) {
 					last = screen;
 					stableSince = DateTime.UtcNow;
 				}
 				else if ((DateTime.UtcNow - stableSince).TotalSeconds >= IDLE_SECONDS) {
-					return;
+					break;
 				}
 			}
+			return shown.Length > 0 ? "== shown while waiting\n" + shown : string.Empty;
 		}
 
 		// runs one command line; returns the printed screen, or null for quit
 		public string Execute(string line)
 		{
 			string[] a = line.Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			string shown = string.Empty;
 			if (a.Length == 0) {
 				return PrintScreen();
 			}
@@ -512,7 +529,7 @@ namespace KingsTurn.Host
 				case "longtile": LongTapTile((int)Number(a[1]), (int)Number(a[2])); break;
 				case "wheel": Wheel(Number(a[1])); break;
 				case "back": Back(); break;
-				case "wait": Wait(); break;
+				case "wait": shown = Wait(); break;
 				case "screen": break;
 				case "quit": return null;
 				default: return "unknown command: " + line + "\n";
@@ -524,7 +541,7 @@ namespace KingsTurn.Host
 			catch (FormatException) {
 				return "bad number: " + line + "\n";
 			}
-			return PrintScreen();
+			return shown + PrintScreen();
 		}
 
 		private static float Number(string s)
@@ -542,6 +559,7 @@ namespace KingsTurn.Host
 		private string GetCameraName(int layer)
 		{
 			switch (layer) {
+			case LAYER_MAIN: return "battlefield texts";
 			case LAYER_ORTHO: return "screen";
 			case LAYER_MESSAGE: return "message";
 			case LAYER_SCROLL_LIST: return "scroll list";
@@ -554,7 +572,9 @@ namespace KingsTurn.Host
 			public string camera;
 			public float top;
 			public float left;
+			public string what;
 			public string line;
+			public bool passing;
 		}
 
 		// a rectangle given in the game's screen units (0..1, y from the top) as Unity pixels (y from the bottom)
@@ -596,7 +616,7 @@ namespace KingsTurn.Host
 			return x < 1f && x + w > 0f && y < 1f && y + h > 0f;
 		}
 
-		private void AddEntry(List<Entry> entries, int layer, float x, float y, float w, float h, string what)
+		private void AddEntry(List<Entry> entries, int layer, float x, float y, float w, float h, string what, bool passing = false)
 		{
 			if (layer == LAYER_SCROLL_LIST ? !ToScrollListScreen(ref x, ref y, ref w, ref h) : !IsOnScreen(x, y, w, h)) {
 				return;
@@ -605,7 +625,9 @@ namespace KingsTurn.Host
 			e.camera = GetCameraName(layer);
 			e.top = y;
 			e.left = x;
+			e.what = what;
 			e.line = what + " " + Rectangle(x, y, w, h);
+			e.passing = passing || layer == LAYER_MESSAGE;
 			entries.Add(e);
 		}
 
@@ -624,15 +646,46 @@ namespace KingsTurn.Host
 			return renderer == null || renderer.enabled;
 		}
 
+		// a text placed in the battlefield's world, where the main camera shows it; the texts of effects pass
+		private void AddWorldText(List<Entry> entries, ScreenFontBaseClass font, string what)
+		{
+			Vector3 position = font.transform.position;
+			Vector3 a = mainCamera.WorldToScreenPoint(position);
+			Vector3 b = mainCamera.WorldToScreenPoint(position + new Vector3(font.GetTextWidthInWorldSpace(), font.GetTextHeightInWorldSpace(), 0f));
+			Transform parent = font.transform.parent;
+			if (IsOnBattlefield(a)) {
+				AddEntry(entries, LAYER_MAIN, a.x / SCREEN_WIDTH, 1f - b.y / SCREEN_HEIGHT, (b.x - a.x) / SCREEN_WIDTH, (b.y - a.y) / SCREEN_HEIGHT, what,
+					font is Effect || (parent != null && parent.GetComponent<Effect>() != null));
+			}
+		}
+
+		// a sprite of several frames with the one it shows; MessageDisplayer's banner shows victory, defeat and the player's turn
+		private static string GetFrameName(ScreenSprite sprite, string textureName)
+		{
+			if ((int)SPRITE_COLS.GetValue(sprite) * (int)SPRITE_ROWS.GetValue(sprite) <= 1) {
+				return string.Empty;
+			}
+			return textureName == "msg_victory_defeat" ? " " + BANNERS[sprite.GetFrame()] : " frame " + sprite.GetFrame();
+		}
+
 		public string PrintScreen()
+		{
+			return Print(GetEntries());
+		}
+
+		private List<Entry> GetEntries()
 		{
 			List<Entry> entries = new List<Entry>();
 			foreach (ScreenFontBaseClass font in UnityEngine.Object.FindObjectsOfType<ScreenFontBaseClass>()) {
-				if (!font.orthoViewFont || !IsVisible(font) || string.IsNullOrEmpty(font.text) || font.text.Trim().Length == 0) {
+				if (!IsVisible(font) || string.IsNullOrEmpty(font.text) || font.text.Trim().Length == 0) {
 					continue;
 				}
 				Transform parent = font.transform.parent;
 				if (parent != null && parent.GetComponent<Button>() != null) {
+					continue;
+				}
+				if (!font.orthoViewFont) {
+					AddWorldText(entries, font, "text \"" + font.text + "\"");
 					continue;
 				}
 				AddEntry(entries, font.gameObject.layer, font.GetX(), font.GetY(), font.GetWidthInScreenSpace(), font.GetHeightInScreenSpace(), "text \"" + font.text + "\"");
@@ -643,6 +696,9 @@ namespace KingsTurn.Host
 				}
 				Button button = sprite as Button;
 				string what = button != null && button.GetText().Trim().Length > 0 ? "button \"" + button.GetText() + "\"" : (button != null ? "button " : "sprite ") + GetTextureName(sprite);
+				if (button == null) {
+					what += GetFrameName(sprite, GetTextureName(sprite));
+				}
 				AddEntry(entries, sprite.gameObject.layer, sprite.GetX(), sprite.GetY(), sprite.GetWidthInScreenSpace(), sprite.GetHeightInScreenSpace(), what);
 			}
 			entries.Sort(delegate(Entry a, Entry b) {
@@ -651,7 +707,11 @@ namespace KingsTurn.Host
 				if (c == 0) c = a.left.CompareTo(b.left);
 				return c;
 			});
+			return entries;
+		}
 
+		private string Print(List<Entry> entries)
+		{
 			StringBuilder sb = new StringBuilder();
 			string camera = null;
 			foreach (Entry e in entries) {
@@ -711,6 +771,9 @@ namespace KingsTurn.Host
 					continue;
 				}
 				string name = sprite.name.Replace("(Clone)", "");
+				if (reg.objList.IsBarracks(sprite.GetX(), sprite.GetY())) {
+					name = (reg.objList.IsAllyBarracks(sprite.GetX(), sprite.GetY()) ? "ally " : reg.objList.IsEnemyBarracks(sprite.GetX(), sprite.GetY()) ? "enemy " : "neutral ") + name;
+				}
 				sb.Append("  object ").Append(name).Append(" (").Append(sprite.GetX()).Append(',').Append(sprite.GetY()).Append(")\n");
 				Mark(map, sprite.GetX(), sprite.GetY(), 'o');
 			}

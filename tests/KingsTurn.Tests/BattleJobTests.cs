@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using KingsTurn.Host;
 using Xunit;
 
@@ -52,6 +51,10 @@ public class BattleJobTests
 
 			Assert.Matches("ally Dara the Priest \\(1,6\\)", screen);
 			Assert.True(CharAt(scene, 1, 6).IsAlly());
+
+			// a captured barracks shows its new side
+			scene.GetRegistry().objList.SwitchFaction(1, 6);
+			Assert.Contains("object enemy barracks (1,6)", scene.PrintScreen());
 		}
 	}
 
@@ -86,9 +89,10 @@ public class BattleJobTests
 			Play.Do(scene, "tile 2 5");
 			Play.Do(scene, "tile 5 5");
 			Play.Do(scene, "tile 7 6");
-			Play.Do(scene, "tile 7 6");
+			string screen = Play.Do(scene, "tile 7 6");
 
 			Assert.True(bandit.GetHP() < hp);
+			Assert.Matches("== shown while waiting\n  text \"-" + (hp - bandit.GetHP()) + "\" ", screen);
 			Assert.True(bera.HasFinishedTurn());
 		}
 	}
@@ -125,17 +129,9 @@ public class BattleJobTests
 			Assert.Contains("End ally turn #1 anyway?", screen);
 			screen = scene.Execute("tap 218 480");
 			Assert.Contains("button \"Hurry Up\"", screen);
-			scene.Execute(RIGHT_BUTTON);
-			string banner = null;
-			for (int i = 0; i < 4000 && banner == null; i++) {
-				scene.Frame();
-				Match m = Regex.Match(scene.PrintScreen(), "== message\n  (.*)");
-				banner = m.Success ? m.Groups[1].Value : null;
-			}
-			// the "Player Turn" banner
-			Assert.StartsWith("sprite msg_victory_defeat", banner);
-			screen = scene.Execute("wait");
+			screen = Play.Do(scene, RIGHT_BUTTON);
 
+			Assert.Contains("  sprite msg_victory_defeat player turn [", screen);
 			Assert.Contains("turn 2, player's turn", screen);
 			Assert.True(reg.game.IsUserTurn());
 			Assert.Equal(2, reg.sm.GetTurnNo());
@@ -202,6 +198,8 @@ public class BattleJobTests
 			Play.Do(scene, "tile 5 4");
 			Play.Do(scene, "tile 8 4");
 			string screen = Play.Do(scene, "tile 8 4");
+			Assert.Matches("  text \"\\d+ Gold\" \\[", screen);
+			Assert.Contains("  sprite msg_victory_defeat victory [", screen);
 			Assert.Contains("text \"Victory\"", screen);
 			Assert.Contains("text \"You have defeated Grosk.\"", screen);
 
