@@ -647,15 +647,13 @@ namespace KingsTurn.Host
 		}
 
 		// a text placed in the battlefield's world, where the main camera shows it; the texts of effects pass
-		private void AddWorldText(List<Entry> entries, ScreenFontBaseClass font, string what)
+		private void AddWorldText(List<Entry> entries, ScreenFontBaseClass font, string what, bool passing)
 		{
 			Vector3 position = font.transform.position;
 			Vector3 a = mainCamera.WorldToScreenPoint(position);
 			Vector3 b = mainCamera.WorldToScreenPoint(position + new Vector3(font.GetTextWidthInWorldSpace(), font.GetTextHeightInWorldSpace(), 0f));
-			Transform parent = font.transform.parent;
 			if (IsOnBattlefield(a)) {
-				AddEntry(entries, LAYER_MAIN, a.x / SCREEN_WIDTH, 1f - b.y / SCREEN_HEIGHT, (b.x - a.x) / SCREEN_WIDTH, (b.y - a.y) / SCREEN_HEIGHT, what,
-					font is Effect || (parent != null && parent.GetComponent<Effect>() != null));
+				AddEntry(entries, LAYER_MAIN, a.x / SCREEN_WIDTH, 1f - b.y / SCREEN_HEIGHT, (b.x - a.x) / SCREEN_WIDTH, (b.y - a.y) / SCREEN_HEIGHT, what, passing);
 			}
 		}
 
@@ -684,20 +682,22 @@ namespace KingsTurn.Host
 				if (parent != null && parent.GetComponent<Button>() != null) {
 					continue;
 				}
+				string what = "text \"" + font.text + "\"";
 				if (!font.orthoViewFont) {
-					AddWorldText(entries, font, "text \"" + font.text + "\"");
+					AddWorldText(entries, font, what, font is Effect || (parent != null && parent.GetComponent<Effect>() != null));
 					continue;
 				}
-				AddEntry(entries, font.gameObject.layer, font.GetX(), font.GetY(), font.GetWidthInScreenSpace(), font.GetHeightInScreenSpace(), "text \"" + font.text + "\"");
+				AddEntry(entries, font.gameObject.layer, font.GetX(), font.GetY(), font.GetWidthInScreenSpace(), font.GetHeightInScreenSpace(), what);
 			}
 			foreach (ScreenSprite sprite in UnityEngine.Object.FindObjectsOfType<ScreenSprite>()) {
 				if (!IsVisible(sprite)) {
 					continue;
 				}
 				Button button = sprite as Button;
-				string what = button != null && button.GetText().Trim().Length > 0 ? "button \"" + button.GetText() + "\"" : (button != null ? "button " : "sprite ") + GetTextureName(sprite);
+				string texture = GetTextureName(sprite);
+				string what = button != null && button.GetText().Trim().Length > 0 ? "button \"" + button.GetText() + "\"" : (button != null ? "button " : "sprite ") + texture;
 				if (button == null) {
-					what += GetFrameName(sprite, GetTextureName(sprite));
+					what += GetFrameName(sprite, texture);
 				}
 				AddEntry(entries, sprite.gameObject.layer, sprite.GetX(), sprite.GetY(), sprite.GetWidthInScreenSpace(), sprite.GetHeightInScreenSpace(), what);
 			}
