@@ -212,4 +212,43 @@ public class BattleJobTests
 			Assert.Equal(0, scene.GetRegistry().sm.GetScenId());
 		}
 	}
+
+	[Fact]
+	public void BuffPastTheCapOfAHundredIsUndoneToTheFormerValue()
+	{
+		using (Scene scene = Play.StartFirstBattle()) {
+			SystemRegistry reg = scene.GetRegistry();
+			Char aldric = CharAt(scene, 2, 4);
+			aldric.SetDefMag(90);
+			reg.buffList.AddBuff(new Buff(aldric, Faction.ALLY, Attributes.DMAG, 35, 1));
+			Assert.Equal(100, aldric.GetDefMag());
+
+			reg.buffList.ApplyStartOfTurnChanges(Faction.ALLY);
+			Assert.Equal(90, aldric.GetDefMag());
+		}
+	}
+
+	[Fact]
+	public void EnemyActivatedOnAnOccupiedTileReplacesTheOccupant()
+	{
+		using (Scene scene = Play.StartFirstBattle()) {
+			SystemRegistry reg = scene.GetRegistry();
+			Char aldric = CharAt(scene, 2, 4);
+			Char bandit = CharAt(scene, 7, 6);
+			foreach (string name in new string[] { "Hobb", "Wulf" }) {
+				reg.enemyPool.Add(CharFactory.Create(reg, false, bandit.GetClassId(), 1, name, 0, 0, Faction.ENEMY, false, 0, false, true));
+			}
+			reg.sm.currScenario.RegisterEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, GameEvent.ACTION_ACTIVATE_ENEMY_OR_NEUTRAL, "Hobb", -1, new Coord(2, 4), null));
+			reg.sm.currScenario.RegisterEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, GameEvent.ACTION_ACTIVATE_ENEMY_OR_NEUTRAL, "Wulf", -1, new Coord(7, 6), null));
+			reg.sm.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+			string screen = scene.Execute("wait");
+
+			// the pool ally goes back to the pool, the bandit is gone
+			Assert.Equal("Hobb", CharAt(scene, 2, 4).GetFirstName());
+			Assert.Equal("Wulf", CharAt(scene, 7, 6).GetFirstName());
+			Assert.Null(reg.charList.GetCharByName("Aldric"));
+			Assert.Same(aldric, reg.allyPool.GetCharByName("Aldric"));
+			Assert.DoesNotContain(bandit.GetFirstName() + " the Bandit", screen);
+		}
+	}
 }

@@ -182,7 +182,7 @@ public class CharList {
 							mReg.allyPool.SetMaxActiveFactionMembers(mReg.allyPool.GetMaxActiveFactionMembers() - 1);
 							mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() + 1);
 							mReg.objList.SwitchFaction(obj.GetX(), obj.GetY());
-							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_POOL_CONQUERED, Faction.ALLY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
+							mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_POOL_CONQUERED, Faction.ENEMY, string.Empty, -1, GameEvent.IGNORE_COORD, null));
 						}
 						
 						if (obj.GetType() == Obj.OBJ_TYPE_ENEMY_BARRACKS && faction == Faction.ENEMY) {							

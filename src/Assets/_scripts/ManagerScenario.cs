@@ -54,10 +54,8 @@ public class ManagerScenario  {
 			turn = 1;
 		}
 		
-		try {
-			currScenario = new Scenario(mReg, campaignId, scenId, flagNewScen);
-			currScenario.CreateScenario();
-		} catch {}
+		currScenario = new Scenario(mReg, campaignId, scenId, flagNewScen);
+		currScenario.CreateScenario();
 		
 		currLandscape = currScenario.GetLandscape();
 
@@ -197,8 +195,8 @@ public class ManagerScenario  {
 		flagPostponeRemainingEvents = false;
 		
 		int nRegisteredEvents = currScenario.registeredEvents.Count;
-		try {
-			for (int i = 0; i < nRegisteredEvents; i++) {
+		for (int i = 0; i < nRegisteredEvents; i++) {
+			try {
 				GameEvent originalEvent = (GameEvent)currScenario.registeredEvents[i];
 				
 				if (originalEvent.IsFired()) {
@@ -242,8 +240,8 @@ public class ManagerScenario  {
 					mReg.cmdQueue.CheckEvent(currEvent);	// all remaining events are added to the command queue and postponed untill dialog finished
 					return;
 				}
-			}
-		} catch {}
+			} catch {}
+		}
 		
 		// check win/lose conditions
 		if ((currEvent.GetEventType() == GameEvent.EVT_KILLED) || (currEvent.GetEventType() == GameEvent.EVT_KILLED)) {
@@ -441,8 +439,10 @@ public class ManagerScenario  {
 			
 		case GameEvent.ACTION_SET_HP:
 			currChar = mReg.charList.GetCharByName(registeredEvent.GetCharName());
-			currChar.SetHP(registeredEvent.GetNumber());
-			registeredEvent.SetFired(true);
+			if (currChar != null) {
+				currChar.SetHP(registeredEvent.GetNumber());
+				registeredEvent.SetFired(true);
+			}
 			return string.Empty;
 
 		case GameEvent.ACTION_SET_CURSOR:
@@ -752,6 +752,10 @@ public class ManagerScenario  {
 					mReg.enemyPool.Add(chOnPos);
 				}
 			}
+			else {
+				chOnPos.Discard();
+			}
+			mReg.charList.Remove(chOnPos);
 		}
 		
 		mReg.enemyPool.ForceActivate(ch, registeredEvent.GetCoord());

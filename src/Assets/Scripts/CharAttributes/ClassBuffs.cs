@@ -51,18 +51,22 @@ public class Buff
 			break;
 		case Attributes.DPHY:
 			if (chr.GetDefPhy() + amount < 0) amount = -chr.GetDefPhy(); // FLOOR
+			if (chr.GetDefPhy() + amount > 100) amount = 100 - chr.GetDefPhy(); // CEIL
 			chr.SetDefPhy(chr.GetDefPhy()+amount);
 			break;
 		case Attributes.DBOW:
 			if (chr.GetDefBow() + amount < 0) amount = -chr.GetDefBow(); // FLOOR
+			if (chr.GetDefBow() + amount > 100) amount = 100 - chr.GetDefBow(); // CEIL
 			chr.SetDefBow(chr.GetDefBow()+amount);
 			break;
 		case Attributes.DMAG:
 			if (chr.GetDefMag() + amount < 0) amount = -chr.GetDefMag(); // FLOOR
+			if (chr.GetDefMag() + amount > 100) amount = 100 - chr.GetDefMag(); // CEIL
 			chr.SetDefMag(chr.GetDefMag()+amount);
 			break;
 		case Attributes.CRIT:
 			if (chr.GetCritChance() + amount < 0) amount = -chr.GetCritChance(); // FLOOR
+			if (chr.GetCritChance() + amount > 100) amount = 100 - chr.GetCritChance(); // CEIL
 			chr.SetCritChance(chr.GetCritChance()+amount);
 			break;
 		case Attributes.MOV_RG:

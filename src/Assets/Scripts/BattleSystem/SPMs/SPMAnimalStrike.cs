@@ -22,7 +22,7 @@ public class SPMAnimalStrike : SPM
 	
 	private static SPMAnimalStrike singleton = null;
 	
-	protected static SPMAnimalStrike create(SystemRegistry reg, int id)
+	public static SPMAnimalStrike Create(SystemRegistry reg, int id)
 	{
 		if(singleton == null)
 		{
