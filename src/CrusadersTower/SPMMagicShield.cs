@@ -27,7 +27,7 @@ public class SPMMagicShield : SPM {
             SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 7, chrActor.GetPow() * 7 / 12, 1));
             member.SetAgg(member.GetAgg() * 90 / 100);
             SPM.mReg.cmdQueue.AddEffect(200, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() / 2, true, false);
+            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() * 7 / 12, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -1330,7 +1330,7 @@ public class EngineAI : EngineCharacter {
     protected bool ExistsLowOpponentInWalkAttackRange(Char actor) {
 
         foreach (Char currOpponent in ai_opponents) {
-            if (currOpponent.GetHP() < Char.HP_LOW_ALERT_PER_CENT && actor.GetDistance(currOpponent.GetXY()) <= actor.GetMovRange() + ActRng.GetMaxRange(actor.GetRangeType()))
+            if (currOpponent.GetHPPercent() < Char.HP_LOW_ALERT_PER_CENT && actor.GetDistance(currOpponent.GetXY()) <= actor.GetMovRange() + ActRng.GetMaxRange(actor.GetRangeType()))
                 return true;
         }
 

@@ -445,11 +445,11 @@ public class Char : Attributes {
 	}
 	
 	public void SetFinishedTurn(bool b) {
+		this.flagHasFinishedTurn = b;
 		if (goCharacter == null) {
 			return;
 		}
 		
-		this.flagHasFinishedTurn = b;
 		if(b) {
 			SetFrameSequenceInactive();
 		} else {

@@ -48,7 +48,7 @@ public class SPMBulwark : SPM
 			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 7, defMag, 1) );
 			
 			mReg.cmdQueue.AddEffect(200, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", Mathf.Max(defPhy,defBow), true, false);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", Mathf.Max(defPhy,Mathf.Max(defBow,defMag)), true, false);
 		}
 		catch
 		{
