@@ -59,6 +59,16 @@ public class BattleJobTests
 	}
 
 	[Fact]
+	public void BarracksListShowsAnAllyKnockedOutFor100TurnsAsNotAvailableInThisScenario()
+	{
+		using (Scene scene = Play.StartFirstBattle()) {
+			scene.GetRegistry().allyPool.GetCharByName("Dara").SetTurnsStillKnockedOut(100);
+			string screen = Play.Do(scene, "tile 1 6");
+			Assert.Contains("text \"Not available in this scenario\"", screen);
+		}
+	}
+
+	[Fact]
 	public void SelectedUnitMovesCancelReturnsItAndStayEndsItsTurn()
 	{
 		using (Scene scene = Play.StartFirstBattle()) {
@@ -168,6 +178,8 @@ public class BattleJobTests
 			string screen = Play.Do(scene, MENU_RETREAT);
 			screen = Play.Do(scene, "tap 218 480");
 			Assert.Contains("text \"You retreated from battle.\"", screen);
+			// the hints' second line is the wider one; the text spans both lines and the space between them
+			Assert.Contains("text \"1) Keep Bera behind Aldric.^2) Call Dara from the barracks to heal.\" [90,593 437x67]", screen);
 
 			screen = Play.Do(scene, "tap 320 480");
 			Assert.Contains("== battlefield 6x6", screen);

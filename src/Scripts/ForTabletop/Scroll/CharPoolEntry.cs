@@ -117,7 +117,7 @@ public class CharPoolEntry
 			fontHP.SetText("");//if character is disabled, then show nothing for hp
 			string textDisabled;
 			
-			if(chr.GetTurnsStillKnockedOut() > 100) //100 means not available in current scen, 200 means in the vault
+			if(chr.GetTurnsStillKnockedOut() >= 100) //100 means not available in current scen, 200 means in the vault
 				textDisabled = "Not available in this scenario";
 			else
 				textDisabled = "** " + chr.GetTurnsStillKnockedOut() + " turn(s) disabled **";

@@ -135,6 +135,7 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 			newText = " ";
 		}
 		text = newText;
+		lineBreaks.Clear();
 		if (text.Length > currNumberOfQuads)
 		{
 			AllocateMeshMemory(text.Length);
@@ -250,11 +251,15 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 
 	public float GetTextHeightInWorldSpace()
 	{
-		return FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale * (float)(lineBreaks.Count + 1) + lineSpace * (float)lineBreaks.Count;
+		return FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale * (float)(lineBreaks.Count + 1) + lineSpace * screenHeightHalf * 2f * (float)lineBreaks.Count;
 	}
 
 	protected void AllocateMeshMemory(int numberOfQuads)
 	{
+		if (mesh != null)
+		{
+			UnityEngine.Object.Destroy(mesh);
+		}
 		mesh = new Mesh();
 		currNumberOfQuads = numberOfQuads;
 		vertices = new Vector3[4 * numberOfQuads];
@@ -378,10 +383,10 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 					AddNextCharUVMap(num, c);
 				}
 				num++;
-				num2 += num5 + kerning * gameScaleX;
+				num2 += num5 + kerning * gameScaleX * scale * globalScale;
 			}
 		}
-		if (textWidthInWorldSpace == 0f)
+		if (textWidthInWorldSpace < num2)
 		{
 			textWidthInWorldSpace = num2;
 		}
