@@ -111,6 +111,25 @@ public class CampJobTests
 		}
 	}
 
+	private static int SliderY(string screen)
+	{
+		return int.Parse(Regex.Match(screen, "sprite scroll slider \\[\\d+,(\\d+) ").Groups[1].Value);
+	}
+
+	[Fact]
+	public void MerchantListScrollsByADragAndThenTheWheelFromWhereTheDragLeftIt()
+	{
+		string screen;
+		using (Scene scene = ReachCamp(out screen)) {
+			screen = TapTile(scene, 4, 2);
+			screen = Play.TapLabel(scene, screen, "Item Merchant");
+			screen = Play.Do(scene, "drag 300 300 300 600");
+			int y = SliderY(screen);
+			screen = Play.Do(scene, "wheel -1");
+			Assert.Equal(y - 20, SliderY(screen));
+		}
+	}
+
 	[Fact]
 	public void UnusedItemIsSoldInTheItemManager()
 	{

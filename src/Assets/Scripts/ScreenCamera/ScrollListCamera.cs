@@ -135,6 +135,7 @@ public class ScrollListCamera : MonoBehaviour
 		// scroll bar -- only y-movement is of interest
 		if(isScrollingAvailable && yChangeMouseWheel != 0)
 		{
+			startDragY = mouseY;
 			mouseY += yChangeMouseWheel;
 			DragSlider();
 		}
