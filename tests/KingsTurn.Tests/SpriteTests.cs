@@ -57,6 +57,20 @@ namespace KingsTurn.Tests
 		}
 
 		[Fact]
+		public void TileGridBlocksOfTallTilesStandWhereTheGridPutsTheirRows()
+		{
+			TileGrid grid = new GameObject("grid").AddComponent<TileGrid>();
+			grid.tilesetMaterial = new Material();
+			grid.tilesetMaterial.mainTexture = new Texture2D(448, 1024);
+			grid.tilesetColsCount = 7;
+			grid.tilesetRowsCount = 8;
+			grid.Init(new int[,] { { 1 }, { 1 }, { 1 } }, new bool[] { true }, 2);
+
+			// the second block begins at row 3
+			Assert.Equal(grid.GetWorldY(3), grid.transform.GetChild(1).position.y, 3);
+		}
+
+		[Fact]
 		public void CharacterMovedAlongPathStandsOnItsTargetAtOnceAndWalksThereUntilNoLongerBusy()
 		{
 			TileGrid grid = new GameObject("grid").AddComponent<TileGrid>();

@@ -52,7 +52,7 @@ public class TileGrid: MonoBehaviour
 				block.transform.parent = transform;
 				block.layer = this.gameObject.layer;
 				float testX = this.transform.position.x + tileDisplayWidth * (blockCols-1) * blockSize;
-				float testY = this.transform.position.y - tileDisplayWidth * (1 + (blockRows-1) * blockSize);
+				float testY = this.transform.position.y - tileDisplayHeight * (1 + (blockRows-1) * blockSize);
 				block.transform.Translate(testX, testY, 0);
 			}
 		}
@@ -130,12 +130,12 @@ public class TileGrid: MonoBehaviour
 	
 	public float GetWorldX(int gridX) 
 	{
-		return (gridX -1) * tileDisplayWidth;
+		return this.transform.position.x + (gridX -1) * tileDisplayWidth;
 	}
 	
 	public float GetWorldY(int gridY) 
 	{
-		return gridY * tileDisplayHeight * -1;
+		return this.transform.position.y + gridY * tileDisplayHeight * -1;
 	}
 	
 	public int GetGridX(float worldX) 
