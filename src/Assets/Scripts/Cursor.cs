@@ -24,7 +24,7 @@ public class Cursor : GridSprite
     };
 
     int[] FRAME_SEQ_SPM = {
-        12, 13, 14, 15, 15, 13
+        12, 13, 14, 15, 14, 13
     };
 
     int[] FRAME_SEQ_HOURGLASS = {

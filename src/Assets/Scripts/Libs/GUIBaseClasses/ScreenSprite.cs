@@ -20,6 +20,7 @@ public class ScreenSprite : MonoBehaviour
 	protected int[] frameSequence = { 0 };
 	protected MeshFilter mf;
 	protected Mesh mesh;
+	protected Material ownMaterial;
 	protected Vector3[] vertices;
 	protected Vector2[] uv;
 
@@ -33,6 +34,11 @@ public class ScreenSprite : MonoBehaviour
 		Material material = new Material(rend.sharedMaterial);
 		material.mainTexture = texture;
 		rend.sharedMaterial = material;
+		if (ownMaterial != null)
+		{
+			UnityEngine.Object.Destroy(ownMaterial);
+		}
+		ownMaterial = material;
 		Init(reg, usedCamera);
 	}
 
@@ -69,6 +75,10 @@ public class ScreenSprite : MonoBehaviour
 
 	protected void BuildMesh()
 	{
+		if (mesh != null)
+		{
+			UnityEngine.Object.Destroy(mesh);
+		}
 		mesh = new Mesh();
 		vertices = new Vector3[4];
 		uv = new Vector2[4];
@@ -219,6 +229,10 @@ public class ScreenSprite : MonoBehaviour
 			return;
 		}
 		UnityEngine.Object.Destroy(mesh);
+		if (ownMaterial != null)
+		{
+			UnityEngine.Object.Destroy(ownMaterial);
+		}
 		UnityEngine.Object.Destroy(gameObject);
 	}
 }

@@ -13,6 +13,7 @@ public class GridSprite : MonoBehaviour
 	protected int mY;
 	protected MeshFilter mf;
 	protected Mesh mesh;
+	protected Material ownMaterial;
 	protected Vector2[] uv;
 	protected int mQuadsCount;
 
@@ -73,6 +74,11 @@ public class GridSprite : MonoBehaviour
 		Material material = new Material(rend.sharedMaterial);
 		material.mainTexture = texture;
 		rend.sharedMaterial = material;
+		if (ownMaterial != null)
+		{
+			UnityEngine.Object.Destroy(ownMaterial);
+		}
+		ownMaterial = material;
 	}
 
 	// frames are square: the rows follow from the texture and the number of columns
@@ -90,7 +96,12 @@ public class GridSprite : MonoBehaviour
 	// one quad of the size of a tile
 	protected void BuildMesh()
 	{
+		Mesh previous = mesh;
 		SetMesh(GridMeshMaker.CreatePatternMesh(mTileGrid, new int[,] { { 0, 0 } }));
+		if (previous != null)
+		{
+			UnityEngine.Object.Destroy(previous);
+		}
 	}
 
 	private void SetMesh(Mesh quadsMesh)
@@ -309,6 +320,10 @@ public class GridSprite : MonoBehaviour
 		if (mesh != null)
 		{
 			UnityEngine.Object.Destroy(mesh);
+		}
+		if (ownMaterial != null)
+		{
+			UnityEngine.Object.Destroy(ownMaterial);
 		}
 		UnityEngine.Object.Destroy(gameObject);
 	}
