@@ -9,6 +9,7 @@ public class MouseController
     private static bool flagMouseClickActive;
     private static bool flagIsDrag = false;
     private static bool flagIsLongClick = false;
+    private static bool flagLongClickReported = false;
     private static float timestampClickStarted = 0f;
 
 
@@ -36,6 +37,7 @@ public class MouseController
         {
             flagMouseClickActive = true;
             flagIsDrag = false;
+            flagLongClickReported = false;
             initialClickPosition = Input.mousePosition;
             timestampClickStarted = Time.time;
 
@@ -43,9 +45,10 @@ public class MouseController
         }
         else if (flagMouseClickActive && Input.GetMouseButton(0))
         {
-            if ((Time.time - timestampClickStarted) > LONG_TAP_TIME_INTERVAL)
+            if (!flagLongClickReported && (Time.time - timestampClickStarted) > LONG_TAP_TIME_INTERVAL)
             {
                 flagIsLongClick = true;
+                flagLongClickReported = true;
             }
 
             if (!flagIsDrag)

@@ -83,7 +83,7 @@ public class PanelAction : MonoBehaviour
 		IEnumerator Enumerator = chr.GetSPMMiniList().GetEnumerator();
 		int itemIndex = 1;
 		
-		while (Enumerator.MoveNext())
+		while (itemIndex < button.Length && Enumerator.MoveNext())
 		{	SPMMini spmMini = (SPMMini) Enumerator.Current;
 			SPM spm = spmMini.GetSPM();
 						

@@ -442,6 +442,7 @@ public class PanelCharacterStats : PanelCharacters
 		fontDPhy.SetColorMaterial(COLOR_VALUE);
 		fontDMag.SetColorMaterial(COLOR_VALUE);
 		fontDBow.SetColorMaterial(COLOR_VALUE);
+		focusSelection.SetActive(attribute != ATTRIB_NONE);
 		
 		switch (attribute)
 		{

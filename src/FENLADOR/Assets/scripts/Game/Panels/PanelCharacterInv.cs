@@ -205,6 +205,7 @@ public class PanelCharacterInv : PanelCharacters
 			this.fontWeaponName.SetText("*** Impossible ***");
 			this.fontWeaponName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 			this.fontWeaponAttributes.SetText(string.Empty);
+			this.fontNoUnequippedWeapons.SetText(string.Empty);
 		}
 		else
 		{ // Weapon slot is filled
@@ -235,6 +236,7 @@ public class PanelCharacterInv : PanelCharacters
 			this.fontArmorName.SetText("*** Impossible ***");
 			this.fontArmorName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 			this.fontArmorAttributes.SetText(string.Empty);
+			this.fontNoUnequippedArmor.SetText(string.Empty);
 		}
 		else
 		{ // Armor slot is filled
