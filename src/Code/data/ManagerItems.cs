@@ -121,6 +121,7 @@ public class ManagerItems
                 inventory.Add(miniItem);
             }
         } catch {
+            throw;
         }
     }
 
@@ -133,6 +134,7 @@ public class ManagerItems
                 bw.Write(miniItem.lvl);
             }
         } catch {
+            throw;
         }
     }
 

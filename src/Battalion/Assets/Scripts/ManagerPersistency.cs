@@ -46,11 +46,13 @@ public class ManagerPersistency {
 
       gameSaveInfo.SetLastSavedSlotLabel(slotNo);
       
-      using (System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write)) {
-      using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs)) {
-         WriteContents(bw, campaignId, scenId, turnNo, tileGrid);
+      using (System.IO.MemoryStream ms = new System.IO.MemoryStream()) {
+      using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(ms)) {
+         if (!WriteContents(bw, campaignId, scenId, turnNo, tileGrid))
+            return;
          bw.Close();
       } // using
+      System.IO.File.WriteAllBytes(path, ms.ToArray());
       } // using
 
       if (gameSaveInfo != null)
@@ -58,7 +60,7 @@ public class ManagerPersistency {
       } // lock
    } // Save
 
-   private void WriteContents(System.IO.BinaryWriter bw, string campaignId, int scenId, int turnNo, TileGrid tileGrid) {
+   private bool WriteContents(System.IO.BinaryWriter bw, string campaignId, int scenId, int turnNo, TileGrid tileGrid) {
       try {
       bw.Write((byte)7);
       bw.Write(campaignId); // string format 'allCampaignId'
@@ -140,7 +142,9 @@ public class ManagerPersistency {
       } // try
       catch {
          Debug.Log("Error while saving the game");
+         return false;
       } // catch
+      return true;
    } // WriteContents
 
    private void WriteCharacter(Char chr, System.IO.BinaryWriter bw) {
@@ -173,6 +177,7 @@ public class ManagerPersistency {
       bw.Write(chr.GetFocussedAttrib());
       } // try
       catch {
+         throw;
       } // catch
    } // WriteCharacter
 
@@ -384,7 +389,7 @@ public class ManagerPersistency {
 
    public void SaveSlotInfo(GameSaveInfo gameSaveInfo) {
       try {
-      using (System.IO.FileStream fs = new System.IO.FileStream(Application.persistentDataPath + "/" + SAVE_SLOT_INFO, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write)) {
+      using (System.IO.FileStream fs = new System.IO.FileStream(Application.persistentDataPath + "/" + SAVE_SLOT_INFO, System.IO.FileMode.Create, System.IO.FileAccess.Write)) {
       using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs)) {
          bw.Write(gameSaveInfo.GetSaveCounter());
          bw.Write(gameSaveInfo.GetLastSavedSlotNo());
