@@ -132,12 +132,20 @@ public class BoxitWrapper : IMyCloud
 				flagBackupError = true;
 				return;
 			}
-			foreach (string filename in SAVE_FILES)
+			byte[][] contents = new byte[SAVE_FILES.Length][];
+			for (int i = 0; i < SAVE_FILES.Length; i++)
 			{
-				File.Delete(GetLocalPath(filename));
-				if (ExistsFile(filename))
+				if (ExistsFile(SAVE_FILES[i]))
 				{
-					DownloadFile(filename);
+					contents[i] = LoadFromCloudFile(SAVE_FILES[i]) ?? throw new IOException(SAVE_FILES[i]);
+				}
+			}
+			for (int i = 0; i < SAVE_FILES.Length; i++)
+			{
+				File.Delete(GetLocalPath(SAVE_FILES[i]));
+				if (contents[i] != null)
+				{
+					File.WriteAllBytes(GetLocalPath(SAVE_FILES[i]), contents[i]);
 				}
 			}
 		}

@@ -106,6 +106,42 @@ namespace KingsTurn.Tests
 		}
 
 		[Fact]
+		public void RestoreThatFailsPartwayKeepsTheLocalSaves()
+		{
+			string game = Path.Combine(Path.GetDirectoryName(dataDir), "game");
+			using (Scene scene = Play.NewScene(game)) {
+				scene.Execute("wait");
+				Play.Tap(scene, scene.PrintScreen(), "Load");
+				scene.Execute("wait");
+				Play.Tap(scene, scene.PrintScreen(), "Link");
+				scene.Execute("wait");
+				Play.Tap(scene, scene.PrintScreen(), "Yes");
+				Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
+				scene.Execute("wait");
+
+				string local = Application.persistentDataPath;
+				File.WriteAllBytes(Path.Combine(local, "slot0"), new byte[] { 4, 5 });
+				File.WriteAllBytes(Path.Combine(local, "slot3"), new byte[] { 6 });
+				byte[] info = File.ReadAllBytes(Path.Combine(local, "Info"));
+				Directory.CreateDirectory(Path.Combine(game, "cloud"));
+				foreach (string name in new string[] { "Info", "slot0", "slot3" }) {
+					File.WriteAllBytes(Path.Combine(game, "cloud", GameConfiguration.DROPBOX_PREFIX + name), new byte[] { 9 });
+				}
+
+				// another program holds the cloud's slot3, so its download fails
+				using (new FileStream(Path.Combine(game, "cloud", GameConfiguration.DROPBOX_PREFIX + "slot3"), FileMode.Open, FileAccess.Read, FileShare.None)) {
+					Play.Tap(scene, scene.PrintScreen(), "Restore");
+					scene.Execute("wait");
+					Play.Tap(scene, scene.PrintScreen(), "Yes");
+					Assert.True(FramesUntilShown(scene, "Restore from Dropbox failed!", 15f));
+				}
+				Assert.Equal(info, File.ReadAllBytes(Path.Combine(local, "Info")));
+				Assert.Equal(new byte[] { 4, 5 }, File.ReadAllBytes(Path.Combine(local, "slot0")));
+				Assert.Equal(new byte[] { 6 }, File.ReadAllBytes(Path.Combine(local, "slot3")));
+			}
+		}
+
+		[Fact]
 		public void BackupWithoutLocalSavesReportsTheError()
 		{
 			cloud.Backup();
