@@ -380,7 +380,10 @@ public class PanelLoadSave : MonoBehaviour
 			StartCoroutine(CallbackRestore());
 			mReg.myCloud.Restore();
 		}
-		FlagInputActive = true;
+		else
+		{
+			FlagInputActive = true;
+		}
 	}
 	
 	private IEnumerator CallbackRestore()
