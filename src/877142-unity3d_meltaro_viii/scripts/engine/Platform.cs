@@ -54,7 +54,7 @@ public class Platform {
 			//Java (Big-endian), reverse the bytes to get little-endian
 			byte[] buffer = br.ReadBytes(2);
 			Array.Reverse(buffer);
-			int length = BitConverter.ToInt16(buffer, 0);
+			int length = BitConverter.ToUInt16(buffer, 0);
 			//read 'length' bytes only
 			buffer = br.ReadBytes(length);
 			string str = System.Text.Encoding.UTF8.GetString(buffer,0,length);
