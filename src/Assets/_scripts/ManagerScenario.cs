@@ -54,8 +54,12 @@ public class ManagerScenario  {
 			turn = 1;
 		}
 		
-		currScenario = new Scenario(mReg, campaignId, scenId, flagNewScen);
-		currScenario.CreateScenario();
+		try {
+			currScenario = new Scenario(mReg, campaignId, scenId, flagNewScen);
+			currScenario.CreateScenario();
+		} catch {
+			throw;
+		}
 		
 		currLandscape = currScenario.GetLandscape();
 
