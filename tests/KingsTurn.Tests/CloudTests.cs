@@ -75,19 +75,25 @@ namespace KingsTurn.Tests
 			return false;
 		}
 
+		// main menu -> Load -> Link -> Yes, until the link is confirmed
+		private static void LinkOnTheLoadScreen(Scene scene)
+		{
+			scene.Execute("wait");
+			Play.Tap(scene, scene.PrintScreen(), "Load");
+			scene.Execute("wait");
+			Play.Tap(scene, scene.PrintScreen(), "Link");
+			scene.Execute("wait");
+			Play.Tap(scene, scene.PrintScreen(), "Yes");
+			Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
+			scene.Execute("wait");
+		}
+
 		[Fact]
 		public void RestoreFromAnEmptyCloudOnTheLoadScreenReportsTheError()
 		{
 			string root = Path.GetDirectoryName(dataDir);
 			using (Scene scene = Play.NewScene(Path.Combine(root, "game"))) {
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Load");
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Link");
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Yes");
-				Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
-				scene.Execute("wait");
+				LinkOnTheLoadScreen(scene);
 
 				string info = Path.Combine(Application.persistentDataPath, "Info");
 				byte[] infoBefore = File.Exists(info) ? File.ReadAllBytes(info) : null;
@@ -110,14 +116,7 @@ namespace KingsTurn.Tests
 		{
 			string game = Path.Combine(Path.GetDirectoryName(dataDir), "game");
 			using (Scene scene = Play.NewScene(game)) {
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Load");
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Link");
-				scene.Execute("wait");
-				Play.Tap(scene, scene.PrintScreen(), "Yes");
-				Assert.True(FramesUntilShown(scene, "Dropbox linked successfully.", 2f));
-				scene.Execute("wait");
+				LinkOnTheLoadScreen(scene);
 
 				string local = Application.persistentDataPath;
 				File.WriteAllBytes(Path.Combine(local, "slot0"), new byte[] { 4, 5 });

@@ -56,15 +56,22 @@ namespace KingsTurn.Tests
 			Assert.True(sprite.HitTest(new Vector3(left + 90f, top - 57f, 0f)));
 		}
 
-		[Fact]
-		public void TileGridBlocksOfTallTilesStandWhereTheGridPutsTheirRows()
+		// a grid on a tileset of 7 x 8 images, 448 pixels wide and textureHeight high
+		private static TileGrid CreateGrid(int textureHeight, int[,] tiles, int blockSize)
 		{
 			TileGrid grid = new GameObject("grid").AddComponent<TileGrid>();
 			grid.tilesetMaterial = new Material();
-			grid.tilesetMaterial.mainTexture = new Texture2D(448, 1024);
+			grid.tilesetMaterial.mainTexture = new Texture2D(448, textureHeight);
 			grid.tilesetColsCount = 7;
 			grid.tilesetRowsCount = 8;
-			grid.Init(new int[,] { { 1 }, { 1 }, { 1 } }, new bool[] { true }, 2);
+			grid.Init(tiles, new bool[] { true }, blockSize);
+			return grid;
+		}
+
+		[Fact]
+		public void TileGridBlocksOfTallTilesStandWhereTheGridPutsTheirRows()
+		{
+			TileGrid grid = CreateGrid(1024, new int[,] { { 1 }, { 1 }, { 1 } }, 2);
 
 			// the second block begins at row 3
 			Assert.Equal(grid.GetWorldY(3), grid.transform.GetChild(1).position.y, 3);
@@ -73,12 +80,7 @@ namespace KingsTurn.Tests
 		[Fact]
 		public void CharacterMovedAlongPathStandsOnItsTargetAtOnceAndWalksThereUntilNoLongerBusy()
 		{
-			TileGrid grid = new GameObject("grid").AddComponent<TileGrid>();
-			grid.tilesetMaterial = new Material();
-			grid.tilesetMaterial.mainTexture = new Texture2D(448, 512);
-			grid.tilesetColsCount = 7;
-			grid.tilesetRowsCount = 8;
-			grid.Init(new int[,] { { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 } }, new bool[] { true }, 6);
+			TileGrid grid = CreateGrid(512, new int[,] { { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 } }, 6);
 
 			GridSpriteChar character = CreateSprite<GridSpriteChar>("char", new Texture2D(256, 256));
 			character.frameColsCount = 4;
