@@ -9,61 +9,61 @@ using UnityEngine;
 public class Item  {
 	
 	// Items
-	public const byte TYPE_WPN_NONE = (byte) 255;
-	public const byte TYPE_ARMOR_NONE = (byte) 254;
-	public const byte TYPE_ALL = (byte) 200;
+	public const byte TYPE_WPN_NONE = 255;
+	public const byte TYPE_ARMOR_NONE = 254;
+	public const byte TYPE_ALL = 200;
 	
 	// Standard         	
-	public const byte TYPE_WPN_SWORD = (byte) 1;
-	public const byte TYPE_WPN_SWORD_2	= (byte) 2;
-	public const byte TYPE_WPN_BOW = (byte) 3;
-	public const byte TYPE_WPN_BOW_2 = (byte) 4;
-	public const byte TYPE_WPN_SPEAR = (byte) 5;
-	public const byte TYPE_WPN_SPEAR_2 = (byte) 6;
-	public const byte TYPE_WPN_STAFF = (byte) 7;
-	public const byte TYPE_WPN_STAFF_2 = (byte) 8;
-	public const byte TYPE_ARMOR_ROBE = (byte) 9;
-	public const byte TYPE_ARMOR_TUNIC = (byte) 10;
-	public const byte TYPE_ARMOR_LEATHER = (byte) 11;
-	public const byte TYPE_ARMOR_SUEDE = (byte) 12;
-	public const byte TYPE_ARMOR_PLATE = (byte) 13;
-	public const byte TYPE_ARMOR_CHAIN = (byte) 14;
-	public const byte TYPE_AMULET_HEALTH = (byte) 15;
-	public const byte TYPE_AMULET_SKILLS = (byte) 16;
-	public const byte TYPE_AMULET_DUAL_HOLY = (byte) 17;
-	public const byte TYPE_RING_LUCK = (byte) 18;
-	public const byte TYPE_RING_POW = (byte) 19;
-	public const byte TYPE_RING_ATK = (byte) 20;
+	public const byte TYPE_WPN_SWORD = 1;
+	public const byte TYPE_WPN_SWORD_2	= 2;
+	public const byte TYPE_WPN_BOW = 3;
+	public const byte TYPE_WPN_BOW_2 = 4;
+	public const byte TYPE_WPN_SPEAR = 5;
+	public const byte TYPE_WPN_SPEAR_2 = 6;
+	public const byte TYPE_WPN_STAFF = 7;
+	public const byte TYPE_WPN_STAFF_2 = 8;
+	public const byte TYPE_ARMOR_ROBE = 9;
+	public const byte TYPE_ARMOR_TUNIC = 10;
+	public const byte TYPE_ARMOR_LEATHER = 11;
+	public const byte TYPE_ARMOR_SUEDE = 12;
+	public const byte TYPE_ARMOR_PLATE = 13;
+	public const byte TYPE_ARMOR_CHAIN = 14;
+	public const byte TYPE_AMULET_HEALTH = 15;
+	public const byte TYPE_AMULET_SKILLS = 16;
+	public const byte TYPE_AMULET_DUAL_HOLY = 17;
+	public const byte TYPE_RING_LUCK = 18;
+	public const byte TYPE_RING_POW = 19;
+	public const byte TYPE_RING_ATK = 20;
 	
 	public const int STANDARD_ITEMS_MAX_ID = 20;
 	
 	// Unique                   
 	public const int UNIQUE_ITEMS_MIN_ID = 50;
 	
-	public const byte TYPE_AMULET_UNIQUE = (byte) 50;
-	public const byte TYPE_RING_UNIQUE = (byte) 51;
-	public const byte TYPE_WPN_SWORD_UNIQUE = (byte) 52;
-	public const byte TYPE_WPN_BOW_UNIQUE = (byte) 53;
-	public const byte TYPE_WPN_SPEAR_UNIQUE = (byte) 54;
-	public const byte TYPE_WPN_STAFF_UNIQUE = (byte) 55;
-	public const byte TYPE_ARMOR_ROBE_UNIQUE = (byte) 56;
-	public const byte TYPE_ARMOR_LEATHER_UNIQUE = (byte) 57;
-	public const byte TYPE_ARMOR_PLATE_UNIQUE = (byte) 58;
+	public const byte TYPE_AMULET_UNIQUE = 50;
+	public const byte TYPE_RING_UNIQUE = 51;
+	public const byte TYPE_WPN_SWORD_UNIQUE = 52;
+	public const byte TYPE_WPN_BOW_UNIQUE = 53;
+	public const byte TYPE_WPN_SPEAR_UNIQUE = 54;
+	public const byte TYPE_WPN_STAFF_UNIQUE = 55;
+	public const byte TYPE_ARMOR_ROBE_UNIQUE = 56;
+	public const byte TYPE_ARMOR_LEATHER_UNIQUE = 57;
+	public const byte TYPE_ARMOR_PLATE_UNIQUE = 58;
 	
 	public const int UNIQUE_ITEMS_MAX_ID = 58;
 	
 	// Legendary                   
 	public const int LEGENDARY_ITEMS_MIN_ID = 80;
 	
-	public const byte TYPE_WPN_SWORD_LEGENDARY = (byte) 80;
-	public const byte TYPE_WPN_BOW_LEGENDARY = (byte) 81;
-	public const byte TYPE_WPN_SPEAR_LEGENDARY = (byte) 82;
-	public const byte TYPE_WPN_STAFF_LEGENDARY = (byte) 83;
-	public const byte TYPE_RING_LEGENDARY = (byte) 84;
-	public const byte TYPE_AMULET_LEGENDARY = (byte) 85;
-	public const byte TYPE_ARMOR_ROBE_LEGENDARY = (byte) 86;
-	public const byte TYPE_ARMOR_LEATHER_LEGENDARY = (byte) 87;
-	public const byte TYPE_ARMOR_PLATE_LEGENDARY = (byte) 88;
+	public const byte TYPE_WPN_SWORD_LEGENDARY = 80;
+	public const byte TYPE_WPN_BOW_LEGENDARY = 81;
+	public const byte TYPE_WPN_SPEAR_LEGENDARY = 82;
+	public const byte TYPE_WPN_STAFF_LEGENDARY = 83;
+	public const byte TYPE_RING_LEGENDARY = 84;
+	public const byte TYPE_AMULET_LEGENDARY = 85;
+	public const byte TYPE_ARMOR_ROBE_LEGENDARY = 86;
+	public const byte TYPE_ARMOR_LEATHER_LEGENDARY = 87;
+	public const byte TYPE_ARMOR_PLATE_LEGENDARY = 88;
 	
 	public const int LEGENDARY_ITEMS_MAX_ID = 88;
 	
