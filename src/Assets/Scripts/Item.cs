@@ -136,69 +136,69 @@ public class Item  {
 	
 	public int GetValueForAttributeType(byte attributeType) {
 		switch(attributeType){
-			case 1: return this.hp;  
-			case 11: return this.hpRegen;  
-			case 2: return this.sp;  
-			case 3: return this.atk;  
-			case 4: return this.pow; 
-			case 8: return this.critChance;  
-			case 9: return this.movRange;  
-			case 5: return this.defPhy;  
-			case 7: return this.defMag;  
-			case 6: return this.defBow;  
+			case Attributes.HP_MAX: return this.hp;  
+			case Attributes.HP_REGEN: return this.hpRegen;  
+			case Attributes.SP_MAX: return this.sp;  
+			case Attributes.ATK: return this.atk;  
+			case Attributes.POW: return this.pow; 
+			case Attributes.CRIT: return this.critChance;  
+			case Attributes.MOV_RG: return this.movRange;  
+			case Attributes.DPHY: return this.defPhy;  
+			case Attributes.DMAG: return this.defMag;  
+			case Attributes.DBOW: return this.defBow;  
 		}
 		return 0;
 	}
 	
 	public byte GetPrimaryAttributeType() {
-		byte locAttributeType = 1;
+		byte locAttributeType = Attributes.HP_MAX;
 		int locValue = hp;
 		if (this.hpRegen > locValue) {
 			locValue = this.hpRegen;
-			locAttributeType = 11;
+			locAttributeType = Attributes.HP_REGEN;
 		} 
 		if (this.sp > locValue) {
 			locValue = this.sp;
-			locAttributeType = 2;
+			locAttributeType = Attributes.SP_MAX;
 		} 
 		if (this.atk > locValue) {
 			locValue = this.atk;
-			locAttributeType = 3;
+			locAttributeType = Attributes.ATK;
 		} 
 		if (this.pow > locValue) {
 			locValue = this.pow;
-			locAttributeType = 4;
+			locAttributeType = Attributes.POW;
 		} 
 		if (this.critChance > locValue) {
 			locValue = this.critChance;
-			locAttributeType = 8;
+			locAttributeType = Attributes.CRIT;
 		} 
 		if (this.movRange > locValue) {
 			locValue = this.movRange;
-			locAttributeType = 9;
+			locAttributeType = Attributes.MOV_RG;
 		} 
 		if (this.defPhy > locValue) {
 			locValue = this.defPhy;
-			locAttributeType = 5;
+			locAttributeType = Attributes.DPHY;
 		} 
 		if (this.defMag > locValue) {
 			locValue = this.defMag;
-			locAttributeType = 7;
+			locAttributeType = Attributes.DMAG;
 		} 
 		if (this.defBow > locValue) {
 			locValue = this.defBow;
-			locAttributeType = 6;
+			locAttributeType = Attributes.DBOW;
 		} 
 		return locAttributeType;
 	}
 	
 	public int GetColor() {
 		if (this.type <= STANDARD_ITEMS_MAX_ID) {
-			return 4;
+			return GameConfiguration.COLOR_TEXT;
 		} else if (this.type >= LEGENDARY_ITEMS_MIN_ID) {
-			return 7;
+			return GameConfiguration.COLOR_PURPLE;
 		} else {
-			return 1;
+			return GameConfiguration.COLOR_BLUE;
 		}
 	}
 }
