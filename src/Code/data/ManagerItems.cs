@@ -42,19 +42,19 @@ public class ManagerItems
         }
 
         if (Randomizer.getInt(1, 100) <= probabilityLegendaryItem) {
-            type = Randomizer.getInt(80, 88);
+            type = Randomizer.getInt(Item.LEGENDARY_ITEMS_MIN_ID, Item.LEGENDARY_ITEMS_MAX_ID);
         } else if (Randomizer.getInt(1, 100) <= probabilityMagicItem) {
-            type = Randomizer.getInt(50, 58);
+            type = Randomizer.getInt(Item.UNIQUE_ITEMS_MIN_ID, Item.UNIQUE_ITEMS_MAX_ID);
         } else {
-            type = Randomizer.getInt(1, 20);
+            type = Randomizer.getInt(1, Item.STANDARD_ITEMS_MAX_ID);
         }
 
         int level = Randomizer.getInt(lowLvl, highLvl);
         if (level < 1)
             level = 1;
 
-        if ((level > 18) && (!mReg.game.Cmp().GetId().ToLower().Equals("ski"))) {
-            level = 18;
+        if ((level > ItemSpec.ITEM_MAX_LEVEL) && (!mReg.game.Cmp().GetId().ToLower().Equals("ski"))) {
+            level = ItemSpec.ITEM_MAX_LEVEL;
         }
 
         return GetItem((byte)type, (byte)level);
@@ -87,25 +87,25 @@ public class ManagerItems
     }
 
     public byte GetRandomAmuletType(Char chr) {
-        byte catalogId = 10;
+        byte catalogId = Item.CATALOG_ID_AMULETS;
         byte type = Item.CATALOG[catalogId][Randomizer.getInt(0, 2)];
         if (!chr.IsAlly() && (Randomizer.getInt(1, 100) <= (PROBABILITY_RARE_ITEM + (chr.GetLvl() / 2) + GameOptions.difficulty)))
-            type = 50;
+            type = Item.TYPE_AMULET_UNIQUE;
         return type;
     }
 
     public byte GetRandomRingType(Char chr) {
-        byte type = 18;
+        byte type = Item.TYPE_RING_LUCK;
 
         if (Randomizer.getInt(0, 100) <= 72) {
             if (chr.GetPow() > chr.GetAtk())
-                type = 19;
+                type = Item.TYPE_RING_POW;
             else
-                type = 20;
+                type = Item.TYPE_RING_ATK;
         }
 
         if (!chr.IsAlly() && (Randomizer.getInt(1, 100) <= (PROBABILITY_RARE_ITEM + (chr.GetLvl() / 2) + GameOptions.difficulty)))
-            type = 51;
+            type = Item.TYPE_RING_UNIQUE;
 
         return type;
     }
@@ -169,7 +169,7 @@ public class ManagerItems
 
         foreach (MiniItem miniItem in inventory) {
             Item item = GetItem(miniItem.type, miniItem.lvl);
-            if (item.type > 20)  // sell only not-legendary items
+            if (item.type > Item.STANDARD_ITEMS_MAX_ID)  // sell only not-legendary items
                 remainingItems.Add(miniItem);
             else
                 value = value + ((item.price * 30) / 100);
@@ -189,7 +189,7 @@ public class ManagerItems
             if (!IsItemTypeInCatalog(item, Item.CATALOG[itemCatalogId])) // not sell this item
                 continue;
 
-            if (item.type <= 20) {  // sell only not-legendary items
+            if (item.type <= Item.STANDARD_ITEMS_MAX_ID) {  // sell only not-legendary items
                 value = value + ((item.price * 30) / 100);
                 soldItems.Add(miniItem);
             }
@@ -226,8 +226,8 @@ public class ManagerItems
             chr.SetMovRange(chr.movRange + item.movRange);
             chr.SetHPRegen(chr.GetHPRegen() + item.hpRegen);
 
-            if ((itemType >= 80) && (itemType <= 83))
-                chr.SetAtkType(4);
+            if ((itemType >= Item.TYPE_WPN_SWORD_LEGENDARY) && (itemType <= Item.TYPE_WPN_STAFF_LEGENDARY))
+                chr.SetAtkType(CharConstants.ATK_TYPE_HOLY);
         } catch {
         }
     }
@@ -257,7 +257,7 @@ public class ManagerItems
             chr.SetMovRange(chr.movRange - item.movRange);
             chr.SetHPRegen(chr.GetHPRegen() - item.hpRegen);
 
-            if ((itemType >= 80) && (itemType <= 83))
+            if ((itemType >= Item.TYPE_WPN_SWORD_LEGENDARY) && (itemType <= Item.TYPE_WPN_STAFF_LEGENDARY))
                 chr.SetAtkType(CharFactory.GetClassTemplate(mReg, chr.templateId).atkType);
         } catch {
         }
@@ -266,8 +266,8 @@ public class ManagerItems
     public void UnequipAll(Char chr) {
         Item itemWpn = chr.GetEquippedItem(chr.GetWpnCatalogId());
         Item itemArmor = chr.GetEquippedItem(chr.GetArmorCatalogId());
-        Item itemAmulet = chr.GetEquippedItem(10);
-        Item itemRing = chr.GetEquippedItem(11);
+        Item itemAmulet = chr.GetEquippedItem(Item.CATALOG_ID_AMULETS);
+        Item itemRing = chr.GetEquippedItem(Item.CATALOG_ID_RINGS);
 
         if (itemWpn != null) {
             AddItemToInventory(itemWpn.type, itemWpn.lvl);
@@ -294,8 +294,8 @@ public class ManagerItems
         // move all equipped to inventory
         Item itemWpn = chr.GetEquippedItem(chr.GetWpnCatalogId());
         Item itemArmor = chr.GetEquippedItem(chr.GetArmorCatalogId());
-        Item itemAmulet = chr.GetEquippedItem(10);
-        Item itemRing = chr.GetEquippedItem(11);
+        Item itemAmulet = chr.GetEquippedItem(Item.CATALOG_ID_AMULETS);
+        Item itemRing = chr.GetEquippedItem(Item.CATALOG_ID_RINGS);
 
         if (itemWpn != null) {
             AddItemToInventory(itemWpn.type, itemWpn.lvl);
@@ -317,8 +317,8 @@ public class ManagerItems
         // get best item for char
         Item bestItemWpn = mReg.items.GetBestInventoryItem(chr.GetWpnCatalogId(), itemWpn);
         Item bestItemArmor = mReg.items.GetBestInventoryItem(chr.GetArmorCatalogId(), itemArmor);
-        Item bestItemAmulet = mReg.items.GetBestInventoryItem(10, itemAmulet);
-        Item bestItemRing = mReg.items.GetBestInventoryItem(11, itemRing);
+        Item bestItemAmulet = mReg.items.GetBestInventoryItem(Item.CATALOG_ID_AMULETS, itemAmulet);
+        Item bestItemRing = mReg.items.GetBestInventoryItem(Item.CATALOG_ID_RINGS, itemRing);
 
         // equip and remove from inventory 
         if (bestItemWpn != null) {
@@ -420,7 +420,7 @@ public class ManagerItems
         FlexList items = new FlexList();
         for (int c = 0; c < itemTypes.Length; c++) {
             int itemType = itemTypes[c];
-            if (itemType > 20)
+            if (itemType > Item.STANDARD_ITEMS_MAX_ID)
                 continue; // do not add magic items
             for (int i = lowLevel; i <= highLevel; i++) {
                 Item item = GetItem(itemTypes[c], (Byte)i);
@@ -432,12 +432,12 @@ public class ManagerItems
 
     // Sets the font color according to the item's rarity
     public void SetItemColor(Item item, FontBasic font) {
-        if (item == null || item.type <= 20) { // common
-            font.SetColorMaterial(4);
-        } else if (item.type >= 80) { // holy
-            font.SetColorMaterial(7);
+        if (item == null || item.type <= Item.STANDARD_ITEMS_MAX_ID) { // common
+            font.SetColorMaterial(GameConfiguration.COLOR_TEXT);
+        } else if (item.type >= Item.LEGENDARY_ITEMS_MIN_ID) { // holy
+            font.SetColorMaterial(GameConfiguration.COLOR_PURPLE);
         } else { // rare
-            font.SetColorMaterial(1);
+            font.SetColorMaterial(GameConfiguration.COLOR_BLUE);
         }
     }
 
@@ -493,7 +493,7 @@ public class ManagerItems
             itemInfo += " Regen HP+" + item.hpRegen + ",";
         if (item.hpRegen < 0)
             itemInfo += " Regen HP" + item.hpRegen + ",";
-        if ((item.type >= 80) && (item.type <= 83))
+        if ((item.type >= Item.TYPE_WPN_SWORD_LEGENDARY) && (item.type <= Item.TYPE_WPN_STAFF_LEGENDARY))
             itemInfo += " Holy,";
 
         // remove leading space and trailing ,
@@ -582,7 +582,7 @@ public class ManagerItems
     // only used within this class to determine best item
     protected int GetItemQuality(Item item) {
         int quality = ((item.hp / 2) + (item.sp / 2) + item.hpRegen + item.atk + item.pow + item.defPhy + item.defMag + item.defBow + item.critChance + (item.movRange * 5));
-        if ((item.type >= 80) && (item.type <= 83))
+        if ((item.type >= Item.TYPE_WPN_SWORD_LEGENDARY) && (item.type <= Item.TYPE_WPN_STAFF_LEGENDARY))
             quality += 100; // holy weapon has no bonus stats but is very good
         return quality;
     }
@@ -622,15 +622,15 @@ public class ManagerItems
         byte itemType = item.type;
         Item equippedItem = mReg.items.GetItem(chr.equipment[mReg.items.GetItemSlotForItemType(itemType)].type, chr.equipment[mReg.items.GetItemSlotForItemType(itemType)].lvl);
         if (equippedItem == null)
-            return 1;
+            return GameConfiguration.COLOR_BLUE;
 
         int equippedItemQuality = GetItemQuality(equippedItem);
         int itemQuality = GetItemQuality(item);
         if (equippedItemQuality == itemQuality)
-            return 0;
+            return GameConfiguration.COLOR_WHITE;
         else if (equippedItemQuality < itemQuality)
-            return 1;
+            return GameConfiguration.COLOR_BLUE;
         else
-            return 3;
+            return GameConfiguration.COLOR_RED;
     }
 }
