@@ -128,7 +128,7 @@ public class ManagerItems
     public void SaveInventoryItems(BinaryWriter bw) {
         try {
             // store no of own unequiped items
-            bw.Write((int)inventory.Count);
+            bw.Write(inventory.Count);
             foreach (MiniItem miniItem in inventory) {
                 bw.Write(miniItem.type);
                 bw.Write(miniItem.lvl);
