@@ -552,7 +552,7 @@ public class ManagerItems
     /// <summary>
     /// Returns the char with the highest item quality increase if the item is equipped; a char with an empty slot is returned at once
     /// </summary>
-    public Char GetCharNameForItemImprovement(CharVector chars, Item item) {
+    public Char GetCharForItemImprovement(CharVector chars, Item item) {
         Char chrResult = null;
         int maxQualityIncrease = 0;
         int itemSlot = GetItemSlot(item);

@@ -355,7 +355,7 @@ public class PanelItemMerchant : MonoBehaviour
 			string infoText = string.Empty;
 			if (charPanelCalledFor == null)
 			{
-				charBetterItemCursored = mReg.items.GetCharNameForItemImprovement(mReg.allyPool.GetChars(), (Item)itemList[clickedIndex]);
+				charBetterItemCursored = mReg.items.GetCharForItemImprovement(mReg.allyPool.GetChars(), (Item)itemList[clickedIndex]);
 				if (charBetterItemCursored == null)
 				{
 					infoText = "No improvement";
