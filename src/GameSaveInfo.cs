@@ -217,12 +217,12 @@ public class GameSaveInfo {
         if (!esi.IsConverted())
         {           
             //flag 'External'
-            reg.fileSource = 1; //read from external source
+            reg.fileSource = Platform.JAVA; //read from external source
             GameSaveInfo esi2 = reg.pm.ReadSlotInfo(); //re-read in the file marked as external 
             reg.pm.SaveSlotInfo(esi2); //save info again
             
             //put back
-            reg.fileSource = 0;	//read from internal source                    
+            reg.fileSource = Platform.CSHARP;	//read from internal source                    
         }
 
         return result;

@@ -188,7 +188,7 @@ public class ManagerPersistency {
       mReg.objList.Clear();
       TileGrid retVal = null;
       try {
-      int sourceType = 0;
+      int sourceType = Platform.CSHARP;
       byte fileSource = Platform.ReadByte(br, sourceType);
       string campaignId = Platform.ReadString(br, sourceType); // string format 'allCampaignId'
       mReg.cmps.GetCampaignRecord(campaignId).accomplishedScenarios = Platform.ReadInt(br, sourceType);
@@ -225,14 +225,14 @@ public class ManagerPersistency {
       float tx = Platform.ReadFloat(br, sourceType);
       float ty = Platform.ReadFloat(br, sourceType);
       float tz = Platform.ReadFloat(br, sourceType);
-      if (sourceType == 1) {
+      if (sourceType == Platform.JAVA) {
          tz = -9.7f;
       }
       tz = Mathf.Clamp(tz, mReg.camera.zoomMinZ, mReg.camera.zoomMaxZ);
       mReg.camera.transform.position = new Vector3(tx, ty, tz);
       mReg.camera.Reset();
       mReg.camera.SnapToGrid();
-      if (sourceType == 1 && scenId == 0) {
+      if (sourceType == Platform.JAVA && scenId == 0) {
          mReg.camera.SetGridPositionCentred(cx + 1, cy);
       }
 
