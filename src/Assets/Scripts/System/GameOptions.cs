@@ -65,11 +65,9 @@ public class GameOptions {
 				using (BinaryReader r = new BinaryReader(fs)) {
 					r.BaseStream.Seek(0, SeekOrigin.Begin);
 					
-					Boolean flagSoundTemp = Platform.ReadBoolean(r, reg.fileSource);
-					flagSound = flagSoundTemp;
+					flagSound = Platform.ReadBoolean(r, reg.fileSource);
 					
-					int musicVolTemp = Platform.ReadInt(r, reg.fileSource);
-					musicVol = musicVolTemp;
+					musicVol = Platform.ReadInt(r, reg.fileSource);
 					
 					difficulty = Platform.ReadInt(r, reg.fileSource);
 					
@@ -86,8 +84,7 @@ public class GameOptions {
 					}
 					
 					try {
-						String gameIdTemp = Platform.ReadString(r, reg.fileSource);
-						gameId = gameIdTemp;
+						gameId = Platform.ReadString(r, reg.fileSource);
 						
 						zoomSensitivity = Platform.ReadInt(r, reg.fileSource);
 					}
