@@ -57,8 +57,7 @@ public class Platform {
 			int length = BitConverter.ToUInt16(buffer, 0);
 			//read 'length' bytes only
 			buffer = br.ReadBytes(length);
-			string str = System.Text.Encoding.UTF8.GetString(buffer,0,length);
-			return str;
+			return System.Text.Encoding.UTF8.GetString(buffer,0,length);
 			
 		}
 	}
