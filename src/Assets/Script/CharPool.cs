@@ -515,6 +515,6 @@ public class CharPool {
 		}
 		
 		spawnProbability = Mathf.Max (0, spawnProbability - degeneration);
-		spawnProbability = Mathf.Max(GameOptions.flagSpawnProbabilityMin, spawnProbability);
+		spawnProbability = Mathf.Max(GameOptions.spawnProbabilityMin, spawnProbability);
 	}
 }

@@ -94,7 +94,7 @@ public class GameController : MonoBehaviour {
 				GameOptions.Load(mReg);
 
 				// converted specific
-				GameOptions.flagSpawnProbabilityMin = 0;
+				GameOptions.spawnProbabilityMin = 0;
 				GameOptions.flagPermaKnockout = false;
 				GameOptions.Save(mReg);
 

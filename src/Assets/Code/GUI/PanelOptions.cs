@@ -117,7 +117,7 @@ public class PanelOptions : MonoBehaviour {
 			"Difficulty - " + GameOptions.GetDifficulty()
 			);
 		
-		text[3].SetText("Minimum Spawn - " + GameOptions.flagSpawnProbabilityMin + "%");
+		text[3].SetText("Minimum Spawn - " + GameOptions.spawnProbabilityMin + "%");
 		
 		text[4].SetText("Perma Knockout - " + (GameOptions.flagPermaKnockout ? "On" : "Off"));
 		
@@ -224,8 +224,8 @@ public class PanelOptions : MonoBehaviour {
 			break;
 			
 			case 3:
-				GameOptions.flagSpawnProbabilityMin += 10; 
-				if (GameOptions.flagSpawnProbabilityMin > 100) GameOptions.flagSpawnProbabilityMin = 0;
+				GameOptions.spawnProbabilityMin += 10; 
+				if (GameOptions.spawnProbabilityMin > 100) GameOptions.spawnProbabilityMin = 0;
 			break;
 
 			case 4:

@@ -21,7 +21,7 @@ public class GameOptions {
 	public static int difficulty;
 	public static int currentSortAlgorithm = ComparatorCharEquippedSkills.SORT_BY_ID;
 	public static bool flagFirstGameStart = true;
-	public static int flagSpawnProbabilityMin = 0; // 0 = random, 1 = often, 2 = very often
+	public static int spawnProbabilityMin = 0; // 0 = random, 1 = often, 2 = very often
 	public static string converted = "";
 	public static bool flagPermaKnockout = false;
 	private static string gameId = GameConfiguration.GAME_ID;
@@ -43,7 +43,7 @@ public class GameOptions {
 					w.Write(difficulty);
 					// placeholder for the former sort filter
 					w.Write(-1);
-					w.Write(flagSpawnProbabilityMin);
+					w.Write(spawnProbabilityMin);
 					w.Write(flagFirstGameStart);
 					w.Write("converted");
 					w.Write(flagPermaKnockout);
@@ -74,7 +74,7 @@ public class GameOptions {
 					// read this value but don't use to comprise RMS binary compatibility
 					Platform.ReadInt(r, reg.fileSource);
 					
-					flagSpawnProbabilityMin = Platform.ReadInt(r, reg.fileSource);
+					spawnProbabilityMin = Platform.ReadInt(r, reg.fileSource);
 					flagFirstGameStart = Platform.ReadBoolean(r, reg.fileSource);
 					converted = Platform.ReadString(r, reg.fileSource);
 					try {
