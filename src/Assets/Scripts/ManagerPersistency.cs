@@ -349,7 +349,7 @@ public class ManagerPersistency {
       }
       }
       catch {
-         retVal.SetSlotLabelEmpty(0); retVal.SetSlotLabelEmpty(1); retVal.SetSlotLabelEmpty(2); retVal.SetSlotLabelEmpty(3); 
+         retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_1); retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_2); retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_3); retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_4); 
          retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_AUTOSAVE);
          retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_SUSPENSION);
          retVal.SetSlotLabelEmpty(GameSaveInfo.SLOT_5);
@@ -366,10 +366,10 @@ public class ManagerPersistency {
          retVal.SetSaveCounter(counter);
          int lastSavedSlotNo = Platform.ReadInt(br, mReg.fileSource);
          retVal.SetLastSavedSlotLabel(lastSavedSlotNo);
-         retVal.SetSlotLabel(0, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(1, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(2, Platform.ReadString(br, mReg.fileSource));
-         retVal.SetSlotLabel(3, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_1, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_2, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_3, Platform.ReadString(br, mReg.fileSource));
+         retVal.SetSlotLabel(GameSaveInfo.SLOT_4, Platform.ReadString(br, mReg.fileSource));
          retVal.SetSlotLabel(GameSaveInfo.SLOT_AUTOSAVE, Platform.ReadString(br, mReg.fileSource));
          retVal.SetSlotLabel(GameSaveInfo.SLOT_SUSPENSION, Platform.ReadString(br, mReg.fileSource));
          retVal.SetSlotLabel(GameSaveInfo.SLOT_5, Platform.ReadString(br, mReg.fileSource));
@@ -393,10 +393,10 @@ public class ManagerPersistency {
       using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs)) {
          bw.Write(gameSaveInfo.GetSaveCounter());
          bw.Write(gameSaveInfo.GetLastSavedSlotNo());
-         bw.Write(gameSaveInfo.GetSlotLabel(0));
-         bw.Write(gameSaveInfo.GetSlotLabel(1));
-         bw.Write(gameSaveInfo.GetSlotLabel(2));
-         bw.Write(gameSaveInfo.GetSlotLabel(3));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_1));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_2));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_3));
+         bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_4));
          bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_AUTOSAVE));
          bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_SUSPENSION));
          bw.Write(gameSaveInfo.GetSlotLabel(GameSaveInfo.SLOT_5));
