@@ -57,7 +57,7 @@ public abstract class EffectFactory
 			string attribute=(string)param1;
 			int value=(int)param2;
 			string attribute_value=attribute+"+"+value;
-			byte attributeColor=1;
+			byte attributeColor=GameConfiguration.COLOR_BLUE;
 			if(value < 0)
 			{
 				attribute_value=attribute+value;
@@ -117,7 +117,7 @@ public abstract class EffectFactory
 		case ATK_STAFF:
 			Coord staffFromPos=(Coord)param1;
 			float staffSpeed=0.08f;
-			EffectMissile efc106=reg.factory.CreateEffectMissile(reg, 3, staffFromPos, new Coord( posX,posY), staffSpeed, "ef_arrow.png", flagSound ? (byte)10 : GameConfiguration.SOUND_NONE,false);
+			EffectMissile efc106=reg.factory.CreateEffectMissile(reg, 3, staffFromPos, new Coord( posX,posY), staffSpeed, "ef_arrow.png", flagSound ? GameConfiguration.SOUND_STAFF_MISSILE : GameConfiguration.SOUND_NONE,false);
 			efc106.SetFrameSequence(new int[]{2});
 			return efc106;
 		case ATK_EXPLODE:
@@ -155,7 +155,7 @@ public abstract class EffectFactory
 		case ATK_FIRE_HOLY:
 			EffectFrameSequence efc221=reg.factory.CreateEffectFrameSequence(reg, "ef15.png", 
 			
-			flagSound ? (byte)4 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_FIRE : GameConfiguration.SOUND_NONE);
 			efc221.SetXY(posX, posY);
 			efc221.SetFrameSequence(new int[] {0,1,2,3,4,3,2,1});
 			efc221.SetFrameSequenceSpeed(0.06f);
@@ -171,7 +171,7 @@ public abstract class EffectFactory
 		case SPM_STEALTH:
 			EffectFrameSequence efc_stealth=reg.factory.CreateEffectFrameSequence(reg, "ef_stealth.png", 
 			
-			flagSound ? (byte)18 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_VANISH : GameConfiguration.SOUND_NONE);
 			efc_stealth.SetXY(posX, posY);
 			efc_stealth.SetFrameSequence(new int[] {0,1,2,3});
 			efc_stealth.SetFrameSequenceSpeed(0.07f);
@@ -185,7 +185,7 @@ public abstract class EffectFactory
 		case SPM_WEAKEN:
 			EffectScrollingImage efc_weaken=reg.factory.CreateEffectScrollingImage(reg, "ef14.png", 
 			
-			flagSound ? (byte)11 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_BEWITCH : GameConfiguration.SOUND_NONE);
 			efc_weaken.SetXYAndSpeed(posX, posY, 1.1f);
 			return efc_weaken;  
 		case SPM_CURE:
@@ -197,7 +197,7 @@ public abstract class EffectFactory
 		case SPM_TELEPORT:
 			EffectFrameSequence efc17=reg.factory.CreateEffectFrameSequence(reg, "ef1.png", 
 			
-			flagSound ? (byte)16 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_TELEPORT : GameConfiguration.SOUND_NONE);
 			efc17.SetXY(posX, posY);
 			efc17.SetFrameSequence(new int[] {0,1,2,3,4});
 			efc17.SetFrameSequenceSpeed(0.05f);
@@ -205,13 +205,13 @@ public abstract class EffectFactory
 		case SPM_DISTRACT:
 			EffectScrollingImage efc16=reg.factory.CreateEffectScrollingImage(reg, "ef8.png", 
 			
-			flagSound ? (byte)11 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_BEWITCH : GameConfiguration.SOUND_NONE);
 			efc16.SetXYAndSpeed(posX, posY, 1.1f);
 			return efc16;
 		case SPM_SKULL:
 			EffectScrollingImage efc15=reg.factory.CreateEffectScrollingImage(reg, "ef11.png", 
 			
-			flagSound ? (byte)7 : GameConfiguration.SOUND_NONE);
+			flagSound ? GameConfiguration.SOUND_SKULL : GameConfiguration.SOUND_NONE);
 			efc15.SetXYAndSpeed(posX, posY, 1.1f);
 			return efc15;
 		}
