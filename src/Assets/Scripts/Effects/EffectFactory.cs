@@ -38,21 +38,21 @@ public abstract class EffectFactory
 			efcNone.SetXYAndSpeed(posX, posY, 1.0f);
 			return efcNone;
 		case BAS_FAILURE:
-			EffectScrollingText efc0=reg.factory.CreateEffectScrollingText(reg, "Failed", GameConfiguration.COLOR_RED, flagSound ? GameConfiguration.SOUND_FAILURE : GameConfiguration.SOUND_NONE);
-			efc0.Init(reg);
-			efc0.SetXYAndSpeed(posX, posY, 1.0f);
-			return efc0;
+			EffectScrollingText efc_failure=reg.factory.CreateEffectScrollingText(reg, "Failed", GameConfiguration.COLOR_RED, flagSound ? GameConfiguration.SOUND_FAILURE : GameConfiguration.SOUND_NONE);
+			efc_failure.Init(reg);
+			efc_failure.SetXYAndSpeed(posX, posY, 1.0f);
+			return efc_failure;
 		case BAS_LEVEL_UP:
-			EffectScrollingText efc1=reg.factory.CreateEffectScrollingText(reg, "Lvl Up", GameConfiguration.COLOR_WHITE, GameConfiguration.SOUND_NONE);
-			efc1.Init(reg);
-			efc1.SetXYAndSpeed(posX, posY, 1.0f);
-			return efc1;
+			EffectScrollingText efc_level_up=reg.factory.CreateEffectScrollingText(reg, "Lvl Up", GameConfiguration.COLOR_WHITE, GameConfiguration.SOUND_NONE);
+			efc_level_up.Init(reg);
+			efc_level_up.SetXYAndSpeed(posX, posY, 1.0f);
+			return efc_level_up;
 		case BAS_HP_LOSS:
 			int hp=(int)param1;
 			bool flagCriticalHit=(bool)param2;
-			EffectHPLoss efc3=reg.factory.CreateEffectHPLoss(reg, flagCriticalHit, hp);
-			efc3.SetXY(posX, posY);
-			return efc3;
+			EffectHPLoss efc_hp_loss=reg.factory.CreateEffectHPLoss(reg, flagCriticalHit, hp);
+			efc_hp_loss.SetXY(posX, posY);
+			return efc_hp_loss;
 		case BAS_ATTRIBUTE_CHANGE:
 			string attribute=(string)param1;
 			int value=(int)param2;
@@ -63,71 +63,71 @@ public abstract class EffectFactory
 				attribute_value=attribute+value;
 				attributeColor=GameConfiguration.COLOR_RED;
 			}  
-			EffectScrollingText efc4=reg.factory.CreateEffectScrollingText(reg, attribute_value, attributeColor, GameConfiguration.SOUND_NONE);  
-			efc4.Init(reg);
-			efc4.SetXYAndSpeed(posX, posY, 1.0f);
-			return efc4; 
+			EffectScrollingText efc_attribute=reg.factory.CreateEffectScrollingText(reg, attribute_value, attributeColor, GameConfiguration.SOUND_NONE);  
+			efc_attribute.Init(reg);
+			efc_attribute.SetXYAndSpeed(posX, posY, 1.0f);
+			return efc_attribute; 
 		case BAS_GET_KILL_REWARD:
 			string kill_reward=(string)param1;
-			EffectScrollingText efc5=reg.factory.CreateEffectScrollingText(reg, kill_reward, 3,GameConfiguration.SOUND_NONE);
-			efc5.Init(reg);
-			efc5.SetXYAndSpeed(posX, posY, 1.0f);  
-			return efc5; 
+			EffectScrollingText efc_kill_reward=reg.factory.CreateEffectScrollingText(reg, kill_reward, 3,GameConfiguration.SOUND_NONE);
+			efc_kill_reward.Init(reg);
+			efc_kill_reward.SetXYAndSpeed(posX, posY, 1.0f);  
+			return efc_kill_reward; 
 			
 		case ATK_ARROW:
 			Coord arrowFromPos=(Coord)param1;
 			string tag_arrow=(string)param2;
 			byte soundId_arrow=(byte)param3;
 			float arrowSpeed=0.08f;
-			EffectMissile efc100=reg.factory.CreateEffectMissile(reg, 3, arrowFromPos, new Coord(posX, posY), arrowSpeed, tag_arrow, flagSound ? soundId_arrow : GameConfiguration.SOUND_NONE,false);
-			efc100.SetFrameSequence(new int[]{0});
-			return efc100;
+			EffectMissile efc_arrow=reg.factory.CreateEffectMissile(reg, 3, arrowFromPos, new Coord(posX, posY), arrowSpeed, tag_arrow, flagSound ? soundId_arrow : GameConfiguration.SOUND_NONE,false);
+			efc_arrow.SetFrameSequence(new int[]{0});
+			return efc_arrow;
 		case ATK_BLUNT_WPN:
-			EffectFrameSequence efc7=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
+			EffectFrameSequence efc_blunt=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
 			
 			flagSound ? GameConfiguration.SOUND_BLOW : GameConfiguration.SOUND_NONE);
-			efc7.SetXY(posX, posY);
-			efc7.SetFrameSequence(new int[] {0,1,2,3,4});
-			efc7.SetFrameSequenceSpeed(0.06f);
-			return efc7;
+			efc_blunt.SetXY(posX, posY);
+			efc_blunt.SetFrameSequence(new int[] {0,1,2,3,4});
+			efc_blunt.SetFrameSequenceSpeed(0.06f);
+			return efc_blunt;
 		case ATK_ANIMAL:
-			EffectFrameSequence efc110=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
+			EffectFrameSequence efc_animal=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
 			
 			flagSound ? GameConfiguration.SOUND_ANIMAL_GROWL : GameConfiguration.SOUND_NONE);
-			efc110.SetXY(posX, posY);
-			efc110.SetFrameSequence(new int[] {0,1,2,3,4});
-			efc110.SetFrameSequenceSpeed(0.06f);
-			return efc110;	
+			efc_animal.SetXY(posX, posY);
+			efc_animal.SetFrameSequence(new int[] {0,1,2,3,4});
+			efc_animal.SetFrameSequenceSpeed(0.06f);
+			return efc_animal;	
 		case ATK_SPEAR:
-			EffectFrameSequence efc8=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
+			EffectFrameSequence efc_spear=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
 			
 			flagSound ? GameConfiguration.SOUND_SPEAR : GameConfiguration.SOUND_NONE);
-			efc8.SetXY(posX, posY);
-			efc8.SetFrameSequence(new int[] {0,1,2,3,4});
-			efc8.SetFrameSequenceSpeed(0.06f);
-			return efc8;
+			efc_spear.SetXY(posX, posY);
+			efc_spear.SetFrameSequence(new int[] {0,1,2,3,4});
+			efc_spear.SetFrameSequenceSpeed(0.06f);
+			return efc_spear;
 		case ATK_SLASH:
-			EffectFrameSequence efc9=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
+			EffectFrameSequence efc_slash=reg.factory.CreateEffectFrameSequence(reg, "ef7.png", 
 			
 			flagSound ? GameConfiguration.SOUND_SLASH : GameConfiguration.SOUND_NONE);
-			efc9.SetXY(posX, posY);
-			efc9.SetFrameSequence(new int[] {0,1,2,3,4});
-			efc9.SetFrameSequenceSpeed(0.06f);
-			return efc9;
+			efc_slash.SetXY(posX, posY);
+			efc_slash.SetFrameSequence(new int[] {0,1,2,3,4});
+			efc_slash.SetFrameSequenceSpeed(0.06f);
+			return efc_slash;
 		case ATK_STAFF:
 			Coord staffFromPos=(Coord)param1;
 			float staffSpeed=0.08f;
-			EffectMissile efc106=reg.factory.CreateEffectMissile(reg, 3, staffFromPos, new Coord( posX,posY), staffSpeed, "ef_arrow.png", flagSound ? GameConfiguration.SOUND_STAFF_MISSILE : GameConfiguration.SOUND_NONE,false);
-			efc106.SetFrameSequence(new int[]{2});
-			return efc106;
+			EffectMissile efc_staff=reg.factory.CreateEffectMissile(reg, 3, staffFromPos, new Coord( posX,posY), staffSpeed, "ef_arrow.png", flagSound ? GameConfiguration.SOUND_STAFF_MISSILE : GameConfiguration.SOUND_NONE,false);
+			efc_staff.SetFrameSequence(new int[]{2});
+			return efc_staff;
 		case ATK_EXPLODE:
-			EffectFrameSequence efc11=reg.factory.CreateEffectFrameSequence8(reg, "ef4.png", 
+			EffectFrameSequence efc_explode=reg.factory.CreateEffectFrameSequence8(reg, "ef4.png", 
 			
 			flagSound ? GameConfiguration.SOUND_EXPLODE : GameConfiguration.SOUND_NONE);
-			efc11.SetXY(posX, posY);
-			efc11.SetFrameSequence(new int[] {0,1,2,3,4,5,6,7});
-			efc11.SetFrameSequenceSpeed(0.06f);
-			return efc11;
+			efc_explode.SetXY(posX, posY);
+			efc_explode.SetFrameSequence(new int[] {0,1,2,3,4,5,6,7});
+			efc_explode.SetFrameSequenceSpeed(0.06f);
+			return efc_explode;
 		case ATK_THUNDER:
 			EffectFrameSequence efc_thunder=reg.factory.CreateEffectFrameSequence(reg, "ef3.png", 
 			
@@ -137,37 +137,37 @@ public abstract class EffectFactory
 			efc_thunder.SetFrameSequenceSpeed(0.065f);
 			return efc_thunder; 			
 		case ATK_BLOOD_BOLT:
-			EffectFrameSequence efc12=reg.factory.CreateEffectFrameSequence(reg, "ef_blood_bolt.png", 
+			EffectFrameSequence efc_blood_bolt=reg.factory.CreateEffectFrameSequence(reg, "ef_blood_bolt.png", 
 			
 			flagSound ? GameConfiguration.SOUND_THUNDER : GameConfiguration.SOUND_NONE );
-			efc12.SetXY(posX, posY);
-			efc12.SetFrameSequence(new int[] {0,1,2,3,4,3,0,1,2,3,4,3});
-			efc12.SetFrameSequenceSpeed(0.065f);
-			return efc12;
+			efc_blood_bolt.SetXY(posX, posY);
+			efc_blood_bolt.SetFrameSequence(new int[] {0,1,2,3,4,3,0,1,2,3,4,3});
+			efc_blood_bolt.SetFrameSequenceSpeed(0.065f);
+			return efc_blood_bolt;
 		case ATK_FIRE:
-			EffectFrameSequence efc22=reg.factory.CreateEffectFrameSequence8(reg, "ef4.png", 
+			EffectFrameSequence efc_fire=reg.factory.CreateEffectFrameSequence8(reg, "ef4.png", 
 			
 			flagSound ? GameConfiguration.SOUND_FIRE : GameConfiguration.SOUND_NONE);
-			efc22.SetXY(posX, posY);
-			efc22.SetFrameSequence(new int[] {0,1,2,3,4,5,6,7});
-			efc22.SetFrameSequenceSpeed(0.06f);
-			return efc22;		
+			efc_fire.SetXY(posX, posY);
+			efc_fire.SetFrameSequence(new int[] {0,1,2,3,4,5,6,7});
+			efc_fire.SetFrameSequenceSpeed(0.06f);
+			return efc_fire;		
 		case ATK_FIRE_HOLY:
-			EffectFrameSequence efc221=reg.factory.CreateEffectFrameSequence(reg, "ef15.png", 
+			EffectFrameSequence efc_fire_holy=reg.factory.CreateEffectFrameSequence(reg, "ef15.png", 
 			
 			flagSound ? GameConfiguration.SOUND_FIRE : GameConfiguration.SOUND_NONE);
-			efc221.SetXY(posX, posY);
-			efc221.SetFrameSequence(new int[] {0,1,2,3,4,3,2,1});
-			efc221.SetFrameSequenceSpeed(0.06f);
-			return efc221;
+			efc_fire_holy.SetXY(posX, posY);
+			efc_fire_holy.SetFrameSequence(new int[] {0,1,2,3,4,3,2,1});
+			efc_fire_holy.SetFrameSequenceSpeed(0.06f);
+			return efc_fire_holy;
 		case SPM_SHIELD:
-			EffectFrameSequence efc13=reg.factory.CreateEffectFrameSequence(reg, "ef6.png", 
+			EffectFrameSequence efc_shield=reg.factory.CreateEffectFrameSequence(reg, "ef6.png", 
 			
 			flagSound ? GameConfiguration.SOUND_SHIELD : GameConfiguration.SOUND_NONE);
-			efc13.SetXY(posX, posY);
-			efc13.SetFrameSequence(new int[] {0,1,2,3,4,4,4,4,4,4,4,4,4,4});
-			efc13.SetFrameSequenceSpeed(0.04f);
-			return efc13;
+			efc_shield.SetXY(posX, posY);
+			efc_shield.SetFrameSequence(new int[] {0,1,2,3,4,4,4,4,4,4,4,4,4,4});
+			efc_shield.SetFrameSequenceSpeed(0.04f);
+			return efc_shield;
 		case SPM_STEALTH:
 			EffectFrameSequence efc_stealth=reg.factory.CreateEffectFrameSequence(reg, "ef_stealth.png", 
 			
@@ -177,11 +177,11 @@ public abstract class EffectFactory
 			efc_stealth.SetFrameSequenceSpeed(0.07f);
 			return efc_stealth;						
 		case SPM_HEAL:
-			EffectScrollingImage efc14=reg.factory.CreateEffectScrollingImage(reg, "ef10.png", 
+			EffectScrollingImage efc_heal=reg.factory.CreateEffectScrollingImage(reg, "ef10.png", 
 			
 			flagSound ? GameConfiguration.SOUND_HEAL : GameConfiguration.SOUND_NONE);
-			efc14.SetXYAndSpeed(posX, posY, 1.1f);
-			return efc14;
+			efc_heal.SetXYAndSpeed(posX, posY, 1.1f);
+			return efc_heal;
 		case SPM_WEAKEN:
 			EffectScrollingImage efc_weaken=reg.factory.CreateEffectScrollingImage(reg, "ef14.png", 
 			
@@ -195,25 +195,25 @@ public abstract class EffectFactory
 			efc_cure.SetXYAndSpeed(posX, posY, 1.1f);
 			return efc_cure;			
 		case SPM_TELEPORT:
-			EffectFrameSequence efc17=reg.factory.CreateEffectFrameSequence(reg, "ef1.png", 
+			EffectFrameSequence efc_teleport=reg.factory.CreateEffectFrameSequence(reg, "ef1.png", 
 			
 			flagSound ? GameConfiguration.SOUND_TELEPORT : GameConfiguration.SOUND_NONE);
-			efc17.SetXY(posX, posY);
-			efc17.SetFrameSequence(new int[] {0,1,2,3,4});
-			efc17.SetFrameSequenceSpeed(0.05f);
-			return efc17;
+			efc_teleport.SetXY(posX, posY);
+			efc_teleport.SetFrameSequence(new int[] {0,1,2,3,4});
+			efc_teleport.SetFrameSequenceSpeed(0.05f);
+			return efc_teleport;
 		case SPM_DISTRACT:
-			EffectScrollingImage efc16=reg.factory.CreateEffectScrollingImage(reg, "ef8.png", 
+			EffectScrollingImage efc_distract=reg.factory.CreateEffectScrollingImage(reg, "ef8.png", 
 			
 			flagSound ? GameConfiguration.SOUND_BEWITCH : GameConfiguration.SOUND_NONE);
-			efc16.SetXYAndSpeed(posX, posY, 1.1f);
-			return efc16;
+			efc_distract.SetXYAndSpeed(posX, posY, 1.1f);
+			return efc_distract;
 		case SPM_SKULL:
-			EffectScrollingImage efc15=reg.factory.CreateEffectScrollingImage(reg, "ef11.png", 
+			EffectScrollingImage efc_skull=reg.factory.CreateEffectScrollingImage(reg, "ef11.png", 
 			
 			flagSound ? GameConfiguration.SOUND_SKULL : GameConfiguration.SOUND_NONE);
-			efc15.SetXYAndSpeed(posX, posY, 1.1f);
-			return efc15;
+			efc_skull.SetXYAndSpeed(posX, posY, 1.1f);
+			return efc_skull;
 		}
 		return null;
 	}
