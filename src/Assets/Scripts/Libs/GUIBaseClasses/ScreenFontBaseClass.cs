@@ -293,29 +293,29 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 	{
 		lineBreaks = new List<int>();
 		int length = text.Length;
-		float num = 0f;
-		float num2 = 0f;
-		int num3 = 0;
+		float wordWidth = 0f;
+		float lineWidth = 0f;
+		int wordStart = 0;
 		for (int i = 0; i < length; i++)
 		{
-			float num4 = (float)GetCharWidth(text[i]) * gameScaleX * scale * globalScale;
-			num += num4 + kerning * gameScaleX * scale * globalScale;
-			if (num2 + num >= maxTextWidth)
+			float charWidth = GetCharWidth(text[i]) * gameScaleX * scale * globalScale;
+			wordWidth += charWidth + kerning * gameScaleX * scale * globalScale;
+			if (lineWidth + wordWidth >= maxTextWidth)
 			{
-				lineBreaks.Add(num3 + 1);
-				num2 = 0f;
+				lineBreaks.Add(wordStart + 1);
+				lineWidth = 0f;
 			}
 			if (text[i] == ' ')
 			{
-				num3 = i + 1;
-				num2 += num;
-				num = 0f;
+				wordStart = i + 1;
+				lineWidth += wordWidth;
+				wordWidth = 0f;
 			}
 			if (text[i] == '^')
 			{
 				lineBreaks.Add(i + 1);
-				num = 0f;
-				num2 = 0f;
+				wordWidth = 0f;
+				lineWidth = 0f;
 			}
 		}
 	}
@@ -327,77 +327,77 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 			return;
 		}
 		mesh.Clear(false);
-		int num = 0;
-		float num2 = 0f;
-		float num3 = 0f;
-		int num4 = 0;
+		int quadIndex = 0;
+		float x = 0f;
+		float y = 0f;
+		int lineBreakIndex = 0;
 		int count = lineBreaks.Count;
 		textWidthInWorldSpace = 0f;
 		foreach (char c in newText)
 		{
-			float num5 = (float)GetCharWidth(c) * gameScaleX * scale * globalScale;
-			float num6 = FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale;
-			if (num4 < count && num + 1 == lineBreaks[num4])
+			float charWidth = GetCharWidth(c) * gameScaleX * scale * globalScale;
+			float charHeight = FONT_HEIGHT_IN_PIXEL * gameScaleY * scale * globalScale;
+			if (lineBreakIndex < count && quadIndex + 1 == lineBreaks[lineBreakIndex])
 			{
-				if (textWidthInWorldSpace < num2)
+				if (textWidthInWorldSpace < x)
 				{
-					textWidthInWorldSpace = num2;
+					textWidthInWorldSpace = x;
 				}
-				num2 = 0f;
-				num3 -= num6 + spaceBetweenLines;
-				num4++;
+				x = 0f;
+				y -= charHeight + spaceBetweenLines;
+				lineBreakIndex++;
 			}
 			if (c == '^')
 			{
-				uv[num * 4] = new Vector2(0f, 0f);
-				uv[num * 4 + 1] = new Vector2(0f, 0f);
-				uv[num * 4 + 2] = new Vector2(0f, 0f);
-				uv[num * 4 + 3] = new Vector2(0f, 0f);
-				num++;
+				uv[quadIndex * 4] = new Vector2(0f, 0f);
+				uv[quadIndex * 4 + 1] = new Vector2(0f, 0f);
+				uv[quadIndex * 4 + 2] = new Vector2(0f, 0f);
+				uv[quadIndex * 4 + 3] = new Vector2(0f, 0f);
+				quadIndex++;
 			}
 			else
 			{
 				if (orthoViewFont)
 				{
-					vertices[num * 4].Set(num2, num3 - num6, 0f);
-					vertices[num * 4 + 1].Set(num2 + num5, num3 - num6, 0f);
-					vertices[num * 4 + 2].Set(num2, num3, 0f);
-					vertices[num * 4 + 3].Set(num2 + num5, num3, 0f);
+					vertices[quadIndex * 4].Set(x, y - charHeight, 0f);
+					vertices[quadIndex * 4 + 1].Set(x + charWidth, y - charHeight, 0f);
+					vertices[quadIndex * 4 + 2].Set(x, y, 0f);
+					vertices[quadIndex * 4 + 3].Set(x + charWidth, y, 0f);
 				}
 				else
 				{
-					vertices[num * 4].Set(num2, 0f, 0f);
-					vertices[num * 4 + 1].Set(num2 + num5, 0f, 0f);
-					vertices[num * 4 + 2].Set(num2, num6, 0f);
-					vertices[num * 4 + 3].Set(num2 + num5, num6, 0f);
+					vertices[quadIndex * 4].Set(x, 0f, 0f);
+					vertices[quadIndex * 4 + 1].Set(x + charWidth, 0f, 0f);
+					vertices[quadIndex * 4 + 2].Set(x, charHeight, 0f);
+					vertices[quadIndex * 4 + 3].Set(x + charWidth, charHeight, 0f);
 				}
 				if (flagCharByCharDisplay)
 				{
-					uv[num * 4] = new Vector2(0f, 0f);
-					uv[num * 4 + 1] = new Vector2(0f, 0f);
-					uv[num * 4 + 2] = new Vector2(0f, 0f);
-					uv[num * 4 + 3] = new Vector2(0f, 0f);
+					uv[quadIndex * 4] = new Vector2(0f, 0f);
+					uv[quadIndex * 4 + 1] = new Vector2(0f, 0f);
+					uv[quadIndex * 4 + 2] = new Vector2(0f, 0f);
+					uv[quadIndex * 4 + 3] = new Vector2(0f, 0f);
 				}
 				else
 				{
-					AddNextCharUVMap(num, c);
+					AddNextCharUVMap(quadIndex, c);
 				}
-				num++;
-				num2 += num5 + kerning * gameScaleX * scale * globalScale;
+				quadIndex++;
+				x += charWidth + kerning * gameScaleX * scale * globalScale;
 			}
 		}
-		if (textWidthInWorldSpace < num2)
+		if (textWidthInWorldSpace < x)
 		{
-			textWidthInWorldSpace = num2;
+			textWidthInWorldSpace = x;
 		}
-		int num7 = vertices.Length / 4;
-		for (int j = num; j < num7; j++)
+		int noOfQuads = vertices.Length / 4;
+		for (int j = quadIndex; j < noOfQuads; j++)
 		{
-			uv[num * 4].Set(0f, 0f);
-			uv[num * 4 + 1].Set(0f, 0f);
-			uv[num * 4 + 2].Set(0f, 0f);
-			uv[num * 4 + 3].Set(0f, 0f);
-			num++;
+			uv[quadIndex * 4].Set(0f, 0f);
+			uv[quadIndex * 4 + 1].Set(0f, 0f);
+			uv[quadIndex * 4 + 2].Set(0f, 0f);
+			uv[quadIndex * 4 + 3].Set(0f, 0f);
+			quadIndex++;
 		}
 		mesh.vertices = vertices;
 		mesh.triangles = triangles;
@@ -430,9 +430,9 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 	protected float GetYLowerBoundary(char c)
 	{
 		int charOffsetWithoutLineBreak = GetCharOffsetWithoutLineBreak(c);
-		int num = charOffsetWithoutLineBreak / LINE_BREAK_AT_PIXEL;
-		num += color;
-		return uvHeightChar * (float)(NUMBER_OR_ROWS - 1 - num);
+		int row = charOffsetWithoutLineBreak / LINE_BREAK_AT_PIXEL;
+		row += color;
+		return uvHeightChar * (float)(NUMBER_OR_ROWS - 1 - row);
 	}
 
 	protected float GetXLeftBoundary(char c)
