@@ -72,8 +72,7 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 	{
 		if (renderQueue != 0)
 		{
-			MeshRenderer component = GetComponent<MeshRenderer>();
-			component.GetComponent<Renderer>().sharedMaterial.renderQueue = renderQueue;
+			GetComponent<MeshRenderer>().GetComponent<Renderer>().sharedMaterial.renderQueue = renderQueue;
 		}
 	}
 
@@ -429,22 +428,19 @@ public abstract class ScreenFontBaseClass : MonoBehaviour
 
 	protected float GetYLowerBoundary(char c)
 	{
-		int charOffsetWithoutLineBreak = GetCharOffsetWithoutLineBreak(c);
-		int row = charOffsetWithoutLineBreak / LINE_BREAK_AT_PIXEL;
+		int row = GetCharOffsetWithoutLineBreak(c) / LINE_BREAK_AT_PIXEL;
 		row += color;
-		return uvHeightChar * (float)(NUMBER_OR_ROWS - 1 - row);
+		return uvHeightChar * (NUMBER_OR_ROWS - 1 - row);
 	}
 
 	protected float GetXLeftBoundary(char c)
 	{
-		int charOffset = GetCharOffset(c);
-		return (float)charOffset / (float)LINE_BREAK_AT_PIXEL;
+		return (float)GetCharOffset(c) / LINE_BREAK_AT_PIXEL;
 	}
 
 	protected float GetUvWidthChar(char c)
 	{
-		int charWidth = GetCharWidth(c);
-		return (float)charWidth / (float)LINE_BREAK_AT_PIXEL;
+		return (float)GetCharWidth(c) / LINE_BREAK_AT_PIXEL;
 	}
 
 	protected int GetCharOffset(char c)
