@@ -186,10 +186,10 @@ public class ScrollListCamera : MonoBehaviour
 				myTransform.position = newPos;
 
 				// send changed topIndex
-				int _temp = -(int) (newPosY/entryHeightInWorldSpace);
-				if(_temp != topIndex)
+				int newTopIndex = -(int) (newPosY/entryHeightInWorldSpace);
+				if(newTopIndex != topIndex)
 				{
-					topIndex = _temp;
+					topIndex = newTopIndex;
 					callbackTopIndexChanged(topIndex);
 				}
 				return;
@@ -204,10 +204,10 @@ public class ScrollListCamera : MonoBehaviour
 			dragOrigin = GetComponent<Camera>().ScreenToWorldPoint(dragOrigin);
 			
 			// send changed topIndex
-			int _temp2 = -(int) (myYPos/entryHeightInWorldSpace);
-			if(_temp2 != topIndex)
+			int draggedTopIndex = -(int) (myYPos/entryHeightInWorldSpace);
+			if(draggedTopIndex != topIndex)
 			{
-				topIndex = _temp2;
+				topIndex = draggedTopIndex;
 				callbackTopIndexChanged(topIndex);
 			}
 
@@ -258,10 +258,10 @@ public class ScrollListCamera : MonoBehaviour
 		myTransform.position = newPos;
 
 		// send changed topIndex
-		int _temp = -(int) (newPosY/entryHeightInWorldSpace);
-		if(_temp != topIndex)
+		int newTopIndex = -(int) (newPosY/entryHeightInWorldSpace);
+		if(newTopIndex != topIndex)
 		{
-			topIndex = _temp;
+			topIndex = newTopIndex;
 			callbackTopIndexChanged(topIndex);
 		}
 	}
