@@ -51,9 +51,9 @@ public class TileGrid: MonoBehaviour
 				GameObject block = CreateBlockObject(blockCols,blockRows,blockSize);
 				block.transform.parent = transform;
 				block.layer = this.gameObject.layer;
-				float testX = this.transform.position.x + tileDisplayWidth * (blockCols-1) * blockSize;
-				float testY = this.transform.position.y - tileDisplayHeight * (1 + (blockRows-1) * blockSize);
-				block.transform.Translate(testX, testY, 0);
+				float blockWorldX = this.transform.position.x + tileDisplayWidth * (blockCols-1) * blockSize;
+				float blockWorldY = this.transform.position.y - tileDisplayHeight * (1 + (blockRows-1) * blockSize);
+				block.transform.Translate(blockWorldX, blockWorldY, 0);
 			}
 		}
 		
@@ -176,12 +176,12 @@ public class TileGrid: MonoBehaviour
 		int blockX = System.Convert.ToInt32(xyStr[0]);
 		int blockY = System.Convert.ToInt32(xyStr[1]);
 		retVal.Set(LOGICAL_COORDS_START_INDEX + (blockX-1) * blockSize, LOGICAL_COORDS_START_INDEX + (blockY-1) * blockSize);
-		int mBlockSize = blockSize;
-		if(blockX*mBlockSize>GetColsCount()){
-			mBlockSize = GetColsCount()%blockSize;
+		int blockWidth = blockSize;
+		if(blockX*blockWidth>GetColsCount()){
+			blockWidth = GetColsCount()%blockSize;
 		}
-		retVal.AddX(hit.triangleIndex/2%mBlockSize);
-		retVal.AddY(hit.triangleIndex/2/mBlockSize);
+		retVal.AddX(hit.triangleIndex/2%blockWidth);
+		retVal.AddY(hit.triangleIndex/2/blockWidth);
 		}catch(System.Exception e){
 			
 		}
