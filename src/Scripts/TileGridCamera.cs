@@ -95,8 +95,8 @@ public class TileGridCamera: MonoBehaviour
 					, mLockedTransform.position.z );
 			Vector3 tmpBackTranslate = tilePos;
 			if (this.flagCanRotate){
-				Quaternion temp = this.GetComponent <Camera>().transform.rotation;
-				tmpBackTranslate = tilePos - temp * Vector3.back * this.myTransform.position.z;
+				Quaternion rotation = this.GetComponent <Camera>().transform.rotation;
+				tmpBackTranslate = tilePos - rotation * Vector3.back * this.myTransform.position.z;
 				tmpBackTranslate.Set(tmpBackTranslate.x, tmpBackTranslate.y, this.myTransform.position.z);
 			}
 			tmpBackTranslate.Set(Mathf.Clamp(tmpBackTranslate.x, boundaryMinX, boundaryMaxX)
@@ -164,9 +164,9 @@ public class TileGridCamera: MonoBehaviour
 				currentPos = this.GetComponent<Camera>().ScreenToWorldPoint( currentPos );
 				float cameraMoveX = dragOrigin.x - currentPos.x;
 				float cameraMoveY = dragOrigin.y - currentPos.y;
-				float temp1 = Mathf.Clamp(cameraMoveX + this.myTransform.position.x,boundaryMinX,boundaryMaxX);
-				float temp2 = Mathf.Clamp(cameraMoveY + this.myTransform.position.y,boundaryMinY,boundaryMaxY);
-				newPos = new Vector3(temp1,temp2, this.myTransform.position.z);
+				float newX = Mathf.Clamp(cameraMoveX + this.myTransform.position.x,boundaryMinX,boundaryMaxX);
+				float newY = Mathf.Clamp(cameraMoveY + this.myTransform.position.y,boundaryMinY,boundaryMaxY);
+				newPos = new Vector3(newX,newY, this.myTransform.position.z);
 				this.myTransform.position = newPos; //bring the dragged pos back to local space
 				//reinitialise drag origin after changes above
 				dragOrigin = new Vector3(mouseX, mouseY, this.myTransform.position.z);
@@ -242,8 +242,8 @@ public class TileGridCamera: MonoBehaviour
 		Vector3 tmpBackTranslate = tilePos;
 		
 		if (this.flagCanRotate){
-			Quaternion temp = this.GetComponent<Camera>().transform.rotation;
-			tmpBackTranslate = tilePos - temp * Vector3.back * this.myTransform.position.z;
+			Quaternion rotation = this.GetComponent<Camera>().transform.rotation;
+			tmpBackTranslate = tilePos - rotation * Vector3.back * this.myTransform.position.z;
 			tmpBackTranslate.Set(tmpBackTranslate.x,tmpBackTranslate.y, this.myTransform.position.z);
 		}
 		tmpBackTranslate.Set(Mathf.Clamp(tmpBackTranslate.x,boundaryMinX,boundaryMaxX)
