@@ -310,11 +310,11 @@ public class PrefabFactory : MonoBehaviour
         }
         if (flagAttack)
         {
-            spmAtkTexture = GetTexture("ra4");
+            spmAtkTexture = GetTexture(GameConfiguration.IMG_RANGE_TILE_ATTACK_AFFECTED);
         }
         else
         {
-            spmAtkTexture = GetTexture("ra5");
+            spmAtkTexture = GetTexture(GameConfiguration.IMG_RANGE_TILE_SUPPORT_AFFECTED);
         }
 
         Mesh mesh = null;
@@ -340,18 +340,18 @@ public class PrefabFactory : MonoBehaviour
             cachedSpmAtkRange = instance.GetComponent<GridSprite>();
             // Cache both textures
             spmAtkTexture = (Texture)Resources.Load("textures/ra2", typeof(Texture2D));
-            cacheTexture.Add("ra2", spmAtkTexture);
+            cacheTexture.Add(GameConfiguration.IMG_RANGE_TILE_ATTACK, spmAtkTexture);
             spmAtkTexture = (Texture)Resources.Load("textures/ra3", typeof(Texture2D));
-            cacheTexture.Add("ra3", spmAtkTexture);
+            cacheTexture.Add(GameConfiguration.IMG_RANGE_TILE_SUPPORT, spmAtkTexture);
         }
 
         if (flagAttack)
         {
-            spmAtkTexture = cacheTexture["ra2"];
+            spmAtkTexture = cacheTexture[GameConfiguration.IMG_RANGE_TILE_ATTACK];
         }
         else
         {
-            spmAtkTexture = cacheTexture["ra3"];
+            spmAtkTexture = cacheTexture[GameConfiguration.IMG_RANGE_TILE_SUPPORT];
         }
 
         Mesh mesh = null;
@@ -377,12 +377,12 @@ public class PrefabFactory : MonoBehaviour
             cachedSpmAtkRange = instance.GetComponent<GridSprite>();
             // Cache both textures
             spmAtkTexture = (Texture)Resources.Load("textures/ra2", typeof(Texture2D));
-            cacheTexture.Add("ra2", spmAtkTexture);
+            cacheTexture.Add(GameConfiguration.IMG_RANGE_TILE_ATTACK, spmAtkTexture);
             spmAtkTexture = (Texture)Resources.Load("textures/ra3", typeof(Texture2D));
-            cacheTexture.Add("ra3", spmAtkTexture);
+            cacheTexture.Add(GameConfiguration.IMG_RANGE_TILE_SUPPORT, spmAtkTexture);
         }
 
-        spmAtkTexture = cacheTexture["ra2"];
+        spmAtkTexture = cacheTexture[GameConfiguration.IMG_RANGE_TILE_ATTACK];
 
         Mesh mesh = GridMeshMaker.CreatePatternMesh(reg.tileGrid, coords);
 
