@@ -20,7 +20,7 @@ public class Button : ScreenSprite
         if (font == null)
         {
             font = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), FONT_SIZE);
-            font.SetColorMaterial(0);
+            font.SetColorMaterial(GameConfiguration.COLOR_WHITE);
             font.transform.parent = myTransform;
             font.SetText(string.Empty);
         }
