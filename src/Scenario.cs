@@ -132,31 +132,31 @@ public class Scenario{
 	}
 	
 	private void LoadHeader(BinaryReader br){
-		scenTitle = Platform.ReadString(br,1);
-		scenDescription = Platform.ReadString(br,1); 
-		allyPool.SetMaxActiveFactionMembers( Platform.ReadInt(br,1));
-		enemyPool.SetMaxActiveFactionMembers( Platform.ReadInt(br,1) + GameOptions.difficulty );
+		scenTitle = Platform.ReadString(br,Platform.JAVA);
+		scenDescription = Platform.ReadString(br,Platform.JAVA); 
+		allyPool.SetMaxActiveFactionMembers( Platform.ReadInt(br,Platform.JAVA));
+		enemyPool.SetMaxActiveFactionMembers( Platform.ReadInt(br,Platform.JAVA) + GameOptions.difficulty );
 		
-		int recLen = Platform.ReadInt(br,1); 
+		int recLen = Platform.ReadInt(br,Platform.JAVA); 
 		spawnClassIds = new byte[recLen];
 		
 		for(int i=0; i<recLen; i++){
-			spawnClassIds[i] = Platform.ReadByte(br,1);
+			spawnClassIds[i] = Platform.ReadByte(br,Platform.JAVA);
 		}
 		
-		spawnLvl = Platform.ReadInt(br,1);
+		spawnLvl = Platform.ReadInt(br,Platform.JAVA);
 
-		spawnProbabilityDegenerationAfterDeath = Platform.ReadInt(br,1);
+		spawnProbabilityDegenerationAfterDeath = Platform.ReadInt(br,Platform.JAVA);
 	}
 	
 	private void LoadLandscape(BinaryReader br){
 	
-		byte landType = Platform.ReadByte(br,1);
-		Coord cursorPos = new Coord( Platform.ReadInt(br,1),
-									 Platform.ReadInt(br,1));
+		byte landType = Platform.ReadByte(br,Platform.JAVA);
+		Coord cursorPos = new Coord( Platform.ReadInt(br,Platform.JAVA),
+									 Platform.ReadInt(br,Platform.JAVA));
 		
-		int mapWidth = Platform.ReadInt(br,1);
-		int mapHeight = Platform.ReadInt(br,1);
+		int mapWidth = Platform.ReadInt(br,Platform.JAVA);
+		int mapHeight = Platform.ReadInt(br,Platform.JAVA);
 		
 		
 		byte[] content = new byte[mapWidth * mapHeight];
@@ -183,13 +183,13 @@ public class Scenario{
 	private void LoadObjects(BinaryReader br){
 	
 		bool flagFoundStands = false;
-		int len =  Platform.ReadInt(br,1);
+		int len =  Platform.ReadInt(br,Platform.JAVA);
 		
 		for (int pos=0;pos<len;pos++){
-			byte objType = Platform.ReadByte(br,1); 
-			string faction = Platform.ReadString(br,1);
-			int x = Platform.ReadInt(br,1); 
-			int y = Platform.ReadInt(br,1); 
+			byte objType = Platform.ReadByte(br,Platform.JAVA); 
+			string faction = Platform.ReadString(br,Platform.JAVA);
+			int x = Platform.ReadInt(br,Platform.JAVA); 
+			int y = Platform.ReadInt(br,Platform.JAVA); 
 				
 
 			if (flagNewScen){
@@ -215,20 +215,20 @@ public class Scenario{
 	
 	private void LoadCharacters(BinaryReader br){
 	
-		int len =  Platform.ReadInt(br,1);
+		int len =  Platform.ReadInt(br,Platform.JAVA);
 		
 		for (int pos=0;pos<len;pos++){
 			
-			byte classId = Platform.ReadByte(br,1);
-			int level = Platform.ReadInt(br,1); 
-			string firstname = Platform.ReadString(br,1);
-			int x = Platform.ReadInt(br,1); 
-			int y = Platform.ReadInt(br,1);
-			int faction = Platform.ReadInt(br,1);
-			bool poolFlag = Platform.ReadBoolean(br,1); 
-			int aiRole = Platform.ReadInt(br,1); 
-			bool keyCharFlag = Platform.ReadBoolean(br,1);  
-			int eliteLvl = Platform.ReadInt(br,1); 
+			byte classId = Platform.ReadByte(br,Platform.JAVA);
+			int level = Platform.ReadInt(br,Platform.JAVA); 
+			string firstname = Platform.ReadString(br,Platform.JAVA);
+			int x = Platform.ReadInt(br,Platform.JAVA); 
+			int y = Platform.ReadInt(br,Platform.JAVA);
+			int faction = Platform.ReadInt(br,Platform.JAVA);
+			bool poolFlag = Platform.ReadBoolean(br,Platform.JAVA); 
+			int aiRole = Platform.ReadInt(br,Platform.JAVA); 
+			bool keyCharFlag = Platform.ReadBoolean(br,Platform.JAVA);  
+			int eliteLvl = Platform.ReadInt(br,Platform.JAVA); 
 			
 			if (!flagNewScen){
 				continue;
@@ -245,15 +245,15 @@ public class Scenario{
     ////////////////////////////////////////////////////
 	private void LoadEvents(BinaryReader br){
 		
-		int len =  Platform.ReadInt(br,1);
+		int len =  Platform.ReadInt(br,Platform.JAVA);
 				
 		for (int pos=0;pos<len;pos++){
-			int eventType = Platform.ReadInt(br,1);
-			int actionType = Platform.ReadInt(br,1); 
-			string charName = Platform.ReadString(br,1);
-			int number = Platform.ReadInt(br,1);
-			int x = Platform.ReadInt(br,1);
-			int y = Platform.ReadInt(br,1);
+			int eventType = Platform.ReadInt(br,Platform.JAVA);
+			int actionType = Platform.ReadInt(br,Platform.JAVA); 
+			string charName = Platform.ReadString(br,Platform.JAVA);
+			int number = Platform.ReadInt(br,Platform.JAVA);
+			int x = Platform.ReadInt(br,Platform.JAVA);
+			int y = Platform.ReadInt(br,Platform.JAVA);
 			string [,] conversation = LoadConversation(br);
 			GameEvent locEvent = new GameEvent(eventType, actionType, charName, number, new Coord(x,y), conversation);
 			RegisterEvent(locEvent);
@@ -263,12 +263,12 @@ public class Scenario{
 	
 	private string[,] LoadConversation(BinaryReader br){
 		string[,] conversation = null;
-		int len = Platform.ReadInt(br,1);
+		int len = Platform.ReadInt(br,Platform.JAVA);
 		if (len != 0){
 			conversation = new string[len,2];
 			for (int i=0;i<len;i++){
-				conversation[i,0] =  Platform.ReadString(br,1);
-				conversation[i,1] =  Platform.ReadString(br,1);
+				conversation[i,0] =  Platform.ReadString(br,Platform.JAVA);
+				conversation[i,1] =  Platform.ReadString(br,Platform.JAVA);
 			}
 		}
 		return conversation;
