@@ -195,16 +195,16 @@ public class Scenario{
 			if (flagNewScen){
 				mReg.objList.Add(objType, faction, x, y);
 				
-				if (objType == 11) {
+				if (objType == Obj.OBJ_TYPE_STANDS) {
 					flagFoundStands = true;
 				}
 			}
 		}
 		
 		if (flagFoundStands){
-			CoordList coordList = mReg.objList.GetCoords(1);
+			CoordList coordList = mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS);
 			if (coordList.GetSize() == 0){
-				coordList = mReg.objList.GetCoords(2);
+				coordList = mReg.objList.GetCoords(Obj.OBJ_TYPE_ENEMY_BARRACKS);
 				if (coordList.GetSize() > 0){
 					int pos = Randomizer.getInt(0, coordList.GetSize() - 1);
 					mReg.objList.SwitchFaction(coordList.Get(pos).GetX(), coordList.Get(pos).GetY());
@@ -278,12 +278,12 @@ public class Scenario{
 			int faction, bool poolFlag, int aiRole, bool keyCharFlag, int eliteLvl, bool flagSummoned){
 		Char c = null;
 
-		if (faction == 0){
+		if (faction == Faction.ALLY){
 			c = allyPool.GetCharByName(firstName);
 		}
 		if (c != null){
 			if (!poolFlag){
-				RegisterEvent(new GameEvent(1, 20, firstName, -1, new Coord(x,y), null));
+				RegisterEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, GameEvent.ACTION_ACTIVATE_ALLY, firstName, GameEvent.IGNORE_NUMBER, new Coord(x,y), null));
 			}
 			return c;
 		}
@@ -291,7 +291,7 @@ public class Scenario{
 		c = CharFactory.Create(mReg, false, classId, level, firstName, x, y, faction, keyCharFlag, eliteLvl, flagSummoned, true);
 		c.SetAIRole(aiRole);
 		if (poolFlag){
-			if (faction == 0){
+			if (faction == Faction.ALLY){
 				allyPool.Add(c);
 			} else {
 				enemyPool.Add(c);
@@ -322,16 +322,16 @@ public class Scenario{
 	
 	private void DerivateWinLossDescription(GameEvent currEvent){
 		switch(currEvent.GetActionType()){
-			case 1 :
-				if (currEvent.GetEventType() == 2) {
+			case GameEvent.ACTION_SCEN_WON :
+				if (currEvent.GetEventType() == GameEvent.EVT_KILLED) {
 					if (!currEvent.GetCharName().Equals(string.Empty)) {
 						victoryDescriptions.Add("Defeat " + currEvent.GetCharName().Trim() + ".");
 					}
-					if (currEvent.GetNumber() != -1) {
+					if (currEvent.GetNumber() != GameEvent.IGNORE_NUMBER) {
 						victoryDescriptions.Add("Defeat all enemies.");
 					}
 				}
-				if (currEvent.GetEventType() == 3) {
+				if (currEvent.GetEventType() == GameEvent.EVT_TURN_ENDED) {
 					if (currEvent.GetNumber() == 1){
 						victoryDescriptions.Add("None");
 						defeatDescriptions.Add("None");
@@ -341,30 +341,30 @@ public class Scenario{
 					}
 				}
 				break;
-			case 2 :
-				if (currEvent.GetEventType() == 7){
+			case GameEvent.ACTION_SCEN_WON_AFTER_POSITION_REACHED :
+				if (currEvent.GetEventType() == GameEvent.EVT_TURN_STARTED){
 					victoryDescriptions.Add(currEvent.GetCharName() + " must reach position (" + 
 						currEvent.GetCoord().GetX() + "," + currEvent.GetCoord().GetY() + ").");
 				}
 				break;
-			case 6 :
-				if (currEvent.GetEventType() == 3){
+			case GameEvent.ACTION_SCEN_LOSS_AFTER_POSITION_REACHED :
+				if (currEvent.GetEventType() == GameEvent.EVT_TURN_ENDED){
 					defeatDescriptions.Add(currEvent.GetCharName() + " reaches position (" + 
 						currEvent.GetCoord().GetX() + "," + currEvent.GetCoord().GetY() + ").");
 				}
 				break;
-			case 7 :
-				if (currEvent.GetEventType() == 2 
-						&& currEvent.GetNumber() != -1) {
+			case GameEvent.ACTION_SCEN_LOSS_ALL_DEFEATED :
+				if (currEvent.GetEventType() == GameEvent.EVT_KILLED 
+						&& currEvent.GetNumber() != GameEvent.IGNORE_NUMBER) {
 					defeatDescriptions.Add("Faction " + Faction.GetName(currEvent.GetNumber()) + " is defeated.");
 				}
 				break;
-			case 3 :
-				if (currEvent.GetEventType() == 2) {
+			case GameEvent.ACTION_SCEN_LOSS :
+				if (currEvent.GetEventType() == GameEvent.EVT_KILLED) {
 					if (!currEvent.GetCharName().Equals(string.Empty)) {
 						defeatDescriptions.Add(currEvent.GetCharName() + " is defeated.");
 					}
-					if (currEvent.GetNumber() != -1) {
+					if (currEvent.GetNumber() != GameEvent.IGNORE_NUMBER) {
 						defeatDescriptions.Add("Any " + Faction.GetName(currEvent.GetNumber()).ToLower() + " is defeated.");
 					}
 					Char c = mReg.charList.GetCharByName(currEvent.GetCharName());
@@ -372,7 +372,7 @@ public class Scenario{
 						defeatDescriptions.Add("Your entire army was defeated.");
 					}
 				}
-				if (currEvent.GetEventType() == 3) {
+				if (currEvent.GetEventType() == GameEvent.EVT_TURN_ENDED) {
 					defeatDescriptions.Add(currEvent.GetCharName() + " is undefeated after " + currEvent.GetNumber() + " turns.");
 				}
 				break;
@@ -392,11 +392,11 @@ public class Scenario{
 	private void DerivateRewards(GameEvent currEvent){
 		switch(currEvent.GetActionType()){
 			
-			case 52 :
+			case GameEvent.ACTION_ADD_GOLD :
 				rewards.Add( currEvent.GetNumber() + " Gold");
 				break;
 		
-			case 50 :
+			case GameEvent.ACTION_ADD_ITEM_TO_INVENTORY :
 				Item item = mReg.items.GetItem((byte) currEvent.GetCoord().GetX(), (byte) currEvent.GetCoord().GetY());
 				string itemTitle = string.Empty;
 				if (item.type >= Item.LEGENDARY_ITEMS_MIN_ID){   //legendary
@@ -408,7 +408,7 @@ public class Scenario{
 				rewards.Add(itemTitle);
 				break;
 			
-			case 10 :
+			case GameEvent.ACTION_SET_POOL_FLAG :
 				if (scenId == 1 || currEvent.GetNumber() == 0){
 					break;
 				}
@@ -417,7 +417,7 @@ public class Scenario{
 				}
 				break;
 			
-			case 54 :
+			case GameEvent.ACTION_ADD_HIRABLE_MERC :
 				if (scenId == 1 || currEvent.GetNumber() == 0){
 					break;
 				}
