@@ -392,10 +392,10 @@ public class ManagerScenario  {
 			return string.Empty;
 			
 		case GameEvent.ACTION_DECLARE_WAR:
-			if (registeredEvent.GetNumber() == 0) {
+			if (registeredEvent.GetNumber() == Faction.ALLY) {
 				Faction.DeclareWarNeutralAlly(true);
 			}
-			if (registeredEvent.GetNumber() == 1) {
+			if (registeredEvent.GetNumber() == Faction.ENEMY) {
 				Faction.DeclareWarNeutralEnemy(true);
 			}
 			
@@ -406,10 +406,10 @@ public class ManagerScenario  {
 			return string.Empty;
 			
 		case GameEvent.ACTION_DECLARE_PEACE:
-			if (registeredEvent.GetNumber() == 0) {
+			if (registeredEvent.GetNumber() == Faction.ALLY) {
 				Faction.DeclareWarNeutralAlly(false);
 			}
-			if (registeredEvent.GetNumber() == 1) {
+			if (registeredEvent.GetNumber() == Faction.ENEMY) {
 				Faction.DeclareWarNeutralEnemy(false);
 			}
 			
@@ -432,7 +432,7 @@ public class ManagerScenario  {
 			return string.Empty;
 		
 		case GameEvent.ACTION_FORCE_END_TURN:
-			if (registeredEvent.GetNumber() == -1) {
+			if (registeredEvent.GetNumber() == GameEvent.IGNORE_NUMBER) {
 				mReg.game.ExecuteEndOfUserTurn();
 			}
 			else if (Randomizer.getInt(0,1) == 1) {
@@ -459,12 +459,12 @@ public class ManagerScenario  {
 			return string.Empty;
 			
 		case GameEvent.ACTION_SPAWN_RANDOM_ALLY:
-			SpawnCharacter(0, registeredEvent);
+			SpawnCharacter(Faction.ALLY, registeredEvent);
 			registeredEvent.SetFired(true);
 			return string.Empty;
 		
 		case GameEvent.ACTION_SPAWN_RANDOM_ENEMY:
-			SpawnCharacter(1, registeredEvent);
+			SpawnCharacter(Faction.ENEMY, registeredEvent);
 			registeredEvent.SetFired(true);
 			return string.Empty;
 			
@@ -491,7 +491,7 @@ public class ManagerScenario  {
 		
 		try {
 			Char ch = CharFactory.Create(mReg,false,classId,lvl,string.Empty,currEvent.GetCoord().GetX(),currEvent.GetCoord().GetY(),faction,false,aggression,false,true);
-			if (faction == 0) {
+			if (faction == Faction.ALLY) {
 				mReg.game.SetNextAllyListResetRequired();
 			}
 			
