@@ -480,17 +480,17 @@ public class ManagerScenario  {
 		byte classId = classIds[Randomizer.getInt(0,pIdx)];
 		
 		int lvl = currEvent.GetNumber();
-		int aggression = 0;
+		int eliteLvl = 0;
 		
 		if (lvl == 0) {
 			lvl = mReg.allyPool.GetAverageLvl();
 		}
 		if (Randomizer.getInt(1,100) <= lvl*2) {
-			aggression = 1;
+			eliteLvl = 1;
 		}
 		
 		try {
-			Char ch = CharFactory.Create(mReg,false,classId,lvl,string.Empty,currEvent.GetCoord().GetX(),currEvent.GetCoord().GetY(),faction,false,aggression,false,true);
+			Char ch = CharFactory.Create(mReg,false,classId,lvl,string.Empty,currEvent.GetCoord().GetX(),currEvent.GetCoord().GetY(),faction,false,eliteLvl,false,true);
 			if (faction == Faction.ALLY) {
 				mReg.game.SetNextAllyListResetRequired();
 			}
