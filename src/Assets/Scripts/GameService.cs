@@ -347,7 +347,7 @@ public class GameService
 	public void ExecuteEndOfUserTurn()
 	{
 		SetFlagUserTurn(false);
-		mReg.charList.SetFinishedTurnFlag(0, false);
+		mReg.charList.SetFinishedTurnFlag(Faction.ALLY, false);
 		SetButtonMode(MODE_HURRY_UP);
 		try
 		{
@@ -356,8 +356,8 @@ public class GameService
 		catch
 		{
 		}
-		mReg.cmdQueue.ExecuteAITurn(1);
-		mReg.cmdQueue.ExecuteAITurn(2);
+		mReg.cmdQueue.ExecuteAITurn(Faction.ENEMY);
+		mReg.cmdQueue.ExecuteAITurn(Faction.NEUTRAL);
 		mReg.cmdQueue.EndAITurnsCleanup();
 	}
 
@@ -533,7 +533,7 @@ public class GameService
 			SetCursorPosition(cHurryUpCursorCoord.GetX(), cHurryUpCursorCoord.GetY());
 		}
 		// apply start of turn again for user's turn
-		mReg.charList.ApplyStartOfTurnActivities(0);
+		mReg.charList.ApplyStartOfTurnActivities(Faction.ALLY);
 		mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		// adjust spawn rate in relation to kills
 		mReg.enemyPool.AdjustSpawnRateAfterEndOfTurn();
@@ -654,7 +654,7 @@ public class GameService
 		mReg.game.panelMissionDescription.SetActive(false);
 		mReg.game.panelMissionResult.SetActive(false);
 		mReg.game.SwitchOnBattlefield();
-		if (mReg.sm.GetScenId() == 0 && mReg.sm.IsNewClassAvailableForHire())
+		if (mReg.sm.GetScenId() == GameConfiguration.DEF_SCENARIO_CAMP && mReg.sm.IsNewClassAvailableForHire())
 		{
 			dlgMessage.Show(mReg, "Info", mReg.sm.newClassAvailable + " available for hire.", null);
 			mReg.sm.newClassAvailable = string.Empty;
@@ -664,7 +664,7 @@ public class GameService
 	public void FinishScenario()
 	{
 		// start selected scenario, if it has been chosen from the scenario selection
-		if (mReg.sm.GetScenarioState() == -2)
+		if (mReg.sm.GetScenarioState() == ManagerScenario.STATE_CAMP_DECISION)
 		{
 			mReg.buffList.RemoveAllBuffs();
 			try
@@ -691,7 +691,7 @@ public class GameService
 			}
 		}
 		// finish scenario only, if it is allowed; in that case, one allowed state has been set
-		if (mReg.sm.GetScenarioState() >= 1 || mReg.sm.GetScenarioState() == ManagerScenario.STATE_LOST)
+		if (mReg.sm.GetScenarioState() >= ManagerScenario.STATE_WON || mReg.sm.GetScenarioState() == ManagerScenario.STATE_LOST)
 		{
 			// the scenario is finished
 			// in case of scenario on hold: next scenario number needs to be decreased; the current screen is restarted
@@ -708,13 +708,13 @@ public class GameService
 			mReg.sm.ClearRegisteredEvents();
 			mReg.cursor.Destroy(); // it is critical to destroy the chars etc. before the new tilegrid is created, since otherwise there may be child layers which may cause corrupts (e.g. possible null reference exceptions in switch on battlefield)
 			mReg.tileGrid.Destroy();
-			if (mReg.sm.GetScenarioState() == 2)
+			if (mReg.sm.GetScenarioState() == ManagerScenario.STATE_WON_AND_AUTO_START_NEXT)
 			{
 				StartScenario(mReg.sm.GetCampaignId(), (mReg.sm.GetScenId() + 1), false);
 			}
 			else
 			{
-				StartScenario(mReg.sm.GetCampaignId(), 0, false);
+				StartScenario(mReg.sm.GetCampaignId(), GameConfiguration.DEF_SCENARIO_CAMP, false);
 			}
 		}
 	}
@@ -728,7 +728,7 @@ public class GameService
 		if (tileGrid != null)
 		{
 			// enforces rereading of the description, which forces a reload of buffed attributes
-			if (slotNo == 5)
+			if (slotNo == GameSaveInfo.SLOT_AUTOSAVE)
 			{
 				mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 			}
@@ -764,7 +764,7 @@ public class GameService
 		// campaign scenarios first look for cave / mission start baracks triggers the mission, which opens up allies to be used
 		if (mReg.cmps.IsCampScenario(mReg.sm.GetScenId()))
 		{
-			ScrollCursorTo(mReg.objList.GetCoords(1).GetFirst());
+			ScrollCursorTo(mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS).GetFirst());
 			return true;
 		}
 		else
@@ -781,13 +781,13 @@ public class GameService
 		{
 			nextAllyListResetRequired = false;
 			nextAllyList.Clear();
-			CharVector alliesInCharList = mReg.charList.GetFactionVector(0, 1);
+			CharVector alliesInCharList = mReg.charList.GetFactionVector(Faction.ALLY, CharList.SELECTOR_SKIP_FINISHED_TURN);
 			System.Collections.IEnumerator e = (System.Collections.IEnumerator)alliesInCharList.GetEnumerator();
 			while (e.MoveNext())
 			{
 				nextAllyList.Add(((Char)e.Current).GetXY());
 			}
-			CoordList allyBarracks = mReg.objList.GetCoords(1);
+			CoordList allyBarracks = mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS);
 			e = allyBarracks.GetEnumerator();
 			while (e.MoveNext())
 			{
@@ -809,12 +809,12 @@ public class GameService
 			if (mReg.cursor.GetXY().Equals(nextXY))
 			{
 				// skip, if there is only one ally on CharList and Barracks are existing, since then usere might run over barracks, which post available allies before knows about it
-				if (mReg.allyPool.IsAnyCharActivailable() && (mReg.charList.GetFactionVector(0, 1).Count + mReg.objList.GetCoordsUnoccupied(1).GetSize()) > 1)
+				if (mReg.allyPool.IsAnyCharActivailable() && (mReg.charList.GetFactionVector(Faction.ALLY, CharList.SELECTOR_SKIP_FINISHED_TURN).Count + mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_ALLY_BARRACKS).GetSize()) > 1)
 				{
 					continue;
 				}
 				// skip, if there is no ally on charList, anyhow there is a barracks
-				else if (!mReg.allyPool.IsAnyCharActivailable() && mReg.charList.GetFactionVector(0, 1).Count > 1)
+				else if (!mReg.allyPool.IsAnyCharActivailable() && mReg.charList.GetFactionVector(Faction.ALLY, CharList.SELECTOR_SKIP_FINISHED_TURN).Count > 1)
 				{
 					continue;
 				}
@@ -1004,7 +1004,7 @@ public class GameService
 	{
 		if (mReg.allyPool.IsAnyCharActivailable())
 		{
-			Coord barrCaveXY = mReg.objList.GetCoords(1).GetFirst();
+			Coord barrCaveXY = mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS).GetFirst();
 			if (barrCaveXY == null)
 			{
 				ExecuteEndOfUserTurn();
@@ -1180,7 +1180,7 @@ public class GameService
 		switch (choice)
 		{
 			case 0:
-				LoadScenario(6);
+				LoadScenario(GameSaveInfo.SLOT_SUSPENSION);
 				SwitchOffMainMenu();
 				mReg.fader.FadeIn();
 				SwitchOnBattlefield();
@@ -1530,7 +1530,7 @@ public class GameService
 		else
 		{
 			nextScenId = selectedScenId;
-			mReg.sm.SetScenarioState(-2);
+			mReg.sm.SetScenarioState(ManagerScenario.STATE_CAMP_DECISION);
 			mReg.sm.SetCanBeFinished(true);
 			panelQuickInfo.SetActive(false);
 		}
@@ -1540,8 +1540,8 @@ public class GameService
 	{
 		GameSaveInfo info = new GameSaveInfo();
 		info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
-		info.BuildSlotLabel(5, mReg.sm.GetCampaignRecord().GetName(), mReg.sm.GetCampaignRecord().accomplishedScenarios);
-		mReg.pm.Save(5, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
+		info.BuildSlotLabel(GameSaveInfo.SLOT_AUTOSAVE, mReg.sm.GetCampaignRecord().GetName(), mReg.sm.GetCampaignRecord().accomplishedScenarios);
+		mReg.pm.Save(GameSaveInfo.SLOT_AUTOSAVE, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
 	}
 
 	public void SuspendSave()
@@ -1552,8 +1552,8 @@ public class GameService
 		}
 
 		GameSaveInfo info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
-		info.SetSlotLabel(6, "valid");
-		mReg.pm.Save(6, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
+		info.SetSlotLabel(GameSaveInfo.SLOT_SUSPENSION, "valid");
+		mReg.pm.Save(GameSaveInfo.SLOT_SUSPENSION, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
 	}
 
 	public bool IsHighscore()
@@ -1564,7 +1564,7 @@ public class GameService
 	public bool ExistsAutomaticGameSave()
 	{
 		GameSaveInfo info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
-		if (info != null && (info.GetSlotLabel(6)).Equals("valid"))
+		if (info != null && (info.GetSlotLabel(GameSaveInfo.SLOT_SUSPENSION)).Equals("valid"))
 		{
 			return true;
 		}
