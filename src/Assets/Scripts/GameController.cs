@@ -494,25 +494,25 @@ public class GameController : MonoBehaviour {
 	public void InGameMenuCallbackHandler(int selectedItem) {
 		switch (selectedItem) {
 		// character manager
-		case 0:
+		case PanelInGameMenu.ITEM_CHARACTERS:
 			mReg.game.MenuActionCharacters();
 			break;
 		// user wants to see about current mission
-		case 2:
+		case PanelInGameMenu.ITEM_MISSION:
 			mReg.game.SwitchOffBattlefield();
 			mReg.sm.DisplayScenarioDescription(false, new GUICallbackDelegate(mReg.game.CallbackScenarioDescriptionFromBattlfefield));
 			mReg.game.SetButtonMode(GameService.MODE_NEXT_ALLY);
 			break;
 		// end turn
-		case 1:
+		case PanelInGameMenu.ITEM_END_TURN:
 			mReg.game.MenuActionEndTurn();
 			break;
 		// retreat
-		case 3:
+		case PanelInGameMenu.ITEM_RETREAT:
 			mReg.game.MenuActionRetreat();
 			break;
 		// exit
-		case 4:
+		case PanelInGameMenu.ITEM_EXIT:
 			mReg.game.MenuActionExit();
 			break;
 		// close
@@ -536,15 +536,15 @@ public class GameController : MonoBehaviour {
 	public void InGameMenuCampCallbackHandler(int selectedItem) {
 		switch (selectedItem) {
 		// save
-		case 0:
+		case PanelInGameMenuCamp.ITEM_SAVE_GAME:
 			mReg.game.MenuActionSave();
 			break;
 		// load
-		case 1:
+		case PanelInGameMenuCamp.ITEM_LOAD_GAME:
 			mReg.game.MenuActionLoad();
 			break;
 		// exit
-		case 2:
+		case PanelInGameMenuCamp.ITEM_EXIT:
 			mReg.game.MenuActionExit();
 			break;
 		// close

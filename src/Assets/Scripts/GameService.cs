@@ -1179,13 +1179,13 @@ public class GameService
 	{
 		switch (choice)
 		{
-			case 0:
+			case PanelMainMenu.ITEM_CONTINUE:
 				LoadScenario(GameSaveInfo.SLOT_SUSPENSION);
 				SwitchOffMainMenu();
 				mReg.fader.FadeIn();
 				SwitchOnBattlefield();
 				break;
-			case 1:
+			case PanelMainMenu.ITEM_NEW_CAMPAIGN:
 				// check, if savegame exists
 				if (ExistsAutomaticGameSave())
 				{
@@ -1196,15 +1196,15 @@ public class GameService
 					CallbackNewCampaignConfirmation(DlgYesNo.YES);
 				}
 				break;
-			case 2:
+			case PanelMainMenu.ITEM_LOAD:
 				SetButtonMode(MODE_CANCEL);
 				MenuActionLoadFromMainMenu();
 				break;
-			case 3:
+			case PanelMainMenu.ITEM_OPTIONS:
 				SetButtonMode(MODE_CLOSE);
 				MenuActionOptions(false);
 				break;
-			case 4:
+			case PanelMainMenu.ITEM_TUTORIAL:
 				mainMenu.gameObject.SetActive(true);
 				ShowTutorial();
 				break;
@@ -1373,7 +1373,7 @@ public class GameService
 		switch (choice)
 		{
 			// start mission
-			case 0:
+			case PanelDecisionPoint.ITEM_NEXT_SCENARIO:
 				CampaignRecord tmp = (CampaignRecord)mReg.sm.GetCampaignRecord();
 				if (!mReg.iap.IsFullVersion())
 				{
@@ -1404,7 +1404,7 @@ public class GameService
 				panelScenarioSelection.Show(mReg, CallbackScenarioSelection);
 				break;
 			// train char
-			case 1:
+			case PanelDecisionPoint.ITEM_EQUIP_ITEMS:
 				if (mReg.allyPool.GetSize() == 0)
 				{
 					mReg.game.dlgMessage.Show(mReg, "Info", "No character available.", GameConfiguration.COLOR_BLACK, CallbackNotEligibleForTraining);
@@ -1419,20 +1419,20 @@ public class GameService
 				panelCharacterInv.Show(mReg, alliesInvPoolFirst, alliesInvPool, CallbackCharPanelCalledFromDecisionPanel);
 				break;
 			// buy armor
-			case 3:
+			case PanelDecisionPoint.ITEM_ITEM_MERCHANT:
 				mReg.allyPool.ApplyCurrenSortAlgorithm();
 				mReg.game.ShowItemMerchant(Item.CATALOG_ID_ALL_WEAPONS, Item.CATALOG_ID_ALL_ARMOR);
 				break;
 			// manage items
-			case 2:
+			case PanelDecisionPoint.ITEM_MANAGE_UNUSED_ITEMS:
 				ShowItemManager();
 				break;
 			// buy mercenaries
-			case 4:
+			case PanelDecisionPoint.ITEM_MERCENARIES:
 				ShowMercenaryMarket();
 				break;
 			// train skills
-			case 5:
+			case PanelDecisionPoint.ITEM_TRAINING:
 				FlexList trainableAllies = new FlexList();
 				System.Collections.IEnumerator e = mReg.allyPool.GetEnumerator();
 				while (e.MoveNext())
