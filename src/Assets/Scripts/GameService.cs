@@ -782,7 +782,7 @@ public class GameService
 			nextAllyListResetRequired = false;
 			nextAllyList.Clear();
 			CharVector alliesInCharList = mReg.charList.GetFactionVector(Faction.ALLY, CharList.SELECTOR_SKIP_FINISHED_TURN);
-			System.Collections.IEnumerator e = (System.Collections.IEnumerator)alliesInCharList.GetEnumerator();
+			System.Collections.IEnumerator e = alliesInCharList.GetEnumerator();
 			while (e.MoveNext())
 			{
 				nextAllyList.Add(((Char)e.Current).GetXY());
@@ -795,8 +795,7 @@ public class GameService
 			}
 			nextAllyListEnumer = nextAllyList.GetEnumerator();
 		}
-		bool flag = nextAllyListEnumer.MoveNext();
-		if (!flag)
+		if (!nextAllyListEnumer.MoveNext())
 		{
 			nextAllyListEnumer = nextAllyList.GetEnumerator();
 			nextAllyListEnumer.MoveNext();
@@ -1111,7 +1110,7 @@ public class GameService
 		mReg.hud.SetActive(true);
 		if (slotNo >= 0)
 		{
-			GameSaveInfo info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
+			GameSaveInfo info = mReg.pm.ReadSlotInfo();
 			info.BuildSlotLabel(slotNo, mReg.sm.GetCampaignRecord().GetName(), mReg.sm.GetCampaignRecord().accomplishedScenarios);
 			mReg.pm.Save(slotNo, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(),
 				mReg.tileGrid, info);
@@ -1539,7 +1538,7 @@ public class GameService
 	public void AutoSave()
 	{
 		GameSaveInfo info = new GameSaveInfo();
-		info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
+		info = mReg.pm.ReadSlotInfo();
 		info.BuildSlotLabel(GameSaveInfo.SLOT_AUTOSAVE, mReg.sm.GetCampaignRecord().GetName(), mReg.sm.GetCampaignRecord().accomplishedScenarios);
 		mReg.pm.Save(GameSaveInfo.SLOT_AUTOSAVE, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
 	}
@@ -1551,7 +1550,7 @@ public class GameService
 			return;
 		}
 
-		GameSaveInfo info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
+		GameSaveInfo info = mReg.pm.ReadSlotInfo();
 		info.SetSlotLabel(GameSaveInfo.SLOT_SUSPENSION, "valid");
 		mReg.pm.Save(GameSaveInfo.SLOT_SUSPENSION, mReg.sm.GetCampaignId(), mReg.sm.GetScenId(), mReg.sm.GetTurnNo(), mReg.tileGrid, info);
 	}
@@ -1563,7 +1562,7 @@ public class GameService
 
 	public bool ExistsAutomaticGameSave()
 	{
-		GameSaveInfo info = (GameSaveInfo)mReg.pm.ReadSlotInfo();
+		GameSaveInfo info = mReg.pm.ReadSlotInfo();
 		if (info != null && (info.GetSlotLabel(GameSaveInfo.SLOT_SUSPENSION)).Equals("valid"))
 		{
 			return true;
