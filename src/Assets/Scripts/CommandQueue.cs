@@ -252,7 +252,7 @@ public class CommandQueue
 		System.Collections.IEnumerator iter = coords.GetEnumerator();
 		while (iter.MoveNext()) {
 			Coord coord = (Coord) iter.Current;
-			MoveTo(chr, coord.GetX(), coord.GetY(), 0.16f);
+			MoveTo(chr, coord.GetX(), coord.GetY(), GameConfiguration.CHAR_MOVE_SPEED);
 		}
 	}
 
@@ -441,7 +441,7 @@ public class CommandQueue
 	public void AddEffectLvlUp(Char chr) {
 		CommandRecord cr = new CommandRecord();
 		cr.type = CommandRecord.CT_ADD_EFFECT_LEVEL_UP;
-		cr.value = 1;
+		cr.value = EffectFactory.BAS_LEVEL_UP;
 		cr.object1 = chr;
 		QueueCommand(cr);
 	}

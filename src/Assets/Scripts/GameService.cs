@@ -405,7 +405,7 @@ public class GameService
 		int oldYPos = mReg.cursor.GetY();
 		if (!dest.Equals(oldXPos, oldYPos))
 		{
-			mReg.cursor.MoveToXY(dest.GetX(), dest.GetY(), 0.105f);
+			mReg.cursor.MoveToXY(dest.GetX(), dest.GetY(), GameConfiguration.CURSOR_MOVE_SPEED);
 		}
 	}
 

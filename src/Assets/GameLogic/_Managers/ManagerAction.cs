@@ -129,7 +129,7 @@ public class ManagerAction {
 				if(ActRng.IsInRange(ce.GetActionChar().GetXY(), mReg.cursor.GetXY(), ActRng.GetMaxRange(ce.GetActionChar().GetRangeType()))) {
 					mReg.cursor.SetCursorAttack();
 					mat.RemoveAffectedAreaTiles();
-					mat.SetAffectedAreaTiles(1, mReg.cursor.GetXY(), 1);
+					mat.SetAffectedAreaTiles(SPM.TARGET_TYPE_FOE, mReg.cursor.GetXY(), 1);
 				}
 				else {
 					mReg.cursor.SetCursorForbidden();
@@ -205,7 +205,7 @@ public class ManagerAction {
 					}
 					else {
 						mReg.cursor.SetCursorAttack();
-						mat.SetAffectedAreaTiles(1, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
+						mat.SetAffectedAreaTiles(SPM.TARGET_TYPE_FOE, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
 					}
 				}
 			}
@@ -241,7 +241,7 @@ public class ManagerAction {
 			else {
 				mReg.cursor.SetCursorAttack();
 				mat.RemoveAffectedAreaTiles();
-				mat.SetAffectedAreaTiles(1, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
+				mat.SetAffectedAreaTiles(SPM.TARGET_TYPE_FOE, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
 			}
 			return;
 		}
@@ -258,7 +258,7 @@ public class ManagerAction {
 		CoordList path = mat.GetCoordsMovRange();
 		if(path != null) {
 			mat.RemoveRangeTilesSPMAttack();
-			mReg.cmdQueue.MoveToXY(ce.GetActionChar(), mReg.cursor.GetXY(), 0.16f, path);
+			mReg.cmdQueue.MoveToXY(ce.GetActionChar(), mReg.cursor.GetXY(), GameConfiguration.CHAR_MOVE_SPEED, path);
 			// !call back must be called just after movement has finished
 			mReg.cmdQueue.CallbackMoved(ce.GetActionChar());
 		}
@@ -631,7 +631,7 @@ public class ManagerAction {
 
 	public void VisualizeAttackMode(Char chr) {
 		mat.SetAttackRangeTiles(chr.GetXY(), chr.GetRangeType());
-		mat.SetAffectedAreaTiles(1, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
+		mat.SetAffectedAreaTiles(SPM.TARGET_TYPE_FOE, mReg.cursor.GetXY(), 1);// changes the inner ring attack aoe
 		mReg.game.CheckCursorSwitchRequired();
 	}
 
