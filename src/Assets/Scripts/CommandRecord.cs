@@ -128,7 +128,7 @@ public class CommandRecord
 	/// <returns><c>true</c> if this instance has higher priority than the specified cmpCr; otherwise, <c>false</c>.</returns>
 	/// <param name="cmpCr">Compare record.</param>
 	public bool HasHigherPriority(CommandRecord cmpCr) {
-		return (((int)(type / 100)) < ((int)(cmpCr.type / 100)));
+		return ((type / 100) < (cmpCr.type / 100));
 	}
 	/// <summary>
 	/// Determines whether this instance has same priority than cmpCr.
@@ -136,6 +136,6 @@ public class CommandRecord
 	/// <returns><c>true</c> if this instance has the same priority as the specified cmpCr; otherwise, <c>false</c>.</returns>
 	/// <param name="cmpCr">Compare record.</param>
 	public bool HasSamePriority(CommandRecord cmpCr) {
-		return (((int)(type / 100)) == ((int)(cmpCr.type / 100)));
+		return ((type / 100) == (cmpCr.type / 100));
 	}
 }
