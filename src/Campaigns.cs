@@ -104,6 +104,6 @@ public class Campaigns {
 	
 	//bug#5245 special treatment for battle field
 	public bool IsCampScenario(int scenId){
-		return scenId==0 ? true : false;
+		return scenId==GameConfiguration.DEF_SCENARIO_CAMP ? true : false;
 	}
 }
