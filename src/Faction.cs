@@ -29,11 +29,11 @@ public class Faction {
 	
 	public static int GetColor(int factionId){
 		if (factionId == ALLY){
-			return 1;
+			return GameConfiguration.COLOR_BLUE;
 		}else if (factionId == ENEMY){ 
-			return 3;
+			return GameConfiguration.COLOR_RED;
 		}else {
-			return 4;
+			return GameConfiguration.COLOR_TEXT;
 		}
 	}
 
