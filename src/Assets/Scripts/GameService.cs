@@ -351,7 +351,7 @@ public class GameService
 		SetButtonMode(MODE_HURRY_UP);
 		try
 		{
-			mReg.sm.CheckEvent(new GameEvent(GameEvent.EVT_TURN_STARTED, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
+			mReg.sm.CheckEvent(new GameEvent(GameEvent.EVT_TURN_STARTED, GameEvent.ACTION_NONE, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
 		}
 		catch
 		{
@@ -541,14 +541,14 @@ public class GameService
 		// and to handle it, we fire a loss condition event
 		CheckScenarioLoss();
 		// this is ok in the first run, since we start with sttl == SSTATE_UNFINISHED, so the scenario is not left
-		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_TURN_ENDED, 0, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
+		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_TURN_ENDED, GameEvent.ACTION_NONE, string.Empty, mReg.sm.GetTurnNo(), GameEvent.IGNORE_COORD, null));
 	}
 
 	private void CheckScenarioLoss()
 	{
 		if (mReg.charList.GetNoOfAllies() == 0 && !mReg.allyPool.IsAnyCharActivailable())
 		{
-			mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
+			mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, GameEvent.ACTION_NONE, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 		}
 	}
 
@@ -649,7 +649,7 @@ public class GameService
 			mReg.mgrSound.FadeToDialogMusic();
 		}
 		mReg.game.panelQuickInfo.EnforceUpdate();
-		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
+		mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, GameEvent.ACTION_NONE, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 		mReg.game.SetButtonMode(MODE_NEXT_ALLY);
 		mReg.game.panelMissionDescription.SetActive(false);
 		mReg.game.panelMissionResult.SetActive(false);
@@ -730,7 +730,7 @@ public class GameService
 			// enforces rereading of the description, which forces a reload of buffed attributes
 			if (slotNo == GameSaveInfo.SLOT_AUTOSAVE)
 			{
-				mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
+				mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_NEW_SCENARIO, GameEvent.ACTION_NONE, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 			}
 			InitSubEngines(tileGrid);
 			mReg.game.SetButtonMode(MODE_NEXT_ALLY);
@@ -1323,7 +1323,7 @@ public class GameService
 						mReg.enemyPool.SetMaxActiveFactionMembers(mReg.enemyPool.GetMaxActiveFactionMembers() - 1);
 						mReg.objList.SwitchFaction(o.GetX(), o.GetY());
 						nextAllyListResetRequired = true;
-						mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, 0, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
+						mReg.cmdQueue.CheckEvent(new GameEvent(GameEvent.EVT_SCENARIO_LOST, GameEvent.ACTION_NONE, string.Empty, GameEvent.IGNORE_NUMBER, GameEvent.IGNORE_COORD, null));
 					}
 				}
 
