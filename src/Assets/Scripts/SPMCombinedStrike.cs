@@ -27,8 +27,8 @@ public class SPMCombinedStrike : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk() * 140 / 100, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk() * 140 / 100, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
 		}
 		catch
 		{

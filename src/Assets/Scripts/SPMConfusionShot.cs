@@ -29,17 +29,17 @@ public class SPMConfusionShot : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
-			int @int = Randomizer.getInt(1, 100);
-			if (@int <= 55 + chrActor.GetLvl())
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
+			int rnd = Randomizer.getInt(1, 100);
+			if (rnd <= 55 + chrActor.GetLvl())
 			{
-				mReg.cmdQueue.AddEffect(202, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
-				mReg.cmdQueue.SetFinishedTurnChar(@char, true);
+				mReg.cmdQueue.AddEffect(202, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+				mReg.cmdQueue.SetFinishedTurnChar(chrTarget, true);
 			}
 			else
 			{
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 			}
 		}
 		catch

@@ -29,11 +29,11 @@ public class SPMCripplingShot : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
-			int inValue = -(@char.GetAtk() * chrActor.GetPow()) / 100;
-			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 1));
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, false);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+			int buffValue = -(chrTarget.GetAtk() * chrActor.GetPow()) / 100;
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 1));
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, false);
 		}
 		catch
 		{

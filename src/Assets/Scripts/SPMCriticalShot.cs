@@ -28,8 +28,8 @@ public class SPMCriticalShot : SPM
 		try
 		{
 			mReg.buffList.AddBuff(new Buff(chrActor, chrActor.GetFaction(), 8, 100 - chrActor.GetCritChance(), 1));
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
 		}
 		catch
 		{

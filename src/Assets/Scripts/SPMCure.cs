@@ -29,20 +29,20 @@ public class SPMCure : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
+			Char chrTarget = mReg.charList.Get(target);
 			chrActor.IncAgg(chrActor.GetAtk());
-			int @int = Randomizer.getInt(1, 100);
-			if (@int > 30 + chrActor.GetPow())
+			int rnd = Randomizer.getInt(1, 100);
+			if (rnd > 30 + chrActor.GetPow())
 			{
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 				return;
 			}
 			if (chrActor.GetWpnCatalogId() == 5)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(205, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
-			mReg.buffList.RemoveBuffs(@char);
+			mReg.cmdQueue.AddEffect(205, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.buffList.RemoveBuffs(chrTarget);
 		}
 		catch
 		{

@@ -29,15 +29,15 @@ public class SPMCurse : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
+			Char chrTarget = mReg.charList.Get(target);
 			mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
-			int inValue = -(@char.GetAtk() * chrActor.GetPow()) / 100;
-			int inValue2 = -(@char.GetPow() * chrActor.GetPow()) / 100;
-			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 2));
-			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 4, inValue2, 2));
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, false);
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, @char.GetX(), @char.GetY(), "Pow", inValue2, true, false);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
+			int atkBuffValue = -(chrTarget.GetAtk() * chrActor.GetPow()) / 100;
+			int powBuffValue = -(chrTarget.GetPow() * chrActor.GetPow()) / 100;
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, atkBuffValue, 2));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 4, powBuffValue, 2));
+			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", atkBuffValue, true, false);
+			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Pow", powBuffValue, true, false);
 		}
 		catch
 		{

@@ -27,8 +27,8 @@ public class SPMDeathStrike : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetAtk(), 4, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), 4, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
 		}
 		catch
 		{

@@ -29,14 +29,14 @@ public class SPMDrainLife : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, @char, chrActor.GetPow() * 8 / 10, chrActor.GetAtkType(), true);
-			int num = Mathf.Min(damage.amount * 1 / 2, @char.GetHP());
-			num = Mathf.Max(0, Mathf.Min(num, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
-			chrActor.IncAgg(num * 2 / 5);
-			mReg.ce.AttackWithPrecalculatedDmg(chrActor, @char, damage.amount, damage.flagCritical, 204, flagPlaySound, false, true);
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", num, true, false);
-			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, num);
+			Char chrTarget = mReg.charList.Get(target);
+			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow() * 8 / 10, chrActor.GetAtkType(), true);
+			int addHP = Mathf.Min(damage.amount * 1 / 2, chrTarget.GetHP());
+			addHP = Mathf.Max(0, Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
+			chrActor.IncAgg(addHP * 2 / 5);
+			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, damage.amount, damage.flagCritical, 204, flagPlaySound, false, true);
+			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
+			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 		}
 		catch
 		{

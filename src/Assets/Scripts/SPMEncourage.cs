@@ -29,17 +29,17 @@ public class SPMEncourage : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			int inValue = chrActor.GetPow() * 45 / 100;
-			if (chrActor == @char)
+			Char chrTarget = mReg.charList.Get(target);
+			int buffValue = chrActor.GetPow() * 45 / 100;
+			if (chrActor == chrTarget)
 			{
-				mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 2));
+				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 2));
 			}
 			else
 			{
-				mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 3, inValue, 1));
+				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 1));
 			}
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "Atk", inValue, true, true);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, true);
 		}
 		catch
 		{

@@ -29,14 +29,14 @@ public class SPMFeastBlood : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, @char, chrActor.GetPow() * 13 / 10, 4, true);
-			int num = Mathf.Min(damage.amount * 2 / 3, @char.GetHP());
-			num = Mathf.Max(0, Mathf.Min(num, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
-			chrActor.IncAgg(num * 3 / 5);
-			mReg.ce.AttackWithPrecalculatedDmg(chrActor, @char, damage.amount, damage.flagCritical, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true);
-			mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", num, true, false);
-			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, num);
+			Char chrTarget = mReg.charList.Get(target);
+			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow() * 13 / 10, 4, true);
+			int addHP = Mathf.Min(damage.amount * 2 / 3, chrTarget.GetHP());
+			addHP = Mathf.Max(0, Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
+			chrActor.IncAgg(addHP * 3 / 5);
+			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, damage.amount, damage.flagCritical, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true);
+			mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
+			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 		}
 		catch
 		{

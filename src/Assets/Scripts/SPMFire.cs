@@ -27,8 +27,8 @@ public class SPMFire : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetPow() * 90 / 100, 2, 105, flagPlaySound, false, true, true);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 90 / 100, 2, 105, flagPlaySound, false, true, true);
 		}
 		catch
 		{

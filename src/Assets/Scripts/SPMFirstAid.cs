@@ -29,21 +29,21 @@ public class SPMFirstAid : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			int num = chrActor.GetPow() + 5;
-			int num2 = Mathf.Min(num, @char.GetHPMax() - @char.GetHP());
-			if (@char.GetHP() > @char.GetHPMax())
+			Char chrTarget = mReg.charList.Get(target);
+			int healAmount = chrActor.GetPow() + 5;
+			int realHealAmount = Mathf.Min(healAmount, chrTarget.GetHPMax() - chrTarget.GetHP());
+			if (chrTarget.GetHP() > chrTarget.GetHPMax())
 			{
-				num2 = 0;
+				realHealAmount = 0;
 			}
-			chrActor.IncAgg(num2 / 2);
+			chrActor.IncAgg(realHealAmount / 2);
 			if (chrActor.GetWpnCatalogId() == 5)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(201, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "HP", num2, true, false);
-			mReg.cmdQueue.DoHPChangeLowPrio(@char, num2);
+			mReg.cmdQueue.AddEffect(201, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "HP", realHealAmount, true, false);
+			mReg.cmdQueue.DoHPChangeLowPrio(chrTarget, realHealAmount);
 		}
 		catch
 		{

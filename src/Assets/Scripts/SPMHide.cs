@@ -27,8 +27,8 @@ public class SPMHide : SPM
 	{
 		try
 		{
-			int @int = Randomizer.getInt(1, 100);
-			if (@int <= 90)
+			int rnd = Randomizer.getInt(1, 100);
+			if (rnd <= 90)
 			{
 				mReg.cmdQueue.AddEffect(211, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, false);
 				mReg.cmdQueue.SetHidden(chrActor, true);

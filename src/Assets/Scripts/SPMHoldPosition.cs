@@ -29,12 +29,12 @@ public class SPMHoldPosition : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
+			Char chrTarget = mReg.charList.Get(target);
 			int value = chrActor.GetPow() / 3;
-			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 5, value, 1));
-			mReg.buffList.AddBuff(new Buff(@char, chrActor.GetFaction(), 6, value, 1));
-			mReg.cmdQueue.AddEffect(200, flagPlaySound, @char.GetX(), @char.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, @char.GetX(), @char.GetY(), "Def%", value, false, false);
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 5, value, 1));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 6, value, 1));
+			mReg.cmdQueue.AddEffect(200, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", value, false, false);
 		}
 		catch
 		{

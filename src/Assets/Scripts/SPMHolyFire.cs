@@ -29,8 +29,8 @@ public class SPMHolyFire : SPM
 	{
 		try
 		{
-			Char @char = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, @char, chrActor.GetPow() * 60 / 100, 4, 109, flagPlaySound, false, true, true);
+			Char chrTarget = mReg.charList.Get(target);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 60 / 100, 4, 109, flagPlaySound, false, true, true);
 		}
 		catch
 		{
