@@ -5,7 +5,7 @@ public class SPMCripplingShot : SPM
 	private SPMCripplingShot(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 4;
 		aoeType = 1;

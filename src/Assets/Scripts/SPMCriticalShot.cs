@@ -3,7 +3,7 @@ public class SPMCriticalShot : SPM
 	private SPMCriticalShot(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 10;
 		aoeType = 1;

@@ -3,7 +3,7 @@ public class SPMCriticalStrike : SPM
 	private SPMCriticalStrike(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 1;
 		aoeType = 1;

@@ -5,7 +5,7 @@ public class SPMCure : SPM
 	private SPMCure(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 2;
+		targetType = TARGET_TYPE_FRIEND;
 		aiUsage = true;
 		rangeType = 3;
 		aoeType = 1;

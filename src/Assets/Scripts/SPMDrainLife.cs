@@ -5,7 +5,7 @@ public class SPMDrainLife : SPM
 	private SPMDrainLife(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 3;
 		aoeType = 1;

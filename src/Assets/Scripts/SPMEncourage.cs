@@ -5,7 +5,7 @@ public class SPMEncourage : SPM
 	private SPMEncourage(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 2;
+		targetType = TARGET_TYPE_FRIEND;
 		aiUsage = false;
 		rangeType = 0;
 		aoeType = 3;

@@ -5,7 +5,7 @@ public class SPMFeastBlood : SPM
 	private SPMFeastBlood(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 1;
 		aoeType = 1;

@@ -3,7 +3,7 @@ public class SPMFire : SPM
 	private SPMFire(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 3;
 		aoeType = 1;

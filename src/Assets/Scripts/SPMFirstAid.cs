@@ -5,7 +5,7 @@ public class SPMFirstAid : SPM
 	private SPMFirstAid(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 2;
+		targetType = TARGET_TYPE_FRIEND;
 		aiUsage = false;
 		rangeType = 1;
 		aoeType = 1;

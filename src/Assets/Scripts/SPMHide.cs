@@ -3,7 +3,7 @@ public class SPMHide : SPM
 	private SPMHide(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 2;
+		targetType = TARGET_TYPE_FRIEND;
 		aiUsage = true;
 		rangeType = 0;
 		aoeType = 1;

@@ -5,7 +5,7 @@ public class SPMHoldPosition : SPM
 	private SPMHoldPosition(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 2;
+		targetType = TARGET_TYPE_FRIEND;
 		aiUsage = false;
 		rangeType = 0;
 		aoeType = 1;

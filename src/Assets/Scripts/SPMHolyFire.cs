@@ -5,7 +5,7 @@ public class SPMHolyFire : SPM
 	private SPMHolyFire(SystemRegistry reg, int id) : base(reg)
 	{
 		this.id = id;
-		targetType = 1;
+		targetType = TARGET_TYPE_FOE;
 		aiUsage = true;
 		rangeType = 3;
 		aoeType = 1;

@@ -6,7 +6,7 @@ public class SPMSpinAttack : SPM{
 	//SPMSpinAttack singleton.
 	private SPMSpinAttack(SystemRegistry reg, int id) : base(reg){
 		this.id  = id;	
-		targetType = 1; //No target, attack vertical and horizontal adjacent fields in melee.
+		targetType = TARGET_TYPE_FOE; //No target, attack vertical and horizontal adjacent fields in melee.
 		aiUsage = true;
 		rangeType = 0;	//0: no range, 1: weapon range, 2: passive precision +1, 3: passive wisdom +2, 4: bow+passive, 5*: weapon+passive,
 						//6: weapon+passive+1, 7: weapon+passive+2, 8: 1+passive, 9: 2+passive, 10: 3+passive.
@@ -55,7 +55,7 @@ public class SPMSpinAttack : SPM{
 			Char chrTarget = mReg.charList.Get(current);
 			if(chrTarget != null){
 				ExecuteSPM(chrActor, current, true);
-				if(!Faction.IsWarBetween(chrActor.GetFaction(), chrTarget.GetFaction()) && GetTargetType() == 1){ //FriendlyFire
+				if(!Faction.IsWarBetween(chrActor.GetFaction(), chrTarget.GetFaction()) && GetTargetType() == TARGET_TYPE_FOE){ //FriendlyFire
 					chrActor.SetExp(chrActor.GetExp() - mReg.ce.GetExpForAction(chrActor));					
 				}
 			}

@@ -5,7 +5,7 @@ public class SPMSuckBlood : SPM{
 	//SPMSuckBlood singleton.
 	private SPMSuckBlood(SystemRegistry reg, int id) : base(reg){
 		this.id  = id;	
-		targetType = 1; //No target but ally, sacrificing.
+		targetType = TARGET_TYPE_FOE; //No target but ally, sacrificing.
 		aiUsage = true;
 		rangeType = 1;	//0: no range, 1: weapon range, 2: passive precision +1, 3: passive wisdom +2, 4: bow+passive, 5*: weapon+passive,
 						//6: weapon+passive+1, 7: weapon+passive+2, 8: 1+passive, 9: 2+passive, 10: 3+passive.

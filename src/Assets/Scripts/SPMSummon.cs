@@ -5,7 +5,7 @@ public class SPMSummon : SPM{
 	//SPMSummon singleton.
 	private SPMSummon(SystemRegistry reg, int id) : base(reg){
 		this.id  = id;	
-		targetType = 3; //Neutral targetting.
+		targetType = TARGET_TYPE_UNOCCUPIED_FIELD; //Neutral targetting.
 		aiUsage = true;
 		rangeType = 3;	//0: no range, 1: weapon range, 2: passive precision +1, 3: passive wisdom +2, 4: bow+passive, 5*: weapon+passive,
 						//6: weapon+passive+1, 7: weapon+passive+2, 8: 1+passive, 9: 2+passive, 10: 3+passive.

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMInferno : SPM {
     private SPMInferno(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 1;
+        this.targetType = TARGET_TYPE_FOE;
         this.aiUsage = true;
         this.rangeType = 3;
         this.aoeType = 3;

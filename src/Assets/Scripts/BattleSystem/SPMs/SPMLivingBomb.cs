@@ -1,7 +1,7 @@
 public class SPMLivingBomb : SPM {
     private SPMLivingBomb(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 1;
+        this.targetType = TARGET_TYPE_FOE;
         this.aiUsage = true;
         this.rangeType = 0;
         this.aoeType = 2;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMMagicArrow : SPM {
     private SPMMagicArrow(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 1;
+        this.targetType = TARGET_TYPE_FOE;
         this.aiUsage = true;
         this.rangeType = 4;
         this.aoeType = 1;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMMagicShield : SPM {
     private SPMMagicShield(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 2;
+        this.targetType = TARGET_TYPE_FRIEND;
         this.aiUsage = false;
         this.rangeType = 1;
         this.aoeType = 1;

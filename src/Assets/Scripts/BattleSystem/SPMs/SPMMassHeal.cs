@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMMassHeal : SPM {
     private SPMMassHeal(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 2;
+        this.targetType = TARGET_TYPE_FRIEND;
         this.aiUsage = true;
         this.rangeType = 3;
         this.aoeType = 2;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMMassSlow : SPM {
     private SPMMassSlow(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 1;
+        this.targetType = TARGET_TYPE_FOE;
         this.aiUsage = false;
         this.rangeType = 3;
         this.aoeType = 3;

@@ -3,7 +3,7 @@ using UnityEngine;
 public class SPMMeditate : SPM {
     private SPMMeditate(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 2;
+        this.targetType = TARGET_TYPE_FRIEND;
         this.aiUsage = true;
         this.rangeType = 0;
         this.aoeType = 1;

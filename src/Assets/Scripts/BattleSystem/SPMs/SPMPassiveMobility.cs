@@ -1,7 +1,7 @@
 public class SPMPassiveMobility : SPM {
     private SPMPassiveMobility(SystemRegistry reg, int id) : base(reg) {
         this.id = id;
-        this.targetType = 2;
+        this.targetType = TARGET_TYPE_FRIEND;
         this.aiUsage = false;
         this.flagPassiveSkill = true;
         attributeGain = new Attributes();

@@ -4,7 +4,7 @@ public class SPMWarCry : SPM
 	private SPMWarCry(SystemRegistry reg, int id) : base(reg)
 	{
         this.id = id;
-        targetType = (1);
+        targetType = TARGET_TYPE_FOE;
         aiUsage = (true);
         rangeType = (0);
         aoeType = (5);

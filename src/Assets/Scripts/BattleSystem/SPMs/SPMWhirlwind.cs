@@ -4,7 +4,7 @@ public class SPMWhirlwind : SPM
     private SPMWhirlwind(SystemRegistry reg, int id) : base(reg)
     {
         this.id = id;
-        targetType = (1);
+        targetType = TARGET_TYPE_FOE;
         aiUsage = (true);
         rangeType = (0);
         aoeType = (2);
@@ -63,7 +63,7 @@ public class SPMWhirlwind : SPM
             {
                 this.ExecuteSPM(chrActor, posCur, true);
 
-                if (Faction.IsWarBetween(chrActor.GetFaction(), chrCur.GetFaction())==false && GetTargetType() == 1)
+                if (Faction.IsWarBetween(chrActor.GetFaction(), chrCur.GetFaction())==false && GetTargetType() == TARGET_TYPE_FOE)
                 {
 					chrActor.SetExp(chrActor.GetExp() - mReg.ce.GetExpForAction(chrActor));
 				}
