@@ -34,12 +34,12 @@ public class SPMConfusionShot : SPM
 			int rnd = Randomizer.getInt(1, 100);
 			if (rnd <= 55 + chrActor.GetLvl())
 			{
-				mReg.cmdQueue.AddEffect(202, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.SPM_DISTRACT, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 				mReg.cmdQueue.SetFinishedTurnChar(chrTarget, true);
 			}
 			else
 			{
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.BAS_FAILURE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 			}
 		}
 		catch

@@ -32,8 +32,8 @@ public class SPMCripplingShot : SPM
 			Char chrTarget = mReg.charList.Get(target);
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
 			int buffValue = -(chrTarget.GetAtk() * chrActor.GetPow()) / 100;
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 1));
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, false);
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, buffValue, BuffConstants.TURN));
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, false);
 		}
 		catch
 		{

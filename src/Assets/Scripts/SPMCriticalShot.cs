@@ -27,7 +27,7 @@ public class SPMCriticalShot : SPM
 	{
 		try
 		{
-			mReg.buffList.AddBuff(new Buff(chrActor, chrActor.GetFaction(), 8, 100 - chrActor.GetCritChance(), 1));
+			mReg.buffList.AddBuff(new Buff(chrActor, chrActor.GetFaction(), Attributes.CRIT, 100 - chrActor.GetCritChance(), BuffConstants.TURN));
 			Char chrTarget = mReg.charList.Get(target);
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
 		}

@@ -34,14 +34,14 @@ public class SPMCure : SPM
 			int rnd = Randomizer.getInt(1, 100);
 			if (rnd > 30 + chrActor.GetPow())
 			{
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.BAS_FAILURE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 				return;
 			}
-			if (chrActor.GetWpnCatalogId() == 5)
+			if (chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(205, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_CURE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
 			mReg.buffList.RemoveBuffs(chrTarget);
 		}
 		catch

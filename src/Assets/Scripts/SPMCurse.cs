@@ -34,10 +34,10 @@ public class SPMCurse : SPM
 			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, false, true);
 			int atkBuffValue = -(chrTarget.GetAtk() * chrActor.GetPow()) / 100;
 			int powBuffValue = -(chrTarget.GetPow() * chrActor.GetPow()) / 100;
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, atkBuffValue, 2));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 4, powBuffValue, 2));
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", atkBuffValue, true, false);
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Pow", powBuffValue, true, false);
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, atkBuffValue, 2));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.POW, powBuffValue, 2));
+			mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", atkBuffValue, true, false);
+			mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Pow", powBuffValue, true, false);
 		}
 		catch
 		{

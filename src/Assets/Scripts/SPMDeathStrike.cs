@@ -28,7 +28,7 @@ public class SPMDeathStrike : SPM
 		try
 		{
 			Char chrTarget = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), 4, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), CharConstants.ATK_TYPE_HOLY, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
 		}
 		catch
 		{

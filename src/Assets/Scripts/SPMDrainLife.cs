@@ -34,8 +34,8 @@ public class SPMDrainLife : SPM
 			int addHP = Mathf.Min(damage.amount * 1 / 2, chrTarget.GetHP());
 			addHP = Mathf.Max(0, Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
 			chrActor.IncAgg(addHP * 2 / 5);
-			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, damage.amount, damage.flagCritical, 204, flagPlaySound, false, true);
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
+			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, damage.amount, damage.flagCritical, EffectFactory.SPM_SKULL, flagPlaySound, false, true);
+			mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
 			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 		}
 		catch

@@ -33,13 +33,13 @@ public class SPMEncourage : SPM
 			int buffValue = chrActor.GetPow() * 45 / 100;
 			if (chrActor == chrTarget)
 			{
-				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 2));
+				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, buffValue, 2));
 			}
 			else
 			{
-				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 3, buffValue, 1));
+				mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, buffValue, BuffConstants.TURN));
 			}
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, true);
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffValue, true, true);
 		}
 		catch
 		{

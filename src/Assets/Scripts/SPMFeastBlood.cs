@@ -30,12 +30,12 @@ public class SPMFeastBlood : SPM
 		try
 		{
 			Char chrTarget = mReg.charList.Get(target);
-			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow() * 13 / 10, 4, true);
+			Damage damage = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, chrActor.GetPow() * 13 / 10, CharConstants.ATK_TYPE_HOLY, true);
 			int addHP = Mathf.Min(damage.amount * 2 / 3, chrTarget.GetHP());
 			addHP = Mathf.Max(0, Mathf.Min(addHP, chrActor.GetHPMax() * 3 - chrActor.GetHP()));
 			chrActor.IncAgg(addHP * 3 / 5);
 			mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, damage.amount, damage.flagCritical, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true);
-			mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
+			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", addHP, true, false);
 			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, addHP);
 		}
 		catch

@@ -28,7 +28,7 @@ public class SPMFire : SPM
 		try
 		{
 			Char chrTarget = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 90 / 100, 2, 105, flagPlaySound, false, true, true);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 90 / 100, CharConstants.ATK_TYPE_MAGICAL, EffectFactory.ATK_FIRE, flagPlaySound, false, true, true);
 		}
 		catch
 		{

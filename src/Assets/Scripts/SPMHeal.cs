@@ -37,12 +37,12 @@ public class SPMHeal : SPM
 				realHealAmount = 0;
 			}
 			chrActor.IncAgg(realHealAmount * 3 / 5);
-			if (chrActor.GetWpnCatalogId() == 5)
+			if (chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(201, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "HP", realHealAmount, true, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "HP", realHealAmount, true, false);
 			mReg.cmdQueue.DoHPChangeLowPrio(chrTarget, realHealAmount);
 		}
 		catch

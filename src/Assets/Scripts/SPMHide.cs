@@ -30,12 +30,12 @@ public class SPMHide : SPM
 			int rnd = Randomizer.getInt(1, 100);
 			if (rnd <= 90)
 			{
-				mReg.cmdQueue.AddEffect(211, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.SPM_STEALTH, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, false);
 				mReg.cmdQueue.SetHidden(chrActor, true);
 			}
 			else
 			{
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.BAS_FAILURE, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, false);
 			}
 		}
 		catch

@@ -31,10 +31,10 @@ public class SPMHoldPosition : SPM
 		{
 			Char chrTarget = mReg.charList.Get(target);
 			int value = chrActor.GetPow() / 3;
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 5, value, 1));
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 6, value, 1));
-			mReg.cmdQueue.AddEffect(200, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", value, false, false);
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DPHY, value, BuffConstants.TURN));
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DBOW, value, BuffConstants.TURN));
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", value, false, false);
 		}
 		catch
 		{

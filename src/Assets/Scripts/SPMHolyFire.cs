@@ -30,7 +30,7 @@ public class SPMHolyFire : SPM
 		try
 		{
 			Char chrTarget = mReg.charList.Get(target);
-			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 60 / 100, 4, 109, flagPlaySound, false, true, true);
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 60 / 100, CharConstants.ATK_TYPE_HOLY, EffectFactory.ATK_FIRE_HOLY, flagPlaySound, false, true, true);
 		}
 		catch
 		{
