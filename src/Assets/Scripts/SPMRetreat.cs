@@ -31,7 +31,7 @@ public class SPMRetreat : SPM{
 			if(Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(203, flagPlaySound, chrActor.GetX(), chrActor.GetY());
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_TELEPORT, flagPlaySound, chrActor.GetX(), chrActor.GetY());
 			
 			if(!chrActor.IsPoolCharacter()){
 				mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, -chrActor.GetHP());

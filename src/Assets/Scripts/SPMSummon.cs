@@ -29,7 +29,7 @@ public class SPMSummon : SPM{
 			if(Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
-			mReg.cmdQueue.AddEffect(203, flagPlaySound, target.GetX(), target.GetY(), null, null, null, true);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_TELEPORT, flagPlaySound, target.GetX(), target.GetY(), null, null, null, true);
 			byte catalogId = GameConfiguration.CLASS_ZOMBIE; //Default bat minion.
 			if (CharConstants.RACE_ANIMAL == chrActor.GetRace()){
 				catalogId = GameConfiguration.CLASS_WOLF;				

@@ -65,7 +65,7 @@ abstract public class SPM
 		}
 		
 		// frame-based animation
-		if(chrActor.GetWpnCatalogId() == 5)
+		if(chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
 		{
 			mReg.cmdQueue.StartFrameSequenceAttackHigh(chrActor, posTarget);
 		}
@@ -95,11 +95,11 @@ abstract public class SPM
 					chrActor.SetExp(chrActor.GetExp() - mReg.ce.GetExpForAction(chrActor) );
 			}
 		}
-		if(chrActor.GetSPMUsed().GetId() == 68)
+		if(chrActor.GetSPMUsed().GetId() == SPMType.ID_WAR_CRY)
 		{
 			try
 			{
-				mReg.mgrSound.PlaySound(17);
+				mReg.mgrSound.PlaySound(GameConfiguration.SOUND_WAR_CRY);
 			}
 			catch
 			{

@@ -38,7 +38,7 @@ public class SPMAllyCall : SPM
 			mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			
 			// effect artifically created 
-			mReg.cmdQueue.AddEffect(203, flagPlaySound, target.GetX(), target.GetY(), null, null, null, true);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_TELEPORT, flagPlaySound, target.GetX(), target.GetY(), null, null, null, true);
 			
 			if(chrActor.IsAlly())
 			{

@@ -38,7 +38,7 @@ public class SPMAssassinate : SPM
 			Char chrDefender = mReg.charList.Get(target);
 			int atq = chrActor.GetAtk();
 			
-			if(chrDefender.GetArmorCatalogId() == 7)
+			if(chrDefender.GetArmorCatalogId() == Item.CATALOG_ID_ROBES)
 			{
 				atq = chrActor.GetAtk() * 7 / 5;
 			}

@@ -42,9 +42,9 @@ public class SPMBeastShot : SPM
 			int atk = chrActor.GetAtk();
 			
 			// monsters and animals are especially weak
-			if(chrDefender.GetRace() == 4 || chrDefender.GetRace() == 3)
+			if(chrDefender.GetRace() == CharConstants.RACE_MONSTER || chrDefender.GetRace() == CharConstants.RACE_ANIMAL)
 			{
-				atkType = 4;
+				atkType = CharConstants.ATK_TYPE_HOLY;
 				atk = chrActor.GetAtk() * 17 / 10;
 			}
 			mReg.ce.Attack(chrActor, chrDefender, atk, atkType, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);

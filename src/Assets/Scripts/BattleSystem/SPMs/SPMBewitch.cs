@@ -40,18 +40,18 @@ public class SPMBewitch : SPM
 			int chanceInPercent = Randomizer.getInt(1, 100);
 			
 			// frame-based animation
-			if(chrActor.GetWpnCatalogId() == 5)
+			if(chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
 			
 			if(chanceInPercent <=  65 + chrActor.GetLvl() )
 			{
-				mReg.cmdQueue.AddEffect(202, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.SPM_DISTRACT, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
 				mReg.cmdQueue.SetFinishedTurnChar(chrDefender, true);
 			}
 			else
-				mReg.cmdQueue.AddEffect(0, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
+				mReg.cmdQueue.AddEffect(EffectFactory.BAS_FAILURE, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
 		}
 		catch
 		{

@@ -45,10 +45,10 @@ public class SPMBloodBolt : SPM
 			int hpChange = -atq;
 			
 			// irresistable attack
-			mReg.ce.Attack(chrActor, chrDefender, atq, 4, 110, flagPlaySound, false, true, true);
+			mReg.ce.Attack(chrActor, chrDefender, atq, CharConstants.ATK_TYPE_HOLY, EffectFactory.ATK_BLOOD_BOLT, flagPlaySound, false, true, true);
 			
 			// apply hp damage to actor
-			mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", hpChange, true, false);
+			mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrActor.GetX(), chrActor.GetY(), "HP", hpChange, true, false);
 			
 			mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, hpChange);
 		}

@@ -43,12 +43,12 @@ public class SPMBulwark : SPM
 			int defMag = Mathf.Max(0, 80 - chrTarget.GetDefMag());
 			
 			// raise defense up to 80%
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 5, defPhy, 1) );
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 6, defBow, 1) );
-			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), 7, defMag, 1) );
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DPHY, defPhy, BuffConstants.TURN) );
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DBOW, defBow, BuffConstants.TURN) );
+			mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DMAG, defMag, BuffConstants.TURN) );
 			
-			mReg.cmdQueue.AddEffect(200, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
-			mReg.cmdQueue.AddEffect(4, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", Mathf.Max(defPhy,Mathf.Max(defBow,defMag)), true, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Def%", Mathf.Max(defPhy,Mathf.Max(defBow,defMag)), true, false);
 		}
 		catch
 		{

@@ -38,14 +38,14 @@ public class SPMChangePositions : SPM
 			Char chrDefender = mReg.charList.Get(target);
 			
 			// frame-based animation
-			if(chrActor.GetWpnCatalogId() == 5)
+			if(chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
 			{
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
 			}
 			
 			// effect artifically created 
-			mReg.cmdQueue.AddEffect(203, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, true);
-			mReg.cmdQueue.AddEffect(203, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_TELEPORT, flagPlaySound, chrActor.GetX(), chrActor.GetY(), null, null, null, true);
+			mReg.cmdQueue.AddEffect(EffectFactory.SPM_TELEPORT, flagPlaySound, chrDefender.GetX(), chrDefender.GetY(), null, null, null, false);
 			
 			mReg.cmdQueue.ChangePositions(chrActor, chrDefender);
 		}

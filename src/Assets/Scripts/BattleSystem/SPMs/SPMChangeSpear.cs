@@ -35,7 +35,7 @@ public class SPMChangeSpear : SPM
 	{
 		try
 		{
-			int newAtkType = chrActor.GetAtkType() == 1 ? 2 : 1;
+			int newAtkType = chrActor.GetAtkType() == CharConstants.ATK_TYPE_PHYSICAL ? CharConstants.ATK_TYPE_MAGICAL : CharConstants.ATK_TYPE_PHYSICAL;
 			chrActor.SetAtkType(newAtkType);
 		}
 		catch

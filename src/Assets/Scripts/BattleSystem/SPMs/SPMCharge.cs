@@ -58,7 +58,7 @@ public class SPMCharge : SPM
 			mReg.cmdQueue.MoveTo(chrActor, nextStep.GetX(), nextStep.GetY(), 0.03f);
 			
 			int atq = chrActor.GetAtk() * 110 / 100;
-			if(chrTarget.GetWpnCatalogId() == 3)
+			if(chrTarget.GetWpnCatalogId() == Item.CATALOG_ID_BOWS)
 			{
 				atq = chrActor.GetAtk() * 18 / 10;
 			}

@@ -24,9 +24,9 @@ public class SPMHolySmite : SPM {
         try {
             Char member = SPM.mReg.charList.Get(target);
             int dmg = chrActor.GetAtk() * 11 / 10;
-            if (member.GetRace() == 2)
+            if (member.GetRace() == CharConstants.RACE_UNDEAD)
                 dmg = chrActor.GetAtk() * 18 / 10;
-            SPM.mReg.ce.Attack(chrActor, member, dmg, 4, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            SPM.mReg.ce.Attack(chrActor, member, dmg, CharConstants.ATK_TYPE_HOLY, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -28,10 +28,10 @@ public class SPMIntervention : SPM {
             if (member.GetHP() > member.GetHPMax())
                 healAmount = 0;
             member.SetHidden(true);
-            if (chrActor.GetWpnCatalogId() == 5)
+            if (chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
                 SPM.mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
-            SPM.mReg.cmdQueue.AddEffect(201, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.AddEffect(202, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_DISTRACT, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
             SPM.mReg.cmdQueue.DoHPChangeLowPrio(member, healAmount);
             SPM.mReg.cmdQueue.SetFinishedTurnChar(member, true);
         }

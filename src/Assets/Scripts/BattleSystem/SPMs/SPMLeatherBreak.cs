@@ -24,8 +24,8 @@ public class SPMLeatherBreak : SPM {
         try {
             Char member = SPM.mReg.charList.Get(target);
             int atkType = chrActor.GetAtkType();
-            if (member.GetArmorCatalogId() == 8)
-                atkType = 4;
+            if (member.GetArmorCatalogId() == Item.CATALOG_ID_LEATHERS)
+                atkType = CharConstants.ATK_TYPE_HOLY;
             SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), atkType, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {

@@ -26,8 +26,8 @@ public class SPMLegShot : SPM {
             Char member = SPM.mReg.charList.Get(target);
             SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
             int amount = -Randomizer.getInt(1, 2);
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 9, amount, 1));
-            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
         } catch {
             if (GameConfiguration.IS_LOG_ON)
                 Debug.Log("Exception SPMLegShot");

@@ -23,7 +23,7 @@ public class SPMMagicArrow : SPM {
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
             Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), 2, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), CharConstants.ATK_TYPE_MAGICAL, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

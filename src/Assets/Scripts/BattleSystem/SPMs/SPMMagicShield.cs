@@ -24,10 +24,10 @@ public class SPMMagicShield : SPM {
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
             Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 7, chrActor.GetPow() * 7 / 12, 1));
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.DMAG, chrActor.GetPow() * 7 / 12, BuffConstants.TURN));
             member.SetAgg(member.GetAgg() * 90 / 100);
-            SPM.mReg.cmdQueue.AddEffect(200, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() * 7 / 12, true, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() * 7 / 12, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

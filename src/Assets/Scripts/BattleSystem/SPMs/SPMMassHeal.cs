@@ -28,8 +28,8 @@ public class SPMMassHeal : SPM {
             if (member.GetHP() > member.GetHPMax())
                 realHealAmount = 0;
             chrActor.IncAgg(realHealAmount / 2);
-            SPM.mReg.cmdQueue.AddEffect(201, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, member.GetX(), member.GetY(), "HP", realHealAmount, true, true);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "HP", realHealAmount, true, true);
             SPM.mReg.cmdQueue.DoHPChangeLowPrio(member, realHealAmount);
         }
         catch {

@@ -25,9 +25,9 @@ public class SPMMassSlow : SPM {
         try {
             Char member = SPM.mReg.charList.Get(target);
             int amount = -Randomizer.getInt(2, member.GetMovRange());
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 9, amount, 1));
-            SPM.mReg.cmdQueue.AddEffect(206, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

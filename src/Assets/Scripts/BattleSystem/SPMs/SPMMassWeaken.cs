@@ -24,9 +24,9 @@ public class SPMMassWeaken : SPM {
         try {
             Char member = SPM.mReg.charList.Get(target);
             int amount = -member.GetAtk() * chrActor.GetPow() / 2 / 100;
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 3, amount, 1));
-            SPM.mReg.cmdQueue.AddEffect(206, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Atk", amount, true, true);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.ATK, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Atk", amount, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

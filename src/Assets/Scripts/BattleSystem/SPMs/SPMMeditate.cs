@@ -26,10 +26,10 @@ public class SPMMeditate : SPM {
             int amount = member.GetSPMax() * chrActor.GetPow() / 100;
             amount = Mathf.Min(amount, chrActor.GetSPMax() - chrActor.GetSP());
             member.SetSP(member.GetSP() + amount);
-            SPM.mReg.cmdQueue.AddEffect(4, flagPlaySound, member.GetX(), member.GetY(), "SP", amount, amount > 0 ? true : false, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "SP", amount, amount > 0 ? true : false, false);
             int buffAmount = chrActor.GetPow() * 2 / 3;
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), 3, buffAmount, 2));
-            SPM.mReg.cmdQueue.AddEffectLowestPrio(4, flagPlaySound, member.GetX(), member.GetY(), "Atk", buffAmount, true, false);
+            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.ATK, buffAmount, 2));
+            SPM.mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Atk", buffAmount, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

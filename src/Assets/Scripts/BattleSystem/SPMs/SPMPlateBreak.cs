@@ -24,8 +24,8 @@ public class SPMPlateBreak : SPM {
         try {
             Char member = SPM.mReg.charList.Get(target);
             int atkType = chrActor.GetAtkType();
-            if (member.GetArmorCatalogId() == 9)
-                atkType = 4;
+            if (member.GetArmorCatalogId() == Item.CATALOG_ID_PLATES)
+                atkType = CharConstants.ATK_TYPE_HOLY;
             SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), atkType, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {

@@ -31,11 +31,11 @@ public class SPMUnholySmite : SPM
         {
             Char chrDefender = mReg.charList.Get(target);
             int baseDamage = chrActor.GetPow();
-            if (chrDefender.GetRace() == 1)
+            if (chrDefender.GetRace() == CharConstants.RACE_HUMAN)
             {
                 baseDamage = (baseDamage * 24) / 10;
             }
-            mReg.ce.Attack(chrActor, chrDefender, baseDamage, 4, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            mReg.ce.Attack(chrActor, chrDefender, baseDamage, CharConstants.ATK_TYPE_HOLY, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch
         {

@@ -29,7 +29,7 @@ public class SPMWarCry : SPM
         try
         {
             Char chrDefender = mReg.charList.Get(target);
-            mReg.ce.Attack(chrActor, chrDefender, (chrActor.GetAtk() * 50) / 100, chrActor.GetAtkType(), -1, flagPlaySound, false, true, true);
+            mReg.ce.Attack(chrActor, chrDefender, (chrActor.GetAtk() * 50) / 100, chrActor.GetAtkType(), EffectFactory.NONE, flagPlaySound, false, true, true);
         }
         catch
         {
