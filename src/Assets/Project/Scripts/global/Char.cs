@@ -198,11 +198,11 @@ public class Char : Attributes {
 		// hidden char
 	    int sIdx = -1;
 		switch(classId) {
-			case 22: sIdx = 0; break;
-			case 126: sIdx = 1; break;
-			case 19: sIdx = 2; break;
-			case 127: sIdx = 3; break;
-			case 20: sIdx = 4; break;
+			case GameConfiguration.CLASS_ASSASSIN: sIdx = 0; break;
+			case GameConfiguration.CLASS_MURDERER: sIdx = 1; break;
+			case GameConfiguration.CLASS_RANGER: sIdx = 2; break;
+			case GameConfiguration.CLASS_THIEF: sIdx = 3; break;
+			case GameConfiguration.CLASS_TRICKSTER: sIdx = 4; break;
 		}
 
 	    if (sIdx != -1) {
@@ -288,7 +288,7 @@ public class Char : Attributes {
 		goCharacter.SetFrameSequenceSpeed(0.15f);
 		goCharacter.SetFrameSequence(GridSpriteChar.DEATH);
 		
-		try {mReg.mgrSound.PlaySound(14);} catch {
+		try {mReg.mgrSound.PlaySound(GameConfiguration.SOUND_DEATH);} catch {
 				if (GameConfiguration.IS_LOG_ON) Debug.Log("Exception Char.SetFrameSequenceDeath");}
 	} 
 	
@@ -315,7 +315,7 @@ public class Char : Attributes {
 		
 		float frameSpeed = 0.05f;
 
-		if (GetWpnCatalogId() == 5) {
+		if (GetWpnCatalogId() == Item.CATALOG_ID_STAFFS) {
 
 		  	// delay the attack to wait for the side view explosion, approximately.
 			// See: CalcedAction.getMessageAttackPreview
@@ -856,11 +856,11 @@ public class Char : Attributes {
 	}
 	
 	public int GetDamageAttrib() {
-		if (classId == 26 || classId == 28) {
+		if (classId == GameConfiguration.CLASS_PRIEST || classId == GameConfiguration.CLASS_SUMMONER) {
 			return 3;
-		} else if (GetWpnCatalogId() == 5) {
+		} else if (GetWpnCatalogId() == Item.CATALOG_ID_STAFFS) {
 			return 4;
-		} else if (GetWpnCatalogId() == 0 && GetPow() > GetAtk()) {
+		} else if (GetWpnCatalogId() == Item.CATALOG_ID_NONE && GetPow() > GetAtk()) {
 			return 4;
 		} else {
 			return 3;
