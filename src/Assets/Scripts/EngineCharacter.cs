@@ -505,13 +505,13 @@ public class EngineCharacter : IEngineCharacter {
                 damage.amount = (damage.amount * CRIT_DAMAGE_PER_CENT) / 100;
                 damage.flagCritical = true;
                 // SPMs with additional bonus of one-shot kill on critical hit
-                if ((object)chrAttacker.GetSPMUsed() == (object)SPMFactory.Create(mReg, 50) && chrAttacker.GetLvl() >= chrDefender.GetLvl()) {
+                if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, 50) && chrAttacker.GetLvl() >= chrDefender.GetLvl()) {
                     damage.amount = chrDefender.GetHP();
                 }
             }
         }
         // SPM with extra damage
-        if ((object)chrAttacker.GetSPMUsed() == (object)SPMFactory.Create(mReg, 48)) {
+        if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, 48)) {
             damage.amount = chrDefender.GetHP();
         }
 
