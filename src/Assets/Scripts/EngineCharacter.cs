@@ -459,9 +459,9 @@ public class EngineCharacter : IEngineCharacter {
         // Make defender attack back right away if he's still conscious afterwards
         if (flagCounterPossible) {
 
-            if (chrDefender.GetWpnTypeEquipped() != 3 &&
-                chrDefender.GetWpnTypeEquipped() != 4 &&
-                chrDefender.GetWpnTypeEquipped() != 53 &&
+            if (chrDefender.GetWpnTypeEquipped() != Item.TYPE_WPN_BOW &&
+                chrDefender.GetWpnTypeEquipped() != Item.TYPE_WPN_BOW_2 &&
+                chrDefender.GetWpnTypeEquipped() != Item.TYPE_WPN_BOW_UNIQUE &&
                 chrDefender.GetHP()+chrDefender.pendingHPLoss > 0 &&
                 chrDefender.GetDistance(chrAttacker) <= 1) {
 
@@ -505,13 +505,13 @@ public class EngineCharacter : IEngineCharacter {
                 damage.amount = (damage.amount * CRIT_DAMAGE_PER_CENT) / 100;
                 damage.flagCritical = true;
                 // SPMs with additional bonus of one-shot kill on critical hit
-                if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, 50) && chrAttacker.GetLvl() >= chrDefender.GetLvl()) {
+                if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, SPMType.ID_DEATH_STRIKE) && chrAttacker.GetLvl() >= chrDefender.GetLvl()) {
                     damage.amount = chrDefender.GetHP();
                 }
             }
         }
         // SPM with extra damage
-        if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, 48)) {
+        if (chrAttacker.GetSPMUsed() == SPMFactory.Create(mReg, SPMType.ID_SACRIFICE)) {
             damage.amount = chrDefender.GetHP();
         }
 
