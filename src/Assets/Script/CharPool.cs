@@ -161,24 +161,24 @@ public class CharPool {
 	/// </summary>
 	/// <returns><c>true</c> if this instance is any char activailable; otherwise, <c>false</c>.</returns>
 	public bool IsAnyCharActivailable () {
-		int classId = 0;
+		int barracksType = 0;
 		switch (faction) {
 		case 0:
-			classId = 1;
+			barracksType = 1;
 			break;
 		case 1:
-			classId = 2;
+			barracksType = 2;
 			break;
 		case 2:
 			return false;
 		}
 		
-		if (mReg.objList.GetCoords (classId).IsEmpty () || mReg.charList.GetNoOfFactionMembers (faction) >= maxActiveFactionMembers) {
+		if (mReg.objList.GetCoords (barracksType).IsEmpty () || mReg.charList.GetNoOfFactionMembers (faction) >= maxActiveFactionMembers) {
 			return false;
 		}
 		
 		bool allActive = true;
-		IEnumerator it = mReg.objList.GetCoords (classId).GetEnumerator ();
+		IEnumerator it = mReg.objList.GetCoords (barracksType).GetEnumerator ();
 		while (it.MoveNext()) {
 			Coord p = (Coord)it.Current;
 			if (mReg.charList.Get (p) == null) {
