@@ -132,7 +132,7 @@ public class CharPool {
 	/// Transfers the active character list to the pool ... and rests every member of the pool
 	/// </summary>
 	public void TransferCharListToPoolAndRest () {
-		CharVector activeFactionVector = mReg.charList.GetFactionVector (this.faction, 0);
+		CharVector activeFactionVector = mReg.charList.GetFactionVector (this.faction, CharList.SELECTOR_ALL_MEMBERS);
 		IEnumerator it = activeFactionVector.GetEnumerator ();
 		while (it.MoveNext()) {
 			Char ch = (Char)it.Current;
@@ -163,13 +163,13 @@ public class CharPool {
 	public bool IsAnyCharActivailable () {
 		int barracksType = 0;
 		switch (faction) {
-		case 0:
-			barracksType = 1;
+		case Faction.ALLY:
+			barracksType = Obj.OBJ_TYPE_ALLY_BARRACKS;
 			break;
-		case 1:
-			barracksType = 2;
+		case Faction.ENEMY:
+			barracksType = Obj.OBJ_TYPE_ENEMY_BARRACKS;
 			break;
-		case 2:
+		case Faction.NEUTRAL:
 			return false;
 		}
 		
@@ -191,7 +191,7 @@ public class CharPool {
 		}
 		
 		// the player is ALLOWED to have less active characters than possible ... plus a hero need not to spawn
-		if (faction == 1) {
+		if (faction == Faction.ENEMY) {
 			return true;
 		}
 		
