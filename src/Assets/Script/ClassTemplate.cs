@@ -54,8 +54,8 @@ public class ClassTemplate {
 		startAttributes = new Attributes();
 		lvlUpAttributes = new Attributes();
 		spmMiniList = new SPMMiniList();
-		equippedItemTypeWpn = 255;
-		equippedItemTypeArmor = 254;
+		equippedItemTypeWpn = Item.TYPE_WPN_NONE;
+		equippedItemTypeArmor = Item.TYPE_ARMOR_NONE;
 	}
 
 }

@@ -121,11 +121,11 @@ public class CharFactory {
 	
 	public static void ApplyStandardEquipment(SystemRegistry reg, Char chr, ClassTemplate templ) {
 		
-		if (templ.equippedItemTypeWpn != 255) {
+		if (templ.equippedItemTypeWpn != Item.TYPE_WPN_NONE) {
 			reg.items.EquipItem(chr, reg.items.GetRandomWpnType(chr),  (byte) Randomizer.getInt(Mathf.Max(1,chr.GetLvl()-3), Mathf.Min(reg.cfg.CHAR_MAX_LVL, chr.GetLvl())) );
 		}
 
-		if (templ.equippedItemTypeArmor != 254) {
+		if (templ.equippedItemTypeArmor != Item.TYPE_ARMOR_NONE) {
 			reg.items.EquipItem(chr, reg.items.GetRandomArmorType(chr), (byte) Randomizer.getInt(Mathf.Max(1,chr.GetLvl()-4), Mathf.Min(reg.cfg.CHAR_MAX_LVL, chr.GetLvl())) );
 		}
 		
