@@ -11,8 +11,8 @@ internal class AIAprVector : FlexList
 		int count = base.Count;
 		for (int i = 0; i < count; i++)
 		{
-			var aIActionPosRecord = (AIActionPosRecord)this[i];
-			aIActionPosRecord.posActor = actor.GetXY();
+			var apr = (AIActionPosRecord)this[i];
+			apr.posActor = actor.GetXY();
 		}
 	}
 
@@ -30,9 +30,9 @@ internal class AIAprVector : FlexList
 	{
 		if (((AIActionPosRecord)a).noOfAffectedBuddies == ((AIActionPosRecord)b).noOfAffectedBuddies)
 		{
-			var aIActionPosRecord = (AIActionPosRecord)a;
-			var aIActionPosRecord2 = (AIActionPosRecord)b;
-			return aIActionPosRecord.posActor.GetDistance(aIActionPosRecord.posTarget) <= aIActionPosRecord2.posActor.GetDistance(aIActionPosRecord2.posTarget);
+			var aprA = (AIActionPosRecord)a;
+			var aprB = (AIActionPosRecord)b;
+			return aprA.posActor.GetDistance(aprA.posTarget) <= aprB.posActor.GetDistance(aprB.posTarget);
 		}
 		return ((AIActionPosRecord)a).noOfAffectedBuddies >= ((AIActionPosRecord)b).noOfAffectedBuddies;
 	}
