@@ -176,7 +176,7 @@ public class EngineAI : EngineCharacter {
             } else {
                 bAction = DetermineSpecialMoveAgressive(currActor);
 
-                if (bAction && !IsFactionPool(currActor.GetAIPosTarget().GetX(), currActor.GetAIPosTarget().GetY()) && (currActor.CanUseSPM(3) || currActor.CanUseSPM(21))) {
+                if (bAction && !IsFactionPool(currActor.GetAIPosTarget().GetX(), currActor.GetAIPosTarget().GetY()) && (currActor.CanUseSPM(SPMType.ID_HEAL) || currActor.CanUseSPM(SPMType.ID_MASS_HEAL))) {
                     currActor.SetSPMUsed(null);
                     currActor.SetAIActionType(0);
                     currActor.SetAIPosTarget(null);
@@ -237,7 +237,7 @@ public class EngineAI : EngineCharacter {
         bool bAction = false;
 
         // when more than two wounded buddies are available: check for mass healing
-        if (!bAction && currActor.CanUseSPM(21)) {
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_MASS_HEAL)) {
             ai_buddies.SortHPPerCentAsc();
             bAction = DetermineSPMMassHeal(currActor);
         }
@@ -272,24 +272,24 @@ public class EngineAI : EngineCharacter {
         bool bAction = false;
 
         // check special moves that affect the actor
-        if (!bAction && currActor.CanUseSPM(54)) {
-            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, 54));
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_WHIRLWIND)) {
+            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, SPMType.ID_WHIRLWIND));
         }
 
-        if (!bAction && currActor.CanUseSPM(2)) {
-            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, 2));
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_SPIN_ATTACK)) {
+            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, SPMType.ID_SPIN_ATTACK));
         }
 
-        if (!bAction && currActor.CanUseSPM(58)) {
-            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, 58));
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_LIVING_BOMB)) {
+            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, SPMType.ID_LIVING_BOMB));
         }
 
-        if (!bAction && currActor.CanUseSPM(61)) {
-            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, 61));
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_SAY_GOODBYE)) {
+            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, SPMType.ID_SAY_GOODBYE));
         }
 
-        if (!bAction && currActor.CanUseSPM(68)) {
-            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, 68));
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_WAR_CRY)) {
+            bAction = DetermineRange0Attack(currActor, SPMFactory.Create(mReg, SPMType.ID_WAR_CRY));
         }
 
         if (bAction)
@@ -347,7 +347,7 @@ public class EngineAI : EngineCharacter {
                 // dont waste area effect SPM on opponent that is far away from the other ones
                 if (spm.GetAoEType() == 1)
                     if (ActRng.GetMaxRange(spm.GetRangeType()) <= ActRng.GetMaxRange(currActor.GetRangeType()))
-                        if (spm.GetId() != 32 && spm.GetId() != 59 && spm.GetId() != 26 && spm.GetId() != 65 && spm.GetId() != 19)
+                        if (spm.GetId() != SPMType.ID_PURSE_STRIKE && spm.GetId() != SPMType.ID_PURSE_SHOT && spm.GetId() != SPMType.ID_ASSASSINATE && spm.GetId() != SPMType.ID_STEALTH_SHOT && spm.GetId() != SPMType.ID_STEALTH_STRIKE)
                             continue;
             }
 
@@ -355,10 +355,10 @@ public class EngineAI : EngineCharacter {
                 continue;
 
             // some special moves wont be used on opponents that cannot move anymore
-            if ((opponent.GetMovRange() <= 0 || opponent.HasFinishedTurn()) && (spm.GetId() == 38 || spm.GetId() == 46 || spm.GetId() == 55))
+            if ((opponent.GetMovRange() <= 0 || opponent.HasFinishedTurn()) && (spm.GetId() == SPMType.ID_LEG_SHOT || spm.GetId() == SPMType.ID_LEG_STRIKE || spm.GetId() == SPMType.ID_TWO_LEGS_SHOT))
                 continue;
 
-            if (spm.GetId() == 18 || spm.GetId() == 28) {
+            if (spm.GetId() == SPMType.ID_MASS_SLOW || spm.GetId() == SPMType.ID_MASS_WEAKEN) {
                 if (isFactionPool)
                     continue;
 
@@ -366,18 +366,18 @@ public class EngineAI : EngineCharacter {
                     continue;
             }
 
-            if (spm.GetId() == 67 && opponent.GetRace() != 4 && opponent.GetRace() != 3)
+            if (spm.GetId() == SPMType.ID_BEAST_SHOT && opponent.GetRace() != 4 && opponent.GetRace() != 3)
                 continue;
 
             // barracks only
-            if (spm.GetId() == 37 && !mReg.objList.IsBarracks(opponent.GetX(), opponent.GetY()))
+            if (spm.GetId() == SPMType.ID_CRITICAL_STRIKE && !mReg.objList.IsBarracks(opponent.GetX(), opponent.GetY()))
                 continue;
 
-            if ((spm.GetId() == 59 || spm.GetId() == 32) && opponent.GetFaction() != Faction.ALLY)
+            if ((spm.GetId() == SPMType.ID_PURSE_SHOT || spm.GetId() == SPMType.ID_PURSE_STRIKE) && opponent.GetFaction() != Faction.ALLY)
                 continue;
 
             // check if victims with high aggro are low on HP
-            if (spm.GetId() == 1 || spm.GetId() == 60) {
+            if (spm.GetId() == SPMType.ID_BEWITCH || spm.GetId() == SPMType.ID_CONFUSION_SHOT) {
                 if (opponent.GetHPPercent() < Char.HP_LOW_ALERT_PER_CENT)
                     continue;
                 if (!isFactionPool && Randomizer.getInt(1, 2) == 2)
@@ -388,22 +388,22 @@ public class EngineAI : EngineCharacter {
                     continue;
             }
 
-            if ((spm.GetId() == 11 || spm.GetId() == 8) && (!isFactionPool && !IsOpponentBarracks(opponent.GetX(), opponent.GetY())))
+            if ((spm.GetId() == SPMType.ID_HOLY_SMITE || spm.GetId() == SPMType.ID_UNHOLY_SMITE) && (!isFactionPool && !IsOpponentBarracks(opponent.GetX(), opponent.GetY())))
                 continue;
 
-            if (spm.GetId() == 14 && opponent.GetArmorCatalogId() != 9)
+            if (spm.GetId() == SPMType.ID_PLATE_BREAK && opponent.GetArmorCatalogId() != 9)
                 continue;
 
-            if (spm.GetId() == 22 && opponent.GetArmorCatalogId() != 8)
+            if (spm.GetId() == SPMType.ID_LEATHER_BREAK && opponent.GetArmorCatalogId() != 8)
                 continue;
 
-            if (spm.GetId() == 51 && (currActor.GetHP() <= currActor.GetHPMax() || currActor.GetEliteLvl() > 100))
+            if (spm.GetId() == SPMType.ID_BLOOD_BOLT && (currActor.GetHP() <= currActor.GetHPMax() || currActor.GetEliteLvl() > 100))
                 continue;
 
-            if (spm.GetId() == 45 && opponent.GetDefPhy() >= opponent.GetDefBow())
+            if (spm.GetId() == SPMType.ID_PHYSICAL_SHOT && opponent.GetDefPhy() >= opponent.GetDefBow())
                 continue;
 
-            if (spm.GetId() == 20 && opponent.GetDefMag() * 2 >= opponent.GetDefBow())
+            if (spm.GetId() == SPMType.ID_MAGIC_ARROW && opponent.GetDefMag() * 2 >= opponent.GetDefBow())
                 continue;
 
             AIAprVector vAffectedChars = GetSPMAffectedCharRecords(currActor, opponent.GetXY(), spm, (targetType == 1 ? FOCUS_COUNT_OPPONENTS : FOCUS_COUNT_BUDDIES));
@@ -424,12 +424,12 @@ public class EngineAI : EngineCharacter {
         bool bAction = false;
 
         // healing
-        if (!bAction && currActor.CanUseSPM(3) && buddy.GetHP() < buddy.GetHPMax()) {
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_HEAL) && buddy.GetHP() < buddy.GetHPMax()) {
             bAction = DetermineSPMHeal(currActor, buddy);
         }
 
         // actor shield
-        if (!bAction && currActor.CanUseSPM(16)) {
+        if (!bAction && currActor.CanUseSPM(SPMType.ID_BULWARK)) {
             bAction = DetermineSPMBulwark(currActor, buddy);
         }
 
@@ -447,10 +447,10 @@ public class EngineAI : EngineCharacter {
 
         // summon
         if (charList.GetNoOfFactionMembers(currAIFaction) < mReg.enemyPool.GetMaxActiveFactionMembers()) {
-            if (currActor.CanUseSPM(62) && mReg.objList.GetCoords(2).GetSize() > 0) {
-                return DetermineSummonAction(currActor, 62);
-            } else if (currActor.CanUseSPM(23)) {
-                return DetermineSummonAction(currActor, 23);
+            if (currActor.CanUseSPM(SPMType.ID_ALLY_CALL) && mReg.objList.GetCoords(2).GetSize() > 0) {
+                return DetermineSummonAction(currActor, SPMType.ID_ALLY_CALL);
+            } else if (currActor.CanUseSPM(SPMType.ID_SUMMON)) {
+                return DetermineSummonAction(currActor, SPMType.ID_SUMMON);
             }
         }
 
@@ -506,7 +506,7 @@ public class EngineAI : EngineCharacter {
             // select a wounded buddy or return false
             if (buddy.GetHPPercent() <= HEAL_REQUIRED_FOR_PER_CENT_HP) {
 
-                AIAprVector aprVector = GetSPMAffectedCharRecords(currActor, buddy.GetXY(), SPMFactory.Create(mReg, 21), FOCUS_COUNT_WOUNDED_BUDDIES);
+                AIAprVector aprVector = GetSPMAffectedCharRecords(currActor, buddy.GetXY(), SPMFactory.Create(mReg, SPMType.ID_MASS_HEAL), FOCUS_COUNT_WOUNDED_BUDDIES);
 
                 foreach (AIActionPosRecord apr in aprVector) {
                     if (apr.noOfAffectedBuddies > 1)
@@ -521,7 +521,7 @@ public class EngineAI : EngineCharacter {
             targetPositions.SetActorPosition(currActor);
             targetPositions.SortBuddyNoDesc();
 
-            if (SetSPMActorPosition(currActor, targetPositions, 21)) {
+            if (SetSPMActorPosition(currActor, targetPositions, SPMType.ID_MASS_HEAL)) {
                 return true;
             }
         }
@@ -537,12 +537,12 @@ public class EngineAI : EngineCharacter {
     /// </returns>		
     private bool DetermineSPMHeal(Char currActor, Char buddy) {
 
-        AIAprVector targetPositions = GetSPMAffectedCharRecords(currActor, buddy.GetXY(), SPMFactory.Create(mReg, 3), FOCUS_COUNT_WOUNDED_BUDDIES);
+        AIAprVector targetPositions = GetSPMAffectedCharRecords(currActor, buddy.GetXY(), SPMFactory.Create(mReg, SPMType.ID_HEAL), FOCUS_COUNT_WOUNDED_BUDDIES);
 
         if (targetPositions.Count != 0) {
             targetPositions.SetActorPosition(currActor);
             targetPositions.SortBuddyNoDesc();
-            bool bAction = SetSPMActorPosition(currActor, targetPositions, 3);
+            bool bAction = SetSPMActorPosition(currActor, targetPositions, SPMType.ID_HEAL);
             if (bAction) {
 
                 if (currActor == buddy) {
@@ -580,11 +580,11 @@ public class EngineAI : EngineCharacter {
         }
 
         if (bParade) {
-            FlexList vActionPositions = GetActionPositions(currActor, buddy.GetXY(), SPMFactory.Create(mReg, 16).GetRangeType(), 16);
+            FlexList vActionPositions = GetActionPositions(currActor, buddy.GetXY(), SPMFactory.Create(mReg, SPMType.ID_BULWARK).GetRangeType(), SPMType.ID_BULWARK);
             if (vActionPositions.Count != 0) {
                 SetBestActionPos(currActor, vActionPositions);
                 currActor.SetAIActionType(Char.AI_ACTION_SPM);
-                currActor.SetSPMUsed(SPMFactory.Create(mReg, 16));
+                currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_BULWARK));
 
                 if (currActor == buddy) {
                     if (currActor.GetAIWalkingPath() != null)
@@ -646,7 +646,7 @@ public class EngineAI : EngineCharacter {
         }
 
         // do not waste this special move on too few affected characters
-        if (spmId == 61 && bestPositionSurrVal <= 3) {
+        if (spmId == SPMType.ID_SAY_GOODBYE && bestPositionSurrVal <= 3) {
             return false;
         }
 
@@ -865,7 +865,7 @@ public class EngineAI : EngineCharacter {
             // emergency aid at the end of the walking path if it is threatened and no barracks or palisade
             try {
 
-                if (currActor.CanUseSPM(4)) {
+                if (currActor.CanUseSPM(SPMType.ID_HIDE)) {
 
                     AIActionPosRecord aprTakenPosition = new AIActionPosRecord();
                     aprTakenPosition.posActor = currActor.GetAIWalkingPath().GetLast();
@@ -875,21 +875,21 @@ public class EngineAI : EngineCharacter {
                         if (aprTakenPosition.IsThreatened()) {
                             currActor.SetAIActionType(Char.AI_ACTION_SPM);
                             currActor.SetAIPosTarget(aprTakenPosition.posActor);
-                            currActor.SetSPMUsed(SPMFactory.Create(mReg, 4));
+                            currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_HIDE));
                         }
                     }
                 }
             } catch { }
 
-            if (currActor.CanUseSPM(42)) {
+            if (currActor.CanUseSPM(SPMType.ID_MEDITATION)) {
                 currActor.SetAIActionType(Char.AI_ACTION_SPM);
                 currActor.SetAIPosTarget(currActor.GetAIWalkingPath().GetLast());
-                currActor.SetSPMUsed(SPMFactory.Create(mReg, 42));
+                currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_MEDITATION));
                 return true;
             }
 
             // default
-            if (currActor.CanUseSPM(5)) {
+            if (currActor.CanUseSPM(SPMType.ID_SHIELD)) {
                 AIActionPosRecord aprTakenPosition = new AIActionPosRecord();
                 aprTakenPosition.posActor = currActor.GetAIWalkingPath().GetLast();
                 CalculateNoOfPossibleAttackers(aprTakenPosition);
@@ -898,7 +898,7 @@ public class EngineAI : EngineCharacter {
                 if (aprTakenPosition.IsThreatened()) {
                     currActor.SetAIActionType(Char.AI_ACTION_SPM);
                     currActor.SetAIPosTarget(currActor.GetAIWalkingPath().GetLast());
-                    currActor.SetSPMUsed(SPMFactory.Create(mReg, 5));
+                    currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_SHIELD));
                     return true;
                 }
             }
@@ -930,7 +930,7 @@ public class EngineAI : EngineCharacter {
             if (currActor.GetAIWalkingPath() != null) {
 
                 // emergency aid
-                if (currActor.CanUseSPM(4)) {
+                if (currActor.CanUseSPM(SPMType.ID_HIDE)) {
                     AIActionPosRecord aprTakenPosition = new AIActionPosRecord();
                     aprTakenPosition.posActor = currActor.GetAIWalkingPath().GetLast();
                     CalculateNoOfPossibleAttackers(aprTakenPosition);
@@ -939,19 +939,19 @@ public class EngineAI : EngineCharacter {
                         if (aprTakenPosition.IsThreatened()) {
                             currActor.SetAIActionType(Char.AI_ACTION_SPM);
                             currActor.SetAIPosTarget(aprTakenPosition.posActor);
-                            currActor.SetSPMUsed(SPMFactory.Create(mReg, 4));
+                            currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_HIDE));
                         }
                     }
                 }
 
-                if (currActor.CanUseSPM(42)) {
+                if (currActor.CanUseSPM(SPMType.ID_MEDITATION)) {
                     currActor.SetAIActionType(Char.AI_ACTION_SPM);
                     currActor.SetAIPosTarget(currActor.GetAIWalkingPath().GetLast());
-                    currActor.SetSPMUsed(SPMFactory.Create(mReg, 42));
+                    currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_MEDITATION));
                 }
 
                 // default
-                if (currActor.CanUseSPM(5)) {
+                if (currActor.CanUseSPM(SPMType.ID_SHIELD)) {
                     AIActionPosRecord aprTakenPosition = new AIActionPosRecord();
                     aprTakenPosition.posActor = currActor.GetAIWalkingPath().GetLast();
                     CalculateNoOfPossibleAttackers(aprTakenPosition);
@@ -960,7 +960,7 @@ public class EngineAI : EngineCharacter {
                     if (aprTakenPosition.IsThreatened()) {
                         currActor.SetAIActionType(Char.AI_ACTION_SPM);
                         currActor.SetAIPosTarget(currActor.GetAIWalkingPath().GetLast());
-                        currActor.SetSPMUsed(SPMFactory.Create(mReg, 5));
+                        currActor.SetSPMUsed(SPMFactory.Create(mReg, SPMType.ID_SHIELD));
                     }
                 }
             }
@@ -1030,7 +1030,7 @@ public class EngineAI : EngineCharacter {
                     determineActionPosition = false;
 
                 // not from barracks or palisade
-                if (spmId == 19 || spmId == 65)
+                if (spmId == SPMType.ID_STEALTH_STRIKE || spmId == SPMType.ID_STEALTH_SHOT)
                     if (mReg.objList.IsBarracks(actor.GetX(), actor.GetY()) || mReg.objList.IsPalisade(actor.GetX(), actor.GetY()))
                         determineActionPosition = false;
 
@@ -1071,7 +1071,7 @@ public class EngineAI : EngineCharacter {
                 continue;
 
             // not from barracks or palisade
-            if ((spmId == 19 || spmId == 65) && (mReg.objList.IsBarracks(aCoord.GetX(), aCoord.GetY()) || mReg.objList.IsPalisade(aCoord.GetX(), aCoord.GetY())))
+            if ((spmId == SPMType.ID_STEALTH_STRIKE || spmId == SPMType.ID_STEALTH_SHOT) && (mReg.objList.IsBarracks(aCoord.GetX(), aCoord.GetY()) || mReg.objList.IsPalisade(aCoord.GetX(), aCoord.GetY())))
                 continue;
 
             // no row attack if line of sight is not free
@@ -1079,7 +1079,7 @@ public class EngineAI : EngineCharacter {
                 continue;
 
             // no summon from the target position
-            if ((spmId == 23 || spmId == 62) && aCoord.Equals(targetPos))
+            if ((spmId == SPMType.ID_SUMMON || spmId == SPMType.ID_ALLY_CALL) && aCoord.Equals(targetPos))
                 continue;
 
             CoordList walkingPath = actor.GetAIWalkingPath();
@@ -1135,8 +1135,8 @@ public class EngineAI : EngineCharacter {
                 SetBestActionPos(actor, actorPositions);
                 break;
             case 2:
-                if (spm.GetId() == 21 && actor.GetHPPercent() < HEAL_REQUIRED_FOR_PER_CENT_HP) {
-                    setActorPos = SetSPMAffectedZonePosition(actor, actorPositions, SPMFactory.Create(mReg, 21));
+                if (spm.GetId() == SPMType.ID_MASS_HEAL && actor.GetHPPercent() < HEAL_REQUIRED_FOR_PER_CENT_HP) {
+                    setActorPos = SetSPMAffectedZonePosition(actor, actorPositions, SPMFactory.Create(mReg, SPMType.ID_MASS_HEAL));
 
                     if (!setActorPos && !IsActorAffectedByHisSPM(actor))
                         SetBestActionPos(actor, actorPositions);
