@@ -135,11 +135,11 @@ public class EngineAI : EngineCharacter {
             }
         }
 
-        if (faction == Faction.ENEMY && currActor.GetAIWalkingPath() == null && currActor.GetAIRole() != 3) {
+        if (faction == Faction.ENEMY && currActor.GetAIWalkingPath() == null && currActor.GetAIRole() != CharConstants.AI_ROLE_PEACEFUL) {
             DetermineUnoccupiedBarracksOptions(currActor);
         }
 
-        if (currActor.GetAIRole() == 4) {
+        if (currActor.GetAIRole() == CharConstants.AI_ROLE_COURIER) {
 
             if (currActor.GetAICourierTarget().Equals(0, 0)) {
                 DetermineCourierTarget(currActor);
@@ -159,14 +159,14 @@ public class EngineAI : EngineCharacter {
             if (bOwnBarracksThreatened && !currActor.GetAICourierTarget().Equals(0, 0)) {
                 if (currActor.GetXY().Equals(currActor.GetAICourierTarget()) || mReg.objList.IsEnemyBarracks(currActor.GetAICourierTarget().GetX(), currActor.GetAICourierTarget().GetY()) || mReg.objList.IsEnemyPalisade(currActor.GetAICourierTarget().GetX(), currActor.GetAICourierTarget().GetY())) {
                     currActor.SetAICourierTarget(new Coord(0, 0));
-                    currActor.SetAIRole(2);
+                    currActor.SetAIRole(CharConstants.AI_ROLE_HUNTER);
                 } else if (IsWalkable(currActor.GetAICourierTarget().GetX(), currActor.GetAICourierTarget().GetY())) {
                     DetermineWalkOptions(currActor);
                 }
             }
         }
 
-        if (!bAction && currActor.GetAIRole() != 3) {
+        if (!bAction && currActor.GetAIRole() != CharConstants.AI_ROLE_PEACEFUL) {
             currActor.GetSPMMiniList().SortSPDesc();
 
             if (threatenedOwnBarracks.GetSize() == 0 || threatenedOwnBarracks.GetMinDistance(currActor.GetXY()) > currActor.GetMovRange() + ActRng.GetMaxRange(currActor.GetRangeType())) {
@@ -207,7 +207,7 @@ public class EngineAI : EngineCharacter {
             }
         }
 
-        if (!bAction && currActor.GetAIRole() != 3) {
+        if (!bAction && currActor.GetAIRole() != CharConstants.AI_ROLE_PEACEFUL) {
             bAction = DetermineWpnAttackOptions(currActor);
         }
 
@@ -366,7 +366,7 @@ public class EngineAI : EngineCharacter {
                     continue;
             }
 
-            if (spm.GetId() == SPMType.ID_BEAST_SHOT && opponent.GetRace() != 4 && opponent.GetRace() != 3)
+            if (spm.GetId() == SPMType.ID_BEAST_SHOT && opponent.GetRace() != CharConstants.RACE_MONSTER && opponent.GetRace() != CharConstants.RACE_ANIMAL)
                 continue;
 
             // barracks only
@@ -391,10 +391,10 @@ public class EngineAI : EngineCharacter {
             if ((spm.GetId() == SPMType.ID_HOLY_SMITE || spm.GetId() == SPMType.ID_UNHOLY_SMITE) && (!isFactionPool && !IsOpponentBarracks(opponent.GetX(), opponent.GetY())))
                 continue;
 
-            if (spm.GetId() == SPMType.ID_PLATE_BREAK && opponent.GetArmorCatalogId() != 9)
+            if (spm.GetId() == SPMType.ID_PLATE_BREAK && opponent.GetArmorCatalogId() != Item.CATALOG_ID_PLATES)
                 continue;
 
-            if (spm.GetId() == SPMType.ID_LEATHER_BREAK && opponent.GetArmorCatalogId() != 8)
+            if (spm.GetId() == SPMType.ID_LEATHER_BREAK && opponent.GetArmorCatalogId() != Item.CATALOG_ID_LEATHERS)
                 continue;
 
             if (spm.GetId() == SPMType.ID_BLOOD_BOLT && (currActor.GetHP() <= currActor.GetHPMax() || currActor.GetEliteLvl() > 100))
@@ -447,7 +447,7 @@ public class EngineAI : EngineCharacter {
 
         // summon
         if (charList.GetNoOfFactionMembers(currAIFaction) < mReg.enemyPool.GetMaxActiveFactionMembers()) {
-            if (currActor.CanUseSPM(SPMType.ID_ALLY_CALL) && mReg.objList.GetCoords(2).GetSize() > 0) {
+            if (currActor.CanUseSPM(SPMType.ID_ALLY_CALL) && mReg.objList.GetCoords(Obj.OBJ_TYPE_ENEMY_BARRACKS).GetSize() > 0) {
                 return DetermineSummonAction(currActor, SPMType.ID_ALLY_CALL);
             } else if (currActor.CanUseSPM(SPMType.ID_SUMMON)) {
                 return DetermineSummonAction(currActor, SPMType.ID_SUMMON);
@@ -914,7 +914,7 @@ public class EngineAI : EngineCharacter {
             gotoPosition = currActor.GetAICourierTarget();
 
         // walk to the closest opponent position or if there is no opponent position go to opponent unoccupied pool
-        if (currActor.GetAIRole() == 2) {
+        if (currActor.GetAIRole() == CharConstants.AI_ROLE_HUNTER) {
             if (gotoPosition == null) {
                 Char closestOpponent = GetClosestOpponent(currActor.GetXY());
                 if (closestOpponent != null) {
@@ -1505,7 +1505,7 @@ public class EngineAI : EngineCharacter {
             if (vUnoccupiedBarracks.GetSize() != 0 && Randomizer.getInt(1, 6) == 6) {
                 // do not add courier if threat arises close to respawn
                 if (!ExistsCharThatCanMoveTo(new Coord(x, y), AGRESSIVE_PLAYSTYLE, false)) {
-                    newChar.SetAIRole(4);
+                    newChar.SetAIRole(CharConstants.AI_ROLE_COURIER);
                     Coord randomTarget = vUnoccupiedBarracks.Get(Randomizer.getInt(0, vUnoccupiedBarracks.GetSize() - 1));
                     newChar.SetAICourierTarget(randomTarget);
                 }
@@ -1517,7 +1517,7 @@ public class EngineAI : EngineCharacter {
                     || Randomizer.getInt(1, 6) == 6) {
                     // do not add courier if threat arises close to respawn
                     if (!ExistsCharThatCanMoveTo(new Coord(x, y), AGRESSIVE_PLAYSTYLE, false)) {
-                        newChar.SetAIRole(4);
+                        newChar.SetAIRole(CharConstants.AI_ROLE_COURIER);
                         Coord randomTarget = vOpponentBarracks.Get(Randomizer.getInt(0, vOpponentBarracks.GetSize() - 1));
                         newChar.SetAICourierTarget(randomTarget);
                     }
@@ -1556,13 +1556,13 @@ public class EngineAI : EngineCharacter {
         }
 
         if (determineUnocc) {
-            newChar.SetAIRole(4);
+            newChar.SetAIRole(CharConstants.AI_ROLE_COURIER);
             Coord nearestUnoccupiedOpponentBarracks = vUnoccupiedBarracs.Get(0);
             newChar.SetAICourierTarget(nearestUnoccupiedOpponentBarracks);
         }
 
         if (determineOcc) {
-            newChar.SetAIRole(4);
+            newChar.SetAIRole(CharConstants.AI_ROLE_COURIER);
             Coord nearestOccupiedOpponentBarracks = vOccOpponentBarracs.Get(0);
             newChar.SetAICourierTarget(nearestOccupiedOpponentBarracks);
         }
