@@ -26,7 +26,7 @@ public class SPMRetreat : SPM{
 
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
 		try{		
-			Char source = mReg.charList.Get(target);	
+			Char chrTarget = mReg.charList.Get(target);	
 			
 			if(Item.CATALOG_ID_SPEARS == chrActor.GetWpnCatalogId()){
 				mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
@@ -36,11 +36,11 @@ public class SPMRetreat : SPM{
 			if(!chrActor.IsPoolCharacter()){
 				mReg.cmdQueue.DoHPChangeLowestPrio(chrActor, -chrActor.GetHP());
 			}else{
-				if(chrActor.IsPoolCharacter() && (source != null)){
-					if(source.IsAlly()){
-						mReg.allyPool.Deactivate(source);
+				if(chrActor.IsPoolCharacter() && (chrTarget != null)){
+					if(chrTarget.IsAlly()){
+						mReg.allyPool.Deactivate(chrTarget);
 					}else{
-						mReg.enemyPool.Deactivate(source);
+						mReg.enemyPool.Deactivate(chrTarget);
 					}
 				}
 			}			

@@ -23,13 +23,13 @@ public class SPMSayGoodbye : SPM{
 	//Logic for SPM Command follows
 
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
-		Char source = mReg.charList.Get(target);	
-		Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, source, 
+		Char chrTarget = mReg.charList.Get(target);	
+		Damage dmg = mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, 
 			Randomizer.getInt(chrActor.GetHPMax()/4, chrActor.GetHPMax()),CharConstants.ATK_TYPE_MAGICAL, false);  //No crit.
-		if(source == chrActor){
+		if(chrTarget == chrActor){
 			dmg.amount = chrActor.GetHP(); //Self destruction no transcend.
 		}
-		mReg.ce.AttackWithPrecalculatedDmg(chrActor, source, dmg.amount,
+		mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, dmg.amount,
 				dmg.flagCritical, EffectFactory.ATK_EXPLODE, flagPlaySound, false, true);		//Skip counter, true means this is extra action.		
 	}
 }

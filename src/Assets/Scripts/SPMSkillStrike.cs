@@ -26,13 +26,13 @@ public class SPMSkillStrike : SPM{
 
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
 		try{		
-			Char source = mReg.charList.Get(target);	
-			mReg.ce.Attack(chrActor, source, chrActor.GetAtk(),
+			Char chrTarget = mReg.charList.Get(target);	
+			mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(),
 							chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor),
 							flagPlaySound, true, true, true); //Add flag SPM. No Transcend.
 			int spReduction = - Randomizer.getInt(1, chrActor.GetPow());
-			source.SetSP(Mathf.Max(0, source.GetSP() + spReduction));
-			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, source.GetX(), source.GetY(),
+			chrTarget.SetSP(Mathf.Max(0, chrTarget.GetSP() + spReduction));
+			mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(),
 				"SP", spReduction, true/*flag Strong*/);			
 		}catch{
 			if(GameConfiguration.IS_LOG_ON){

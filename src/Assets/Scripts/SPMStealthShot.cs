@@ -25,8 +25,8 @@ public class SPMStealthShot : SPM{
 	//Logic for SPM Command follows	
 	
 	protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound){
-		Char source = mReg.charList.Get(target);
-		mReg.ce.Attack(chrActor, source, chrActor.GetAtk() * 85/100, chrActor.GetAtkType(), 
+		Char chrTarget = mReg.charList.Get(target);
+		mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk() * 85/100, chrActor.GetAtkType(), 
 			EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);	//Add SPM.
 		try{
 			int rnd = Randomizer.getInt(1, 100);		
