@@ -243,12 +243,12 @@ public class EngineAI : EngineCharacter {
         }
 
         // unoccupied resource barrack or spawn special
-        if (!bAction && currActor.CanUseSPMForTargetType(3)) {
+        if (!bAction && currActor.CanUseSPMForTargetType(SPM.TARGET_TYPE_UNOCCUPIED_FIELD)) {
             bAction = DetermineUnoccupiedFieldTypeSPM(currActor);
         }
 
         // check buddy special moves if there is no better ATTACK option
-        if (!bAction && currActor.CanUseSPMForTargetType(2)) {
+        if (!bAction && currActor.CanUseSPMForTargetType(SPM.TARGET_TYPE_FRIEND)) {
             foreach (Char buddy in ai_buddies) {
                 currBuddy = (Char)buddy;
 
@@ -296,7 +296,7 @@ public class EngineAI : EngineCharacter {
             return true;
 
         // attack debuffs
-        if (!bAction && currActor.CanUseSPMForTargetType(1)) {
+        if (!bAction && currActor.CanUseSPMForTargetType(SPM.TARGET_TYPE_FOE)) {
             ai_opponents.SortAggDesc();
             for (int i = 0; i < ai_opponents.Count; i++) {
                 currOpponent = (Char)ai_opponents[i];
@@ -305,7 +305,7 @@ public class EngineAI : EngineCharacter {
 
                 // cancel loop if the opponent is too far away
                 if (currActor.GetDistance(currOpponent) <= currActor.GetMovRange() + 4) {
-                    bAction = DetermineSPMOnOpponent(currActor, currOpponent, 1, victimHPAfterAttack);
+                    bAction = DetermineSPMOnOpponent(currActor, currOpponent, SPM.TARGET_TYPE_FOE, victimHPAfterAttack);
                 }
                 if (bAction)
                     break;
@@ -406,7 +406,7 @@ public class EngineAI : EngineCharacter {
             if (spm.GetId() == SPMType.ID_MAGIC_ARROW && opponent.GetDefMag() * 2 >= opponent.GetDefBow())
                 continue;
 
-            AIAprVector vAffectedChars = GetSPMAffectedCharRecords(currActor, opponent.GetXY(), spm, (targetType == 1 ? FOCUS_COUNT_OPPONENTS : FOCUS_COUNT_BUDDIES));
+            AIAprVector vAffectedChars = GetSPMAffectedCharRecords(currActor, opponent.GetXY(), spm, (targetType == SPM.TARGET_TYPE_FOE ? FOCUS_COUNT_OPPONENTS : FOCUS_COUNT_BUDDIES));
             vAffectedChars.SortOpponentNoDesc();
 
             bAction = SetSPMActorPosition(currActor, vAffectedChars, spm.GetId());
@@ -1131,10 +1131,10 @@ public class EngineAI : EngineCharacter {
         // default
         bool setActorPos;
         switch (spm.GetTargetType()) {
-            case 1:
+            case SPM.TARGET_TYPE_FOE:
                 SetBestActionPos(actor, actorPositions);
                 break;
-            case 2:
+            case SPM.TARGET_TYPE_FRIEND:
                 if (spm.GetId() == SPMType.ID_MASS_HEAL && actor.GetHPPercent() < HEAL_REQUIRED_FOR_PER_CENT_HP) {
                     setActorPos = SetSPMAffectedZonePosition(actor, actorPositions, SPMFactory.Create(mReg, SPMType.ID_MASS_HEAL));
 
@@ -1146,7 +1146,7 @@ public class EngineAI : EngineCharacter {
 
                 break;
 
-            case 3:
+            case SPM.TARGET_TYPE_UNOCCUPIED_FIELD:
                 SetBestActionPos(actor, actorPositions);
                 break;
             default:
