@@ -1645,7 +1645,7 @@ public class EngineAI : EngineCharacter {
 
         // move first
         if (actor.GetAIWalkingPath() != null) {
-            commandQueue.SetFSMState(4);
+            commandQueue.SetFSMState(ManagerAction.ST_MOVE_CHOSEN);
             commandQueue.VisualizeMovedMode(actor);
             commandQueue.MoveCursorTo(actor.GetAIWalkingPath());
             commandQueue.MoveTo(actor, actor.GetAIWalkingPath());
@@ -1655,7 +1655,7 @@ public class EngineAI : EngineCharacter {
         // attack
         if (actor.GetAIPosTarget() != null) {
             if (actor.GetAIActionType() == Char.AI_ACTION_ATTACK) {
-                commandQueue.SetFSMState(6);
+                commandQueue.SetFSMState(ManagerAction.ST_ATK_CHOSEN_AFTER_MOVE);
                 commandQueue.VisualizeAttackMode(actor);
                 commandQueue.MoveCursorTo(actor.GetAIPosTarget());
                 Char victim = charList.Get(actor.GetAIPosTarget());
@@ -1664,7 +1664,7 @@ public class EngineAI : EngineCharacter {
             }
             // execute special move
             if (actor.GetAIActionType() == Char.AI_ACTION_SPM) {
-                commandQueue.SetFSMState(7);
+                commandQueue.SetFSMState(ManagerAction.ST_SPM_CHOSEN_AFTER_MOVE);
                 commandQueue.VisualizeSpecialMoveMode(actor);
                 commandQueue.MoveCursorTo(actor.GetAIPosTarget());
                 commandQueue.ExecuteSPM(actor.GetSPMUsed(), actor, actor.GetAIPosTarget());
@@ -1673,7 +1673,7 @@ public class EngineAI : EngineCharacter {
 
         // selected mode end (play actor)
         commandQueue.SetFinishedTurnChar(actor, true);
-        commandQueue.SetFSMState(0);
+        commandQueue.SetFSMState(ManagerAction.ST_START);
         commandQueue.VisualizeNormalMode();
 
         // explicitly remove each object
