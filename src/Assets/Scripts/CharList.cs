@@ -268,7 +268,7 @@ public class CharList {
 		chr.SetHP(chr.GetHP() + hpGain);
 			
 		if (hpGain > 0) {
-			mReg.cmdQueue.AddEffect(4, true, chr.GetX(), chr.GetY(), "HP", hpGain, true, true);
+			mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, true, chr.GetX(), chr.GetY(), "HP", hpGain, true, true);
 		}
 	}
 	
