@@ -56,7 +56,7 @@ private void CreateEntries ()
 
     fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1f);
     fontHeader.transform.parent = gameObject.transform;
-    fontHeader.SetColorMaterial((byte)MatInfo.COL.WHITE_UI);
+    fontHeader.SetColorMaterial(GameConfiguration.COLOR_WHITE);
     fontHeader.SetText(charPanelCalledFor.GetFirstName() + " - " + "Equipable" + " " + ItemSpec.GetItemTypeLabel(Item.CATALOG[itemCatalogId][0]) + "s");
     fontHeader.SetPosition(fontHeader.GetCenterX(), 0.01f, -1f);
 		

@@ -62,7 +62,7 @@ private void CreateEntries ()
 		
     fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1f);
     fontHeader.transform.parent = gameObject.transform;
-    fontHeader.SetColorMaterial((byte)MatInfo.COL.WHITE_UI);
+    fontHeader.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 
     int noOfEntries = (int) Mathf.Ceil(1f / ItemEntry.GetHeight()) + 1;
     
@@ -70,9 +70,9 @@ private void CreateEntries ()
     for (int i = 0; i < noOfEntries; i++)
     {
         ItemEntry itmEntry = new ItemEntry (mReg, gameObject);
-        if (noOfListItems == 0) itmEntry.Create(-10, null, (byte)MatInfo.COL.NOCOLOR);
-        else if (i >= noOfListItems)  itmEntry.Create(-10, (Item)itemList[0], (byte)MatInfo.COL.NOCOLOR);
-        else itmEntry.Create(i, (Item)itemList[i], (byte)MatInfo.COL.NOCOLOR);
+        if (noOfListItems == 0) itmEntry.Create(-10, null, PanelItemMerchant.MODE_SELL);
+        else if (i >= noOfListItems)  itmEntry.Create(-10, (Item)itemList[0], PanelItemMerchant.MODE_SELL);
+        else itmEntry.Create(i, (Item)itemList[i], PanelItemMerchant.MODE_SELL);
         visibleListEntries.Add (itmEntry);
     }
 }
@@ -90,7 +90,7 @@ private void InitEntries (int startIndex) // Entries can update themselves at th
         else if (i >= noOfListItems) itmEntry.SetPosition(-10f);
         else 
         {
-            itmEntry.Assign((Item)itemList[j], (byte)MatInfo.COL.NOCOLOR);
+            itmEntry.Assign((Item)itemList[j], PanelItemMerchant.MODE_SELL);
             itmEntry.SetPosition(j * ItemEntry.GetHeight());
         }
     }

@@ -1,8 +1,0 @@
-public class MatInfo
-{
-	public enum COL
-	{
-		WHITE_UI = GameConfiguration.COLOR_WHITE,
-		NOCOLOR = 2
-	}
-}
