@@ -543,7 +543,7 @@ public class PanelCharacterStats : PanelCharacters
 	
 	public void CallbackTraining(int choice)
 	{
-		if (choice == 1) // Yes
+		if (choice == DlgYesNo.YES)
 		{
 			int fee = charPanelCalledFor.CalcTrainingFee();
 			

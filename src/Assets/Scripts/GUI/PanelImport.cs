@@ -96,7 +96,7 @@ public class PanelImport : MonoBehaviour
 
 	private void CallbackConfirmImport(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			string logText = GameSaveInfo.ImportGameSaves(mReg);
 			fontLog.SetText(logText, 0.93f, 0.0f);

@@ -209,7 +209,7 @@ public class PanelItemMerchant : MonoBehaviour
 	
 	public void CallbackConfirmSell(int choice)
 	{		
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			mReg.items.RemoveItemFromInventory(cursoredItem.type, cursoredItem.lvl);
 			
@@ -234,7 +234,7 @@ public class PanelItemMerchant : MonoBehaviour
 	
 	public void CallbackConfirmBuy(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			Char.IncGold(-cursoredItem.price);
 			mReg.items.AddItemToInventory(cursoredItem.type, cursoredItem.lvl);
@@ -265,7 +265,7 @@ public class PanelItemMerchant : MonoBehaviour
     
 	public void CallbackConfirmEquipAfterBuy(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			EquipItem(charBetterItemCursored, cursoredItem);
 			AdjustItemHeaderDisplay(clickedIndex);
@@ -301,7 +301,7 @@ public class PanelItemMerchant : MonoBehaviour
 
 	public void CallbackConfirmSellAll(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			try
 			{

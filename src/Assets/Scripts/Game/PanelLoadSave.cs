@@ -287,7 +287,7 @@ public class PanelLoadSave : MonoBehaviour
 			}
 			else
 			{
-				CallbackSaveGame(1);
+				CallbackSaveGame(DlgYesNo.YES);
 			}
 		}
 	}
@@ -297,7 +297,7 @@ public class PanelLoadSave : MonoBehaviour
 		FlagInputActive = false;
 		if (mReg.myCloud.IsLinked())
 		{				
-			CallbackLinkApp(1);
+			CallbackLinkApp(DlgYesNo.YES);
 		} 
 		else
 		{
@@ -308,7 +308,7 @@ public class PanelLoadSave : MonoBehaviour
 	
 	public void CallbackLinkApp(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			mReg.myCloud.Link();
 		}
@@ -331,7 +331,7 @@ public class PanelLoadSave : MonoBehaviour
 	
 	private void CallbackBackupConfirmation(int result)
 	{
-		if (result == 1)
+		if (result == DlgYesNo.YES)
 		{
 			mReg.game.DisplayIAPMessage("Just a moment please...", 6.0f);
 			mReg.myCloud.Backup();
@@ -363,7 +363,7 @@ public class PanelLoadSave : MonoBehaviour
 		FlagInputActive = false;
 		if (!File.Exists(Application.persistentDataPath + "/Info"))
 		{
-			CallbackRestoreConfirmation(1);
+			CallbackRestoreConfirmation(DlgYesNo.YES);
 		}
 		else
 		{
@@ -374,7 +374,7 @@ public class PanelLoadSave : MonoBehaviour
 	
 	private void CallbackRestoreConfirmation(int result)
 	{
-		if (result == 1)
+		if (result == DlgYesNo.YES)
 		{
 			mReg.game.DisplayIAPMessage("Just a moment please...", 6.0f);
 			StartCoroutine(CallbackRestore());
@@ -396,7 +396,7 @@ public class PanelLoadSave : MonoBehaviour
 							
 	public void CallbackLoadGame(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			ReturnResult(chosenSlotNo);
 		}
@@ -405,7 +405,7 @@ public class PanelLoadSave : MonoBehaviour
 
 	public void CallbackSaveGame(int choice)
 	{
-		if (choice == 1)
+		if (choice == DlgYesNo.YES)
 		{
 			ReturnResult(chosenSlotNo);
 		}

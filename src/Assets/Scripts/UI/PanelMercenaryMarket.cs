@@ -251,7 +251,7 @@ public class PanelMercenaryMarket : MonoBehaviour
 
     public void CallbackConfirmBuyMerc(int choice)
     {
-        if (choice == 1)
+        if (choice == DlgYesNo.YES)
         {
             // decrease players resources.
             int price = GetCharBuyPrice(clickedIndex);
@@ -286,7 +286,7 @@ public class PanelMercenaryMarket : MonoBehaviour
 
     public void CallbackConfirmSellMerc(int choice)
     {
-        if (choice == 1)
+        if (choice == DlgYesNo.YES)
         {
             Char c = mercList.Get(clickedIndex);
 
