@@ -116,7 +116,7 @@ public void CallbackConfirmSell (int choice)
     if (choice == DlgYesNo.YES) 
     {
         mReg.items.RemoveItemFromInventory(cursoredItem.type, cursoredItem.lvl);
-        try { mReg.mgrSound.PlaySound(9); } catch {}
+        try { mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER); } catch {}
         Char.IncGold(cursoredItem.price * 30 / 100);
         ResetList();
     }
@@ -161,7 +161,7 @@ private void CallbackSellAllConfirmation (int choice)
 {
     if (choice == DlgYesNo.YES) 
     {
-        try { mReg.mgrSound.PlaySound(9); } catch {}
+        try { mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER); } catch {}
         Char.IncGold(mReg.items.SellAllInventoryItemsButLegendary());
         ResetList();
     }
@@ -173,8 +173,8 @@ private void Update ()
     if(!isInputActive) return;
     if(MouseController.IsButtonReleased() )
     {
-        if (btnOptimizeAll.HitTest(Input.mousePosition)) { try { mReg.mgrSound.PlaySound(12); } catch {} OptimizeAll(); }
-        if (btnSellAll.HitTest(Input.mousePosition)) { try { mReg.mgrSound.PlaySound(12); } catch {} SellAll(); }
+        if (btnOptimizeAll.HitTest(Input.mousePosition)) { try { mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); } catch {} OptimizeAll(); }
+        if (btnSellAll.HitTest(Input.mousePosition)) { try { mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK); } catch {} SellAll(); }
 
         // Return result to caller: Click on menu - Back.
         if(mReg.game.IsRightButtonPressed(Input.mousePosition)) { ReturnResult((int)GUIEquipInventoryPool.CHOICE.INVALID); return; }

@@ -152,7 +152,7 @@ public class PanelAction : MonoBehaviour
                 {
                     try
                     {
-                        mReg.mgrSound.PlaySound(12);
+                        mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK);
                     }
                     catch
                     {
@@ -167,7 +167,7 @@ public class PanelAction : MonoBehaviour
                 {
                     try
                     {
-                        mReg.mgrSound.PlaySound(12);
+                        mReg.mgrSound.PlaySound(GameConfiguration.SOUND_BTN_CLICK);
                     }
                     catch
                     { }

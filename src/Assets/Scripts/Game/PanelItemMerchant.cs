@@ -215,7 +215,7 @@ public class PanelItemMerchant : MonoBehaviour
 			
 			try
 			{
-				mReg.mgrSound.PlaySound(9);
+				mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER);
 			}
 			catch {}
 			
@@ -241,7 +241,7 @@ public class PanelItemMerchant : MonoBehaviour
 			
 			try
 			{
-				mReg.mgrSound.PlaySound(9);
+				mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER);
 			}
 			catch {}
 			
@@ -305,7 +305,7 @@ public class PanelItemMerchant : MonoBehaviour
 		{
 			try
 			{
-				mReg.mgrSound.PlaySound(9);
+				mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER);
 			}
 			catch {}
 			

@@ -258,7 +258,7 @@ public class PanelMercenaryMarket : MonoBehaviour
             Char.IncGold(-price);
             try
             {
-                mReg.mgrSound.PlaySound(9);
+                mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER);
             }
             catch { }
             ;
@@ -298,7 +298,7 @@ public class PanelMercenaryMarket : MonoBehaviour
             c.Discard();
             try
             {
-                mReg.mgrSound.PlaySound(9);
+                mReg.mgrSound.PlaySound(GameConfiguration.SOUND_CASH_REGISTER);
             }
             catch { }
             ;
