@@ -92,9 +92,9 @@ public class PanelAction : MonoBehaviour
 				button  [itemIndex].ChangeMaterial(mReg.factory.GetMaterial(IMG_MENU_BUTTON));
 				text[itemIndex].SetText(spm.GetName() + "  " + spm.GetSP() + "/" + chr.GetSP() + "");
 				
-				if (spm.GetTargetType() == 1) {
+				if (spm.GetTargetType() == SPM.TARGET_TYPE_FOE) {
 					icon[itemIndex].ChangeMaterial(mReg.factory.GetMaterial ("ac3.png"));	
-				} else if (spm.GetTargetType() == 2) {
+				} else if (spm.GetTargetType() == SPM.TARGET_TYPE_FRIEND) {
 					icon[itemIndex].ChangeMaterial(mReg.factory.GetMaterial ("ac2.png"));
 				} else {
 					icon[itemIndex].ChangeMaterial(mReg.factory.GetMaterial ("ac2.png"));
@@ -119,7 +119,7 @@ public class PanelAction : MonoBehaviour
 	{	int colorIndex = 0;
 	
 		if (spm.GetSP() > mReg.ce.GetActionChar().GetSP())		colorIndex = 5;
-		else if (spm.GetId() == 23 || spm.GetId() == 62)		// Spell: Help || Summon
+		else if (spm.GetId() == SPMType.ID_SUMMON || spm.GetId() == SPMType.ID_ALLY_CALL)		// Spell: Help || Summon
 		{	if (mReg.charList.GetNoOfAllies() >= mReg.allyPool.GetMaxActiveFactionMembers())
 				colorIndex = 5;
 		}
