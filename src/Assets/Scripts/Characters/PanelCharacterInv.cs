@@ -200,7 +200,7 @@ public class PanelCharacterInv : PanelCharacters
 		{
 			this.iconWeapon.ReplaceFirstFrame(ItemSpec.GetFrameForItemType(this.itemWeapon.type));
 		}
-		if (chr.GetWpnCatalogId() == 0)
+		if (chr.GetWpnCatalogId() == Item.CATALOG_ID_NONE)
 		{ // Weapon slot is empty
 			this.fontWeaponName.SetText("*** Impossible ***");
 			this.fontWeaponName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
@@ -231,7 +231,7 @@ public class PanelCharacterInv : PanelCharacters
 		{
 			this.iconArmor.ReplaceFirstFrame(ItemSpec.GetFrameForItemType(this.itemArmor.type));
 		}
-		if (chr.GetArmorCatalogId() == 0)
+		if (chr.GetArmorCatalogId() == Item.CATALOG_ID_NONE)
 		{ // Armor slot is empty
 			this.fontArmorName.SetText("*** Impossible ***");
 			this.fontArmorName.SetColorMaterial(GameConfiguration.COLOR_WHITE);
@@ -423,12 +423,12 @@ public class PanelCharacterInv : PanelCharacters
 	public bool CanChangeEquipment(Char chr, int cursorPos)
 	{
 	
-		if 			(cursorPos == Constants.INV_CURSOR_WEAPON	&& chr.GetWpnCatalogId() == 0)
+		if 			(cursorPos == Constants.INV_CURSOR_WEAPON	&& chr.GetWpnCatalogId() == Item.CATALOG_ID_NONE)
 		{
 			return false;
 		}
 
-		else if 	(cursorPos == Constants.INV_CURSOR_ARMOR	&& chr.GetArmorCatalogId() == 0)
+		else if 	(cursorPos == Constants.INV_CURSOR_ARMOR	&& chr.GetArmorCatalogId() == Item.CATALOG_ID_NONE)
 		{
 			return false;
 		}
@@ -474,7 +474,7 @@ public class PanelCharacterInv : PanelCharacters
 		case Constants.INV_CURSOR_RING:
 			return Item.CATALOG_ID_RINGS;
 		default:
-			return 0;
+			return Item.CATALOG_ID_NONE;
 		}
 	}
 }

@@ -389,7 +389,7 @@ public class PanelItemMerchant : MonoBehaviour
 	
 	protected void ToggleButton()
 	{
-		if (itemCatalogId == 12)
+		if (itemCatalogId == Item.CATALOG_ID_ALL_ACCESSORIES)
 		{
 			SwitchToWeapons();
 		}
@@ -420,7 +420,7 @@ public class PanelItemMerchant : MonoBehaviour
 	private void SwitchToAccessories()
 	{
 		tabItemType.SetFrameSequence(TAB_ITEM_TYPE_JEWLERY);
-		itemCatalogId = 12;
+		itemCatalogId = Item.CATALOG_ID_ALL_ACCESSORIES;
 		ResetList();
 	}
 		
