@@ -60,13 +60,13 @@ public class ItemEntry {
 
         // price
         int price = item.price;
-        if (shopMode == 2) {
+        if (shopMode == PanelItemMerchant.MODE_SELL) {
             price = price * 30 / 100;
         }
         fontPrice.SetText(price + string.Empty);
 
         // gray font if not affordable for player when buying
-        if (shopMode == 1 && item.price > Char.GetGold()) {
+        if (shopMode == PanelItemMerchant.MODE_BUY && item.price > Char.GetGold()) {
             fontName.SetColorMaterial(5);
             fontPrice.SetColorMaterial(5);
             fontAttributes.SetColorMaterial(5);
