@@ -101,7 +101,7 @@ public class CharPoolEntry
 			goEliteMark.SetActive(true);
 			//use 2 images for vetarn & elite, but there is no variable in here for vetarn
 			//for now that variable will be set in SortAndSearchDisplay.SetDisplay
-			if(chr.GetEliteLvl() > 101){
+			if(chr.GetEliteLvl() > Char.TOP_ELITE_LVL){
 				goEliteMark.SetFrameSequence(new int[1] {1} );
 			}else{
 				goEliteMark.SetFrameSequence(new int[1] {0} );
@@ -130,14 +130,14 @@ public class CharPoolEntry
 		}else{
 			fontHP.SetText(chr.GetHP() + "/" + chr.GetHPMax());
 			fontClass.SetText( chr.GetClassName() );
-			if(chr.GetDamageAttrib() == 4){
+			if(chr.GetDamageAttrib() == Attributes.POW){
 				fontAtk.SetText("Pow "+chr.GetPow());
 			}else{
 				fontAtk.SetText("Atk "+chr.GetAtk());
 			}
 			fontLvl.SetText("Lv."+chr.GetLvl()+"  Exp "+chr.GetExp()+"%");
 			fontMov.SetText("Mov "+chr.GetMovRange());
-			if( mReg.charList.GetNoOfFactionMembers(0) >= mReg.allyPool.GetMaxActiveFactionMembers() 
+			if( mReg.charList.GetNoOfFactionMembers(Faction.ALLY) >= mReg.allyPool.GetMaxActiveFactionMembers() 
 					&& ! mReg.cmps.IsCampScenario(mReg.sm.GetScenId())){
 				fontName.SetColorMaterial(GameConfiguration.COLOR_GREY);
 				fontHP.SetColorMaterial(GameConfiguration.COLOR_GREY);

@@ -159,7 +159,7 @@ public abstract class PanelCharacters : MonoBehaviour
 		if (chr.GetEliteLvl () > 0)
 		{
 			spriteEliteMark.SetActive(true);
-			if (chr.GetEliteLvl () > 101)
+			if (chr.GetEliteLvl () > Char.TOP_ELITE_LVL)
 			{
 				spriteEliteMark.SetFrameSequence(new int[] {1});
 			}

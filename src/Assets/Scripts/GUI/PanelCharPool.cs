@@ -259,7 +259,7 @@ public class PanelCharPool : MonoBehaviour
 	
 	private void ChangeToNextSortOrder()
 	{
-		if (GameOptions.currentSortAlgorithm == 5)
+		if (GameOptions.currentSortAlgorithm == CharPool.NUMBER_OF_SORT_ALGORITHMS)
 			GameOptions.currentSortAlgorithm = 1;
 		else
 			GameOptions.currentSortAlgorithm++;
@@ -296,7 +296,7 @@ public class PanelCharPool : MonoBehaviour
 		switch(result)
 		{
 			case 1:
-				mReg.game.ShowMessageBox("Info", "Activation limit reached (" + mReg.charList.GetNoOfFactionMembers(0) + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").", null);
+				mReg.game.ShowMessageBox("Info", "Activation limit reached (" + mReg.charList.GetNoOfFactionMembers(Faction.ALLY) + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").", null);
 				break;
 								
 			case 2:

@@ -88,7 +88,7 @@ public class MercEntry {
 
         if (chr.GetEliteLvl() > 0) {
             goEliteMark.SetActive(true);
-            if (chr.GetEliteLvl() > 101) {
+            if (chr.GetEliteLvl() > Char.TOP_ELITE_LVL) {
                 goEliteMark.SetFrameSequence(new int[] { 1 });
             } else {
                 goEliteMark.SetFrameSequence(new int[] { 0 });
@@ -100,7 +100,7 @@ public class MercEntry {
         fontName.SetText(chr.GetFirstName());
         fontPrice.SetText("Gold: " + price);
         fontClass.SetText(chr.GetClassName());
-        if (chr.GetDamageAttrib() == 4) {
+        if (chr.GetDamageAttrib() == Attributes.POW) {
             fontAtk.SetText("Pow " + chr.GetPow());
         } else {
             fontAtk.SetText("Atk " + chr.GetAtk());
