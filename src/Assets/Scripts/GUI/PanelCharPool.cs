@@ -211,7 +211,7 @@ public class PanelCharPool : MonoBehaviour
 				}
 				
 				if (ActivateCharacter(mReg.allyPool.GetChar(clickedIndex)) == 0)
-				{	mReg.game.SetButtonMode(2);
+				{	mReg.game.SetButtonMode(GameService.MODE_CANCEL);
 					ReturnResult(clickedIndex);
 				}
 	}	}	}
@@ -328,7 +328,7 @@ public class PanelCharPool : MonoBehaviour
 	
     private void MoveOutAndWalk(Char chr)
     {
-		mReg.game.SetButtonMode(2);
+		mReg.game.SetButtonMode(GameService.MODE_CANCEL);
         try
         {
             mReg.action.Execute();

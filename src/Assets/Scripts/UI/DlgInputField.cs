@@ -64,7 +64,7 @@ public class DlgInputField : MonoBehaviour {
         mReg.game.isScrollListInputActive = false;
         mReg.game.isCharPanelInputActive = false;
         formerButtonMode = mReg.game.GetButtonMode();
-        mReg.game.SetButtonMode(0);
+        mReg.game.SetButtonMode(GameService.MODE_NONE);
 
         MouseController.Reset();
 

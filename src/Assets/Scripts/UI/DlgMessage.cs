@@ -34,7 +34,7 @@ public class DlgMessage : MonoBehaviour {
         mReg.game.isCharPanelInputActive = false;
         mReg.game.flagMainUpdateBlocked = true;
         buttonModeBackup = mReg.game.GetButtonMode();
-        mReg.game.SetButtonMode(0);
+        mReg.game.SetButtonMode(GameService.MODE_NONE);
 
         MouseController.Reset();
         InitElements(header, message, color);

@@ -44,7 +44,7 @@ public class DlgYesNo : MonoBehaviour {
         mReg.game.isScrollListInputActive = false;
         mReg.game.isCharPanelInputActive = false;
         formerButtonMode = mReg.game.GetButtonMode();
-        mReg.game.SetButtonMode(0);
+        mReg.game.SetButtonMode(GameService.MODE_NONE);
 
         MouseController.Reset();
 
