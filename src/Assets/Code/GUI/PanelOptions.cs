@@ -173,7 +173,7 @@ public class PanelOptions : MonoBehaviour {
 			{
 				if (flagCalledFromBattlefield)
 				{
-					ReturnResult(1);
+					ReturnResult(COMING_FROM_BTN_CLOSE);
 				}
 				else
 				{
