@@ -128,7 +128,7 @@ public class PanelLoadSave : MonoBehaviour
 		{
 			header = "Load game";
 			noOfSlots = 6;
-			fontSlotSprite[5].SetActive(true);
+			fontSlotSprite[GameSaveInfo.SLOT_AUTOSAVE].SetActive(true);
 			btnBackupRestore.SetText("Restore");
 		}        
 		cursorX = cursor.GetCenterX();
