@@ -110,8 +110,7 @@ public class PanelCharacterSkills : PanelCharacters
 			this.fontLvl[i].SetText("Lv." + spmMini.reqLvl);
 			i++;
 		}
-		int j = this.noOfSkills;
-		for (i = j; i < Constants.SKILLS_NO_SKILLS_DISPLAYABLE; i++)
+		for (i = this.noOfSkills; i < Constants.SKILLS_NO_SKILLS_DISPLAYABLE; i++)
 		{ 
 			this.bg[i].SetActive(false);
 			this.fontSkill[i].SetActive(false);

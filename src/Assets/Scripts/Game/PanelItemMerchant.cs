@@ -143,8 +143,7 @@ public class PanelItemMerchant : MonoBehaviour
 
 	private void InitEntries(int startIndex)
 	{
-		int j = visibleListEntries.Count;
-		for (int i = 0; i < j; i++)
+		for (int i = 0; i < visibleListEntries.Count; i++)
 		{
 			ItemEntry entry = (ItemEntry)visibleListEntries[i];
 			if (startIndex + i >= noOfListItems)
