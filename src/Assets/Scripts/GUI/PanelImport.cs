@@ -68,14 +68,14 @@ public class PanelImport : MonoBehaviour
 		fontDescription = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		fontDescription.transform.parent = this.gameObject.transform;
 
-		string text = "If you have never used the 'Export' functionality of an older game version, you won't find anything useful here. ^";
-		text += "Backup of game saves and device synchronization is done from now on via the normal Load / Save dialogue.^^";
-		text += "You can still import game saves made with an older game version using the button below, however.^^";
-		text += "1) If the game doesn't find exported game saves, everything remains unchanged.^^";
-		text += "2) A successful import will delete all game saves and replace them with the imported ones. There is no merging of single save slots. Everything will be wiped clean.^^";
-		text += "3) Don't try to manually move old game saves to the new cloud repository or the other way around. The old export / import mechanism and the new cloud system are NOT compatible.";
+		string description = "If you have never used the 'Export' functionality of an older game version, you won't find anything useful here. ^";
+		description += "Backup of game saves and device synchronization is done from now on via the normal Load / Save dialogue.^^";
+		description += "You can still import game saves made with an older game version using the button below, however.^^";
+		description += "1) If the game doesn't find exported game saves, everything remains unchanged.^^";
+		description += "2) A successful import will delete all game saves and replace them with the imported ones. There is no merging of single save slots. Everything will be wiped clean.^^";
+		description += "3) Don't try to manually move old game saves to the new cloud repository or the other way around. The old export / import mechanism and the new cloud system are NOT compatible.";
 
-		fontDescription.SetText(text, 0.93f, 0.0f);
+		fontDescription.SetText(description, 0.93f, 0.0f);
 		fontDescription.SetPosition(0.04f, 0.06f, -1.0f);
 
 		fontLog = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
