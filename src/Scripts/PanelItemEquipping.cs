@@ -84,7 +84,7 @@ private void InitEntries (int startIndex) // Entries can update themselves at th
     byte slotIndex = mReg.items.GetItemSlotForCatalogId(itemCatalogId);
 
     // Show the equipped mark on the top item only if an equipable item is going to be the first in list.
-    if (itemList.Count > 0 && charPanelCalledFor.equipment[slotIndex].lvl == ((Item)itemList[0]).lvl && charPanelCalledFor.equipment[slotIndex].type == (byte)((Item)itemList[0]).type) spriteEquipped.SetActive(true);
+    if (itemList.Count > 0 && charPanelCalledFor.equipment[slotIndex].lvl == ((Item)itemList[0]).lvl && charPanelCalledFor.equipment[slotIndex].type == ((Item)itemList[0]).type) spriteEquipped.SetActive(true);
     else spriteEquipped.SetActive(false);
 
     for(int i = visibleListEntries.Count, j; i-- > 0; )
