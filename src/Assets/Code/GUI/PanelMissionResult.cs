@@ -69,12 +69,12 @@ public class PanelMissionResult : MonoBehaviour
 		fontScenarioId = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1);
 		fontScenarioId.transform.parent = gameObject.transform;
-		fontScenarioId.SetColorMaterial(0);
+		fontScenarioId.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 		
 		fontTitle = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.2f);
 		fontTitle.transform.parent = gameObject.transform;
-		fontTitle.SetColorMaterial(0);
+		fontTitle.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 
 		fontDescriptionHeader = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.3f);
@@ -83,7 +83,7 @@ public class PanelMissionResult : MonoBehaviour
 		fontDescription = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1f);
 		fontDescription.transform.parent = gameObject.transform;
-		fontDescription.SetColorMaterial(4);
+		fontDescription.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
 		fontHintsHeader = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
@@ -93,7 +93,7 @@ public class PanelMissionResult : MonoBehaviour
 		fontHints = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1f);
 		fontHints.transform.parent = gameObject.transform;
-		fontHints.SetColorMaterial(4);
+		fontHints.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		
 		fontRewardHeader = 
 			mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
@@ -106,7 +106,7 @@ public class PanelMissionResult : MonoBehaviour
 			fontRewards[i] = 
 				mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1);
 			fontRewards[i].transform.parent = gameObject.transform;
-			fontRewards[i].SetColorMaterial(4);
+			fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		}
 	}
 	
@@ -194,17 +194,17 @@ public class PanelMissionResult : MonoBehaviour
 					// Hack to mark dynamic alert colored changes.
 					if (str.Contains("@L"))
 					{
-						fontRewards[i].SetColorMaterial(7);
+						fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_PURPLE);
 						str = str.Substring(2);
 					}
 					else if (str.Contains("@R"))
 					{
-						fontRewards[i].SetColorMaterial(1);
+						fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_BLUE);
 						str = str.Substring(2);
 					}
 					else
 					{
-						fontRewards[i].SetColorMaterial(4);
+						fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_TEXT);
 					}
 					
 					fontRewards[i].SetText(str);

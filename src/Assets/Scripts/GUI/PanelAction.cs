@@ -116,12 +116,12 @@ public class PanelAction : MonoBehaviour
 	}
 	
 	protected void SetMenuItemColor(SPM spm, int index)
-	{	int colorIndex = 0;
+	{	int colorIndex = GameConfiguration.COLOR_WHITE;
 	
-		if (spm.GetSP() > mReg.ce.GetActionChar().GetSP())		colorIndex = 5;
+		if (spm.GetSP() > mReg.ce.GetActionChar().GetSP())		colorIndex = GameConfiguration.COLOR_GREY;
 		else if (spm.GetId() == SPMType.ID_SUMMON || spm.GetId() == SPMType.ID_ALLY_CALL)		// Spell: Help || Summon
 		{	if (mReg.charList.GetNoOfAllies() >= mReg.allyPool.GetMaxActiveFactionMembers())
-				colorIndex = 5;
+				colorIndex = GameConfiguration.COLOR_GREY;
 		}
 		
 		text[index].SetColorMaterial(colorIndex);

@@ -58,15 +58,15 @@ public class PanelCharPool : MonoBehaviour
 	{
 		fontHeaderActiveInfo = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>());
 		fontHeaderActiveInfo.transform.parent = gameObject.transform;
-		fontHeaderActiveInfo.SetColorMaterial(1);
+		fontHeaderActiveInfo.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 
 		fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>());
 		fontHeader.transform.parent = gameObject.transform;
-		fontHeader.SetColorMaterial(0);
+		fontHeader.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 
 		fontHeaderAppendix = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>());
 		fontHeaderAppendix.transform.parent = gameObject.transform;
-		fontHeaderAppendix.SetColorMaterial(6);
+		fontHeaderAppendix.SetColorMaterial(GameConfiguration.COLOR_GREEN);
 
 		background = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), "bg.png");
 		background.transform.parent = gameObject.transform;
@@ -134,13 +134,13 @@ public class PanelCharPool : MonoBehaviour
 		{
 			fontHeaderActiveInfo.SetText("Gold: " + Char.GetGold());
 			fontHeaderActiveInfo.SetPosition(fontHeaderActiveInfo.GetCenterX(), 0.02f, -1.0f);
-			fontHeaderActiveInfo.SetColorMaterial(4);
+			fontHeaderActiveInfo.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		}
 		else
 		{
 			fontHeaderActiveInfo.SetText("Battlefield: " + mReg.charList.GetNoOfAllies() + "/" + mReg.allyPool.GetMaxActiveFactionMembers());
 			fontHeaderActiveInfo.SetPosition(fontHeaderActiveInfo.GetCenterX(), 0.02f, -1.0f);
-			fontHeaderActiveInfo.SetColorMaterial(1);
+			fontHeaderActiveInfo.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 		}
 
 		string msg = noOfListItems + " character";

@@ -61,7 +61,7 @@ public class PanelImport : MonoBehaviour
 
 		fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
 		fontHeader.transform.parent = this.gameObject.transform;
-		fontHeader.SetColorMaterial(4);
+		fontHeader.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		fontHeader.SetText("Import old game saves", 0.92f, 0.0f);
 		fontHeader.SetPosition(fontHeader.GetCenterX(), 0.015f, -1);
 
@@ -80,7 +80,7 @@ public class PanelImport : MonoBehaviour
 
 		fontLog = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.8f);
 		fontLog.transform.parent = this.gameObject.transform;
-		fontLog.SetColorMaterial(5);
+		fontLog.SetColorMaterial(GameConfiguration.COLOR_GREY);
 	}
 	
 	private void InitEntries()

@@ -45,22 +45,22 @@ public class PanelQuickInfo : MonoBehaviour
 		tabChar.SetPosition(0.0f, POS_Y, -0.5f);
 		tabChar.name = "Tab Char";
 
-		fontName = CreateFont(tabChar.gameObject, 1.0f, 0);
+		fontName = CreateFont(tabChar.gameObject, 1.0f, GameConfiguration.COLOR_WHITE);
 		fontName.SetPosition(COL_1, POS_Y + 0.015f, -1.0f);
-		fontClass = CreateFont(tabChar.gameObject, 0.9f, 4);
+		fontClass = CreateFont(tabChar.gameObject, 0.9f, GameConfiguration.COLOR_TEXT);
 		fontClass.SetPosition(COL_1, POS_Y + 0.06f, -1.0f);
-		fontHP = CreateFont(tabChar.gameObject, 1.0f, 4);
+		fontHP = CreateFont(tabChar.gameObject, 1.0f, GameConfiguration.COLOR_TEXT);
 		fontHP.SetPosition(COL_2, POS_Y + 0.015f, -1.0f);
-		fontSP = CreateFont(tabChar.gameObject, 1.0f, 4);
+		fontSP = CreateFont(tabChar.gameObject, 1.0f, GameConfiguration.COLOR_TEXT);
 		fontSP.SetPosition(COL_2, POS_Y + 0.06f, -1.0f);
 
-		fontSPMText = CreateFont(gameObject, 0.9f, 4);
+		fontSPMText = CreateFont(gameObject, 0.9f, GameConfiguration.COLOR_TEXT);
 		fontSPMText.SetPosition(COL_1, POS_Y + 0.015f, -1.0f);
 		fontSPMText.name = "SPM Text";
 
-		fontSpeaker = CreateFont(gameObject, 1.0f, 6);
+		fontSpeaker = CreateFont(gameObject, 1.0f, GameConfiguration.COLOR_GREEN);
 		fontSpeaker.SetPosition(COL_1, POS_Y + 0.015f, -1.0f);
-		fontDialog = CreateFont(gameObject, 0.9f, 4);
+		fontDialog = CreateFont(gameObject, 0.9f, GameConfiguration.COLOR_TEXT);
 		fontDialog.SetPosition(COL_1, POS_Y + 0.055f, -1.0f);
 
 		tabChar.SetActive(false);
