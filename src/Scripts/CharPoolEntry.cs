@@ -150,23 +150,23 @@ public class CharPoolEntry
 				if(GameOptions.currentSortAlgorithm == 3)
 					fontHP.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
-					fontHP.SetColorMaterial(0);	
+					fontHP.SetColorMaterial(GameConfiguration.COLOR_WHITE);	
 				if(GameOptions.currentSortAlgorithm == 1)
 					fontClass.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
-					fontClass.SetColorMaterial(0);	
+					fontClass.SetColorMaterial(GameConfiguration.COLOR_WHITE);	
 				if(GameOptions.currentSortAlgorithm == 4)
 					fontAtk.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
-					fontAtk.SetColorMaterial(0);	
+					fontAtk.SetColorMaterial(GameConfiguration.COLOR_WHITE);	
 				if(GameOptions.currentSortAlgorithm == 2)
 					fontLvl.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
-					fontLvl.SetColorMaterial(0);	
+					fontLvl.SetColorMaterial(GameConfiguration.COLOR_WHITE);	
 				if(GameOptions.currentSortAlgorithm == 5)
 					fontMov.SetColorMaterial(GameConfiguration.COLOR_BLUE);
 				else
-					fontMov.SetColorMaterial(0);	
+					fontMov.SetColorMaterial(GameConfiguration.COLOR_WHITE);	
 			}
 		}
 	}

@@ -63,7 +63,7 @@ public class PanelCharacterSkills : PanelCharacters
 
 		this.fontDescription = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.95f);
 		this.fontDescription.transform.parent = base.gameObject.transform;
-		this.fontDescription.SetColorMaterial(6);
+		this.fontDescription.SetColorMaterial(GameConfiguration.COLOR_GREEN);
 	}
 
 	protected override void InitEntriesDerived(Char chr)
@@ -91,7 +91,7 @@ public class PanelCharacterSkills : PanelCharacters
 				{
 					this.fontSkill[i].SetColorMaterial(GameConfiguration.COLOR_WHITE);
 				}
-				this.fontLvl[i].SetColorMaterial(0);
+				this.fontLvl[i].SetColorMaterial(GameConfiguration.COLOR_WHITE);
 			}
 			else
 			{

@@ -126,7 +126,7 @@ public abstract class PanelCharacters : MonoBehaviour
 
 		fontRace = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.68f);
 		fontRace.transform.parent = this.gameObject.transform;
-		fontRace.SetColorMaterial(5);
+		fontRace.SetColorMaterial(GameConfiguration.COLOR_GREY);
 		fontRace.SetPosition(0.018f, 0.035f, -1.0f);
 		fontRace.name = "Race";
 
@@ -146,7 +146,7 @@ public abstract class PanelCharacters : MonoBehaviour
 
 		fontGold = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
 		fontGold.transform.parent = this.gameObject.transform;
-		fontGold.SetColorMaterial(4);
+		fontGold.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		fontGold.SetPosition(0.730f, 0.010f, -1.0f);
 		fontGold.name = "Gold";
 	}

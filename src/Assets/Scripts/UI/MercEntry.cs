@@ -32,7 +32,7 @@ public class MercEntry {
 
         fontNumber = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontNumber.transform.parent = parent.transform;
-        fontNumber.SetColorMaterial(4);
+        fontNumber.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         if (chr == null) {
             spriteCharacter = mReg.factory.CreateScreenSprite(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), 4, 4, "ch_peasant.png", localScale * 1f);
@@ -50,11 +50,11 @@ public class MercEntry {
 
         fontPrice = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontPrice.transform.parent = parent.transform;
-        fontPrice.SetColorMaterial(4);
+        fontPrice.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontClass = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontClass.transform.parent = parent.transform;
-        fontClass.SetColorMaterial(6);
+        fontClass.SetColorMaterial(GameConfiguration.COLOR_GREEN);
 
         fontAtk = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontAtk.transform.parent = parent.transform;
