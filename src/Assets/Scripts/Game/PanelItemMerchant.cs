@@ -111,7 +111,7 @@ public class PanelItemMerchant : MonoBehaviour
 		
 		fontGold = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
 		fontGold.transform.parent = gameObject.transform;
-		fontGold.SetColorMaterial(4);
+		fontGold.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 		
 		fontItemComparison = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.85f);
 		fontItemComparison.transform.parent = gameObject.transform;
@@ -187,7 +187,7 @@ public class PanelItemMerchant : MonoBehaviour
 				cursoredItem = (Item)itemList[clickedIndex];
 				if (Char.GetGold() < cursoredItem.price)
 				{
-					mReg.game.dlgMessage.Show(mReg, "Info", "You can't afford this item.", 2, CallbackCantAfford);
+					mReg.game.dlgMessage.Show(mReg, "Info", "You can't afford this item.", GameConfiguration.COLOR_BLACK, CallbackCantAfford);
 				}
 				else
 				{
@@ -358,7 +358,7 @@ public class PanelItemMerchant : MonoBehaviour
 				if (charBetterItemCursored == null)
 				{
 					infoText = "No improvement";
-					fontItemComparison.SetColorMaterial(0);
+					fontItemComparison.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 				}
 				else
 				{

@@ -87,7 +87,7 @@ public class PanelLoadSave : MonoBehaviour
 		
 		fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
 		fontHeader.transform.parent = gameObject.transform;
-		fontHeader.SetColorMaterial(6);
+		fontHeader.SetColorMaterial(GameConfiguration.COLOR_GREEN);
 		
 		cursor = mReg.factory.CreateScreenSprite(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), "scrollcursorbroad.png");
 		cursor.transform.parent = gameObject.transform;
@@ -105,7 +105,7 @@ public class PanelLoadSave : MonoBehaviour
 			
 			fontSlotInfo[i] = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 			fontSlotInfo[i].transform.parent = gameObject.transform;
-			fontSlotInfo[i].SetColorMaterial(4);
+			fontSlotInfo[i].SetColorMaterial(GameConfiguration.COLOR_TEXT);
 			
 			fontSlotScen[i] = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 0.9f);
 			fontSlotScen[i].transform.parent = gameObject.transform;

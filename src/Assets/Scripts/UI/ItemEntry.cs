@@ -30,14 +30,14 @@ public class ItemEntry {
 
         fontName = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontName.transform.parent = parent.transform;
-        fontName.SetColorMaterial(4);
+        fontName.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontAttributes = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontAttributes.transform.parent = parent.transform;
 
         fontPrice = mReg.factory.CreateScreenFont(mReg, mReg.game.scrollListCamera.GetComponent<Camera>(), localScale);
         fontPrice.transform.parent = parent.transform;
-        fontPrice.SetColorMaterial(4);
+        fontPrice.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         SetPosition(entryIndex * GetHeight());
         Assign(item, shopMode);
@@ -67,12 +67,12 @@ public class ItemEntry {
 
         // gray font if not affordable for player when buying
         if (shopMode == PanelItemMerchant.MODE_BUY && item.price > Char.GetGold()) {
-            fontName.SetColorMaterial(5);
-            fontPrice.SetColorMaterial(5);
-            fontAttributes.SetColorMaterial(5);
+            fontName.SetColorMaterial(GameConfiguration.COLOR_GREY);
+            fontPrice.SetColorMaterial(GameConfiguration.COLOR_GREY);
+            fontAttributes.SetColorMaterial(GameConfiguration.COLOR_GREY);
         } else {
-            fontPrice.SetColorMaterial(4);
-            fontAttributes.SetColorMaterial(0);
+            fontPrice.SetColorMaterial(GameConfiguration.COLOR_TEXT);
+            fontAttributes.SetColorMaterial(GameConfiguration.COLOR_WHITE);
             fontName.SetColorMaterial(item.GetColor());
         }
     }

@@ -140,11 +140,11 @@ public class PanelMercenaryMarket : MonoBehaviour
 
         fontHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontHeader.transform.parent = gameObject.transform;
-        fontHeader.SetColorMaterial(4);
+        fontHeader.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontGold = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontGold.transform.parent = gameObject.transform;
-        fontGold.SetColorMaterial(4);
+        fontGold.SetColorMaterial(GameConfiguration.COLOR_TEXT);
         fontGold.SetPosition(0.65f, 0.02f, -1.0f);
 
         // create a list of entries that can be displayed at once
