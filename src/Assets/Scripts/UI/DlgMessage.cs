@@ -18,7 +18,7 @@ public class DlgMessage : MonoBehaviour {
     private bool isCharPanelBackup;
 
     public void Show(SystemRegistry reg, string header, string message, GUICallbackDelegate callbackCloseMessageBox = null) {
-        Show(reg, header, message, 2, callbackCloseMessageBox);
+        Show(reg, header, message, GameConfiguration.COLOR_BLACK, callbackCloseMessageBox);
     }
 
     public void Show(SystemRegistry reg, string header, string message, int color, GUICallbackDelegate callbackCloseMessageBox = null) {
@@ -62,7 +62,7 @@ public class DlgMessage : MonoBehaviour {
         bgBottomBar.SetPosition(bgBottomBar.GetCenterX(), bgMiddleBar.GetY() + bgMiddleBar.GetHeightInScreenSpace() * marginReduction, -2.5f);
 
         fontHeader.Init(mReg, mReg.game.orthoCamera);
-        fontHeader.SetColorMaterial(2);
+        fontHeader.SetColorMaterial(GameConfiguration.COLOR_BLACK);
         fontHeader.SetText(header);
         fontHeader.SetPosition(fontHeader.GetCenterX(), bgTitleBar.GetY() + 0.014f, -3f);
     }

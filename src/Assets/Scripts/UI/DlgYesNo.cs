@@ -60,7 +60,7 @@ public class DlgYesNo : MonoBehaviour {
 
     private void InitElements (string header, string message) {
         font.Init(mReg, mReg.game.orthoCamera);
-        font.SetColorMaterial(2);
+        font.SetColorMaterial(GameConfiguration.COLOR_BLACK);
         font.SetText(message, 0.62f, 0f);
         font.SetPosition(font.GetCenterX(), font.GetCenterY() - mReg.game.hudCamera.rect.height / 2f, -3f);
 
@@ -83,7 +83,7 @@ public class DlgYesNo : MonoBehaviour {
         btnNo.SetPosition(btnNo.GetCenterX() + 0.16f, bgBottomBar.GetY() + bgBottomBar.GetHeightInScreenSpace() - 0.13f, -3f);
 
         fontHeader.Init(mReg, mReg.game.orthoCamera);
-        fontHeader.SetColorMaterial(2);
+        fontHeader.SetColorMaterial(GameConfiguration.COLOR_BLACK);
         fontHeader.SetText(header);
         fontHeader.SetPosition(fontHeader.GetCenterX(), bgTitleBar.GetY() + 0.014f, -3f);
     }

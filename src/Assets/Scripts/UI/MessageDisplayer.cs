@@ -27,7 +27,7 @@ public class MessageDisplayer : MonoBehaviour {
 
         text = reg.factory.CreateScreenFont(reg, reg.cameraMessage, 1f);
         text.transform.parent = this.gameObject.transform;
-        text.SetColorMaterial(2);
+        text.SetColorMaterial(GameConfiguration.COLOR_BLACK);
         text.SetActive(false);
 
         flagMessageIsCurrentlyDisplayed = false;

@@ -120,19 +120,19 @@ public class PanelMissionDescription : MonoBehaviour
 
         fontScenarioId = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontScenarioId.transform.parent = gameObject.transform;
-        fontScenarioId.SetColorMaterial(0);
+        fontScenarioId.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 
         fontSpawnLvl = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontSpawnLvl.transform.parent = gameObject.transform;
-        fontSpawnLvl.SetColorMaterial(4);
+        fontSpawnLvl.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontTitle = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.2f);
         fontTitle.transform.parent = gameObject.transform;
-        fontTitle.SetColorMaterial(0);
+        fontTitle.SetColorMaterial(GameConfiguration.COLOR_WHITE);
 
         fontDescription = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontDescription.transform.parent = gameObject.transform;
-        fontDescription.SetColorMaterial(4);
+        fontDescription.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontVictoryHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
         fontVictoryHeader.transform.parent = gameObject.transform;
@@ -140,7 +140,7 @@ public class PanelMissionDescription : MonoBehaviour
 
         fontVictory = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontVictory.transform.parent = gameObject.transform;
-        fontVictory.SetColorMaterial(4);
+        fontVictory.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontDefeatHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
         fontDefeatHeader.transform.parent = gameObject.transform;
@@ -148,7 +148,7 @@ public class PanelMissionDescription : MonoBehaviour
 
         fontDefeat = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
         fontDefeat.transform.parent = gameObject.transform;
-        fontDefeat.SetColorMaterial(4);
+        fontDefeat.SetColorMaterial(GameConfiguration.COLOR_TEXT);
 
         fontRewardHeader = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.1f);
         fontRewardHeader.transform.parent = gameObject.transform;
@@ -159,7 +159,7 @@ public class PanelMissionDescription : MonoBehaviour
         {
             fontRewards[i] = mReg.factory.CreateScreenFont(mReg, mReg.game.orthoCamera.GetComponent<Camera>(), 1.0f);
             fontRewards[i].transform.parent = gameObject.transform;
-            fontRewards[i].SetColorMaterial(4);
+            fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_TEXT);
         }
     }
 
@@ -223,17 +223,17 @@ public class PanelMissionDescription : MonoBehaviour
                 string value = (string)rewards[i];
 				if (value.Contains("@L"))
 				{
-					fontRewards[i].SetColorMaterial(7);
+					fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_PURPLE);
 					value = value.Substring(2);
 				}
 				else if (value.Contains("@R"))
 				{
-					fontRewards[i].SetColorMaterial(1);
+					fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_BLUE);
 					value = value.Substring(2);
 				}
                 else
                 {
-                    fontRewards[i].SetColorMaterial(4);
+                    fontRewards[i].SetColorMaterial(GameConfiguration.COLOR_TEXT);
                 }
 
                 fontRewards[i].SetText(value);
