@@ -183,7 +183,7 @@ public class PanelCharPool : MonoBehaviour
 			else
 			{	int res = mReg.allyPool.CanBeActivated(chr);
 				
-				if (res == 0)
+				if (res == CharPool.ACT_OK)
 				{	mReg.action.allyCallName = chr.GetFirstName();
 				}
 				else
@@ -210,7 +210,7 @@ public class PanelCharPool : MonoBehaviour
 					return;
 				}
 				
-				if (ActivateCharacter(mReg.allyPool.GetChar(clickedIndex)) == 0)
+				if (ActivateCharacter(mReg.allyPool.GetChar(clickedIndex)) == CharPool.ACT_OK)
 				{	mReg.game.SetButtonMode(GameService.MODE_CANCEL);
 					ReturnResult(clickedIndex);
 				}
@@ -273,13 +273,13 @@ public class PanelCharPool : MonoBehaviour
 
 	private int ActivateCharacter(Char chr)
 	{	if (mReg.allyPool.GetSize() == 0)
-			return 0;
+			return CharPool.ACT_OK;
 
 		int result = mReg.allyPool.Activate(chr, mReg.cursor.GetXY());
 
 		switch(result)
 		{
-			case 0:
+			case CharPool.ACT_OK:
 				chr.SetActionInvokedFromPool(true);
 				MoveOutAndWalk(chr);
 				break;
@@ -295,15 +295,15 @@ public class PanelCharPool : MonoBehaviour
 	{
 		switch(result)
 		{
-			case 1:
+			case CharPool.ACT_MAX_ACTIVE_FACTION_LIMIT_REACHED:
 				mReg.game.ShowMessageBox("Info", "Activation limit reached (" + mReg.charList.GetNoOfFactionMembers(Faction.ALLY) + "/" + mReg.allyPool.GetMaxActiveFactionMembers() + ").", null);
 				break;
 								
-			case 2:
+			case CharPool.ACT_WOUNDED:
 				mReg.game.ShowMessageBox("Info", chr.GetFirstName() + " is not available yet.", null);
 				break;
 								
-			case 4:
+			case CharPool.ACT_FINISHED_TURN:
 				mReg.game.ShowMessageBox("Info", chr.GetFirstName() + " has finished his turn already.", null);
 				break;
 	}	}
