@@ -267,7 +267,7 @@ public class PanelMercenaryMarket : MonoBehaviour
             Char newMerc = mercList.Get(clickedIndex);
             newMerc = CharFactory.Create(
                             mReg, false, newMerc.GetClassId(), 1,
-                            newMerc.GetFirstName(), 0, 0, 0, false, 0, false, true
+                            newMerc.GetFirstName(), 0, 0, Faction.ALLY, false, 0, false, true
                             );
 
             newMerc.SetPoolCharacter(true);
@@ -339,7 +339,7 @@ public class PanelMercenaryMarket : MonoBehaviour
         {
             Char c = CharFactory.Create(
                 mReg, false, ((Char)mercList[index]).GetClassId(), 1,
-                "", 0, 0, 0, false, 0, false, false
+                "", 0, 0, Faction.ALLY, false, 0, false, false
                 );
 
             mercList[index] = c;
@@ -361,7 +361,7 @@ public class PanelMercenaryMarket : MonoBehaviour
             {
                 Char c = CharFactory.Create(
                     mReg, false, classId, 1,
-                    "", 0, 0, 0, false, 0, false, false
+                    "", 0, 0, Faction.ALLY, false, 0, false, false
                     );
 
                 ret.Add(c);
