@@ -34,30 +34,30 @@ public class EngineAI : EngineCharacter {
             Char currOpponent = (Char)lstActors[i];
 
             // remove previously assigned focus buffs
-            mReg.buffList.RemoveBuffs(currOpponent, 10);
+            mReg.buffList.RemoveBuffs(currOpponent, Attributes.AGGRO);
 
             // opponent aggro due to HP
             if (currOpponent.GetHPPercent() < Char.HP_ALMOST_DEAD) {
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 550, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 550, BuffConstants.TURN));
             } else if (currOpponent.GetHPPercent() < Char.HP_LOW_ALERT_PER_CENT) {
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 400, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 400, BuffConstants.TURN));
             } else if (currOpponent.GetHPPercent() < Char.HP_WOUNDED_PER_CENT) {
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 70, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 70, BuffConstants.TURN));
             }
 
             // rise opponent aggro by armor catalog id
-            if (currOpponent.GetArmorCatalogId() == 7)
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 80, 1));
+            if (currOpponent.GetArmorCatalogId() == Item.CATALOG_ID_ROBES)
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 80, BuffConstants.TURN));
 
             // bonus for  barracks without defense
-            CoordList vCoordsUnoccupiedBarracks = mReg.objList.GetCoords(2);
+            CoordList vCoordsUnoccupiedBarracks = mReg.objList.GetCoords(Obj.OBJ_TYPE_ENEMY_BARRACKS);
             foreach (Coord unoccBarracks in vCoordsUnoccupiedBarracks) {
                 if (mReg.charList.Get(unoccBarracks) == null && currOpponent.IsAlly() && CanMoveTo(currOpponent, unoccBarracks)) {
                     int bonusScore = 500;
                     if (vCoordsUnoccupiedBarracks.GetSize() == 1) {
                         bonusScore = 1000;
                     }
-                    mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, Mathf.Max(0, bonusScore - 37 * currOpponent.GetXY().GetDistance(unoccBarracks)), 1));
+                    mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, Mathf.Max(0, bonusScore - 37 * currOpponent.GetXY().GetDistance(unoccBarracks)), BuffConstants.TURN));
                     if (!threatenedOwnBarracks.ContainsContent(unoccBarracks)) {
                         threatenedOwnBarracks.Add(unoccBarracks);
                         noOfThreatenedUnoccupiedBarracks++;
@@ -71,7 +71,7 @@ public class EngineAI : EngineCharacter {
                 if (vCoordsUnoccupiedBarracks.GetSize() == 1) {
                     bonusScore = 1000;
                 }
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, bonusScore, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, bonusScore, BuffConstants.TURN));
                 if (!threatenedOwnBarracks.ContainsContent(currOpponent.GetXY())) {
                     threatenedOwnBarracks.Add(currOpponent.GetXY());
                 }
@@ -79,13 +79,13 @@ public class EngineAI : EngineCharacter {
 
             // rise if opponent standing on ally barracks
             if (mReg.objList.IsAllyBarracks(currOpponent.GetX(), currOpponent.GetY())) {
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 50, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 50, BuffConstants.TURN));
             }
 
             // rise if opponent standing on palisade
             if (mReg.objList.IsAllyPalisade(currOpponent.GetX(), currOpponent.GetY())
                 || mReg.objList.IsEnemyPalisade(currOpponent.GetX(), currOpponent.GetY()))
-                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), 10, 10, 1));
+                mReg.buffList.AddBuff(new Buff(currOpponent, currOpponent.GetFaction(), Attributes.AGGRO, 10, BuffConstants.TURN));
         }
     }
 
@@ -817,7 +817,7 @@ public class EngineAI : EngineCharacter {
                 return;
             }
 
-            foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(2)) {
+            foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_ENEMY_BARRACKS)) {
                 if (ExistsCharThatCanMoveTo(pos, AGRESSIVE_PLAYSTYLE, false)) {
                     CoordList walkingPath = DetermineWalkingPath(currActor, pos, false);
                     if (walkingPath != null) {
@@ -828,7 +828,7 @@ public class EngineAI : EngineCharacter {
             }
         }
 
-        foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(1)) {
+        foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_ALLY_BARRACKS)) {
             CoordList walkingPath = DetermineWalkingPath(currActor, pos, false);
             if (walkingPath != null) {
                 currActor.SetAIWalkingPath(walkingPath);
@@ -847,7 +847,7 @@ public class EngineAI : EngineCharacter {
         if (!ownBarracksThreatened)
             return;
 
-        foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(3)) {
+        foreach (Coord pos in mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_NEUTRAL_BARRACKS)) {
             CoordList walkingPath = DetermineWalkingPath(currActor, pos, false);
             if (walkingPath != null) {
                 currActor.SetAIWalkingPath(walkingPath);
@@ -1340,7 +1340,7 @@ public class EngineAI : EngineCharacter {
     protected Coord GetClosestUnoccupiedOpponentPool(Coord pos) {
 
         Coord closestPool = null;
-        foreach (Coord currPool in mReg.objList.GetCoords(1)) {
+        foreach (Coord currPool in mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS)) {
             if (closestPool == null) {
                 if (charList.Get(currPool) == null)
                     closestPool = currPool;
@@ -1382,7 +1382,7 @@ public class EngineAI : EngineCharacter {
         if (charList.GetNoOfFactionMembers(faction) >= mReg.enemyPool.GetMaxActiveFactionMembers())
             return false;
 
-        CoordList pools = mReg.objList.GetCoordsUnoccupied(2);
+        CoordList pools = mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_ENEMY_BARRACKS);
         if (pools.GetSize() == 0)
             return false;
 
@@ -1498,8 +1498,8 @@ public class EngineAI : EngineCharacter {
             mReg.buffList.AddBuff(new Buff(newChar, 0, 9, -(newChar.GetMovRange()), 1));
         } else {
 
-            CoordList vOpponentBarracks = mReg.objList.GetCoords(1);
-            CoordList vUnoccupiedBarracks = mReg.objList.GetCoordsUnoccupied(3);
+            CoordList vOpponentBarracks = mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS);
+            CoordList vUnoccupiedBarracks = mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_NEUTRAL_BARRACKS);
 
             // make characters a courier if possible, one in six chance on every spawn
             if (vUnoccupiedBarracks.GetSize() != 0 && Randomizer.getInt(1, 6) == 6) {
@@ -1534,10 +1534,10 @@ public class EngineAI : EngineCharacter {
             return;
 
         // roll for enemy pool target if exist
-        CoordList vOccOpponentBarracs = mReg.objList.GetCoords(1);
+        CoordList vOccOpponentBarracs = mReg.objList.GetCoords(Obj.OBJ_TYPE_ALLY_BARRACKS);
         vOccOpponentBarracs.SortDistAsc(newChar.GetXY());
 
-        CoordList vUnoccupiedBarracs = mReg.objList.GetCoordsUnoccupied(3);
+        CoordList vUnoccupiedBarracs = mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_NEUTRAL_BARRACKS);
         vUnoccupiedBarracs.SortDistAsc(newChar.GetXY());
 
         bool determineUnocc = false;
@@ -1573,7 +1573,7 @@ public class EngineAI : EngineCharacter {
     /// </summary>
     private int GetNoOfThreatenedEnemyPools() {
         int candidates = 0;
-        CoordList vSpawns = mReg.objList.GetCoordsUnoccupied(2);
+        CoordList vSpawns = mReg.objList.GetCoordsUnoccupied(Obj.OBJ_TYPE_ENEMY_BARRACKS);
         foreach (Coord coord in vSpawns) {
             if (ExistsCharThatCanMoveTo(coord, AGRESSIVE_PLAYSTYLE, false))
                 candidates++;
