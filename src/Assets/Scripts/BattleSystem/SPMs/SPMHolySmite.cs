@@ -22,11 +22,11 @@ public class SPMHolySmite : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
+            Char chrTarget = SPM.mReg.charList.Get(target);
             int dmg = chrActor.GetAtk() * 11 / 10;
-            if (member.GetRace() == CharConstants.RACE_UNDEAD)
+            if (chrTarget.GetRace() == CharConstants.RACE_UNDEAD)
                 dmg = chrActor.GetAtk() * 18 / 10;
-            SPM.mReg.ce.Attack(chrActor, member, dmg, CharConstants.ATK_TYPE_HOLY, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, dmg, CharConstants.ATK_TYPE_HOLY, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

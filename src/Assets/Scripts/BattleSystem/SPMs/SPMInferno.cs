@@ -22,8 +22,8 @@ public class SPMInferno : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetPow() * 70 / 100, CharConstants.ATK_TYPE_MAGICAL, EffectFactory.ATK_FIRE, flagPlaySound, false, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetPow() * 70 / 100, CharConstants.ATK_TYPE_MAGICAL, EffectFactory.ATK_FIRE, flagPlaySound, false, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

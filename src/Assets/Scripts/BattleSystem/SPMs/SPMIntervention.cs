@@ -22,18 +22,18 @@ public class SPMIntervention : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            member.SetAgg(0);
-            int healAmount = member.GetHPMax() - member.GetHP();
-            if (member.GetHP() > member.GetHPMax())
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            chrTarget.SetAgg(0);
+            int healAmount = chrTarget.GetHPMax() - chrTarget.GetHP();
+            if (chrTarget.GetHP() > chrTarget.GetHPMax())
                 healAmount = 0;
-            member.SetHidden(true);
+            chrTarget.SetHidden(true);
             if (chrActor.GetWpnCatalogId() == Item.CATALOG_ID_STAFFS)
                 SPM.mReg.cmdQueue.StartFrameSequenceAttack(chrActor, target);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_DISTRACT, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.DoHPChangeLowPrio(member, healAmount);
-            SPM.mReg.cmdQueue.SetFinishedTurnChar(member, true);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_DISTRACT, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.DoHPChangeLowPrio(chrTarget, healAmount);
+            SPM.mReg.cmdQueue.SetFinishedTurnChar(chrTarget, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

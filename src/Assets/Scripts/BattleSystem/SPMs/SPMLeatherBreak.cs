@@ -22,11 +22,11 @@ public class SPMLeatherBreak : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
+            Char chrTarget = SPM.mReg.charList.Get(target);
             int atkType = chrActor.GetAtkType();
-            if (member.GetArmorCatalogId() == Item.CATALOG_ID_LEATHERS)
+            if (chrTarget.GetArmorCatalogId() == Item.CATALOG_ID_LEATHERS)
                 atkType = CharConstants.ATK_TYPE_HOLY;
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), atkType, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), atkType, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -23,11 +23,11 @@ public class SPMLegShot : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
             int amount = -Randomizer.getInt(1, 2);
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+            SPM.mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Mov", amount, true, false);
         } catch {
             if (GameConfiguration.IS_LOG_ON)
                 Debug.Log("Exception SPMLegShot");

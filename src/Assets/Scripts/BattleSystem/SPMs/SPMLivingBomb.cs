@@ -19,10 +19,10 @@ public class SPMLivingBomb : SPM {
     }
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
-        Char member = SPM.mReg.charList.Get(target);
-        Damage dmg = SPM.mReg.ce.CalculateEffectiveDamage(chrActor, member, Randomizer.getInt(chrActor.GetHPMax() / 5 + chrActor.GetLvl(), chrActor.GetHPMax() - chrActor.GetHPMax() / 4 + chrActor.GetLvl()), CharConstants.ATK_TYPE_HOLY, false);
-        if (member == chrActor)
+        Char chrTarget = SPM.mReg.charList.Get(target);
+        Damage dmg = SPM.mReg.ce.CalculateEffectiveDamage(chrActor, chrTarget, Randomizer.getInt(chrActor.GetHPMax() / 5 + chrActor.GetLvl(), chrActor.GetHPMax() - chrActor.GetHPMax() / 4 + chrActor.GetLvl()), CharConstants.ATK_TYPE_HOLY, false);
+        if (chrTarget == chrActor)
             dmg.amount = chrActor.GetHP();
-        SPM.mReg.ce.AttackWithPrecalculatedDmg(chrActor, member, dmg.amount, dmg.flagCritical, EffectFactory.ATK_EXPLODE, flagPlaySound, false, true);
+        SPM.mReg.ce.AttackWithPrecalculatedDmg(chrActor, chrTarget, dmg.amount, dmg.flagCritical, EffectFactory.ATK_EXPLODE, flagPlaySound, false, true);
     }
 }

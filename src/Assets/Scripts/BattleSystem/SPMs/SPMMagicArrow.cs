@@ -22,8 +22,8 @@ public class SPMMagicArrow : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk(), CharConstants.ATK_TYPE_MAGICAL, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk(), CharConstants.ATK_TYPE_MAGICAL, EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -23,11 +23,11 @@ public class SPMMagicShield : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.DMAG, chrActor.GetPow() * 7 / 12, BuffConstants.TURN));
-            member.SetAgg(member.GetAgg() * 90 / 100);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, member.GetX(), member.GetY(), null, null, null, false);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "DMag%", chrActor.GetPow() * 7 / 12, true, false);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.DMAG, chrActor.GetPow() * 7 / 12, BuffConstants.TURN));
+            chrTarget.SetAgg(chrTarget.GetAgg() * 90 / 100);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_SHIELD, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, false);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "DMag%", chrActor.GetPow() * 7 / 12, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

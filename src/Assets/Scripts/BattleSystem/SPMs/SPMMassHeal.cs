@@ -22,15 +22,15 @@ public class SPMMassHeal : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
+            Char chrTarget = SPM.mReg.charList.Get(target);
             int healAmount = chrActor.GetPow() * 11 / 4;
-            int realHealAmount = Mathf.Min(healAmount, member.GetHPMax() - member.GetHP());
-            if (member.GetHP() > member.GetHPMax())
+            int realHealAmount = Mathf.Min(healAmount, chrTarget.GetHPMax() - chrTarget.GetHP());
+            if (chrTarget.GetHP() > chrTarget.GetHPMax())
                 realHealAmount = 0;
             chrActor.IncAgg(realHealAmount / 2);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "HP", realHealAmount, true, true);
-            SPM.mReg.cmdQueue.DoHPChangeLowPrio(member, realHealAmount);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_HEAL, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "HP", realHealAmount, true, true);
+            SPM.mReg.cmdQueue.DoHPChangeLowPrio(chrTarget, realHealAmount);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -23,11 +23,11 @@ public class SPMMassSlow : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            int amount = -Randomizer.getInt(2, member.GetMovRange());
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Mov", amount, true, false);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            int amount = -Randomizer.getInt(2, chrTarget.GetMovRange());
+            SPM.mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.MOV_RG, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Mov", amount, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

@@ -22,11 +22,11 @@ public class SPMMassWeaken : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            int amount = -member.GetAtk() * chrActor.GetPow() / 2 / 100;
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.ATK, amount, BuffConstants.TURN));
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, member.GetX(), member.GetY(), null, null, null, true);
-            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Atk", amount, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            int amount = -chrTarget.GetAtk() * chrActor.GetPow() / 2 / 100;
+            SPM.mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, amount, BuffConstants.TURN));
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.SPM_WEAKEN, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), null, null, null, true);
+            SPM.mReg.cmdQueue.AddEffectLowPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", amount, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

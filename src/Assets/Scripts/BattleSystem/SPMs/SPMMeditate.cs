@@ -22,14 +22,14 @@ public class SPMMeditate : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            int amount = member.GetSPMax() * chrActor.GetPow() / 100;
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            int amount = chrTarget.GetSPMax() * chrActor.GetPow() / 100;
             amount = Mathf.Min(amount, chrActor.GetSPMax() - chrActor.GetSP());
-            member.SetSP(member.GetSP() + amount);
-            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "SP", amount, amount > 0 ? true : false, false);
+            chrTarget.SetSP(chrTarget.GetSP() + amount);
+            SPM.mReg.cmdQueue.AddEffect(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "SP", amount, amount > 0 ? true : false, false);
             int buffAmount = chrActor.GetPow() * 2 / 3;
-            SPM.mReg.buffList.AddBuff(new Buff(member, chrActor.GetFaction(), Attributes.ATK, buffAmount, 2));
-            SPM.mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, member.GetX(), member.GetY(), "Atk", buffAmount, true, false);
+            SPM.mReg.buffList.AddBuff(new Buff(chrTarget, chrActor.GetFaction(), Attributes.ATK, buffAmount, 2));
+            SPM.mReg.cmdQueue.AddEffectLowestPrio(EffectFactory.BAS_ATTRIBUTE_CHANGE, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), "Atk", buffAmount, true, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

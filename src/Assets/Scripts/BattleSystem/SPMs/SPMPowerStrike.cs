@@ -24,8 +24,8 @@ public class SPMPowerStrike : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk() + chrActor.GetPow() * 2 / 3, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk() + chrActor.GetPow() * 2 / 3, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, true, true, true);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)

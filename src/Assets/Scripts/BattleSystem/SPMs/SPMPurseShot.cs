@@ -22,13 +22,13 @@ public class SPMPurseShot : SPM {
 
     protected override void ExecuteSPM(Char chrActor, Coord target, bool flagPlaySound) {
         try {
-            Char member = SPM.mReg.charList.Get(target);
-            SPM.mReg.ce.Attack(chrActor, member, chrActor.GetAtk() * 8 / 10, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
+            Char chrTarget = SPM.mReg.charList.Get(target);
+            SPM.mReg.ce.Attack(chrActor, chrTarget, chrActor.GetAtk() * 8 / 10, chrActor.GetAtkType(), EffectFactory.GetWpnRelatedEffectId(chrActor), flagPlaySound, false, true, true);
             int amount = 0;
             string str = string.Empty;
             amount = Randomizer.getInt(chrActor.GetLvl() / 3 + 1, chrActor.GetLvl() / 3 + chrActor.GetPow() / 2);
-            if (Faction.IsWarBetween(chrActor.GetFaction(), member.GetFaction())) {
-                if (member.IsAlly()) {
+            if (Faction.IsWarBetween(chrActor.GetFaction(), chrTarget.GetFaction())) {
+                if (chrTarget.IsAlly()) {
                     amount = Mathf.Min(amount, Char.GetGold());
                     amount = -amount;
                 }
@@ -37,7 +37,7 @@ public class SPMPurseShot : SPM {
                 amount = 0;
             Char.SetGold(Char.GetGold() + amount);
             str = amount + " Gold";
-            SPM.mReg.cmdQueue.AddEffectLowerPrio(5, flagPlaySound, member.GetX(), member.GetY(), str, null, null, false);
+            SPM.mReg.cmdQueue.AddEffectLowerPrio(5, flagPlaySound, chrTarget.GetX(), chrTarget.GetY(), str, null, null, false);
         }
         catch {
             if (GameConfiguration.IS_LOG_ON)
