@@ -35,29 +35,28 @@ public class SPMArmageddon : SPM
 	{
 		try
 		{
-			int mode = 2;
-			int effId = 105;
+			int mode = CharConstants.ATK_TYPE_MAGICAL;
+			int effId = EffectFactory.ATK_FIRE;
 			
 			Char chrDefender = mReg.charList.Get(target);
 			
 			// determine attack type randomly
-			int temp = Randomizer.getInt(1, 4);
-			switch(temp)
+			switch(Randomizer.getInt(1, 4))
 			{
-				case 1: mode = 2;
-				effId = 105;
+				case 1: mode = CharConstants.ATK_TYPE_MAGICAL;
+				effId = EffectFactory.ATK_FIRE;
 				break;
 				
-				case 2: mode = 1;
-				effId = 101;
+				case 2: mode = CharConstants.ATK_TYPE_PHYSICAL;
+				effId = EffectFactory.ATK_BLUNT_WPN;
 				break;
 				
-				case 3: mode = 3;
-				effId = 100;
+				case 3: mode = CharConstants.ATK_TYPE_BOW;
+				effId = EffectFactory.ATK_ARROW;
 				break;
 				
-				case 4: mode = 4;
-				effId = 109;
+				case 4: mode = CharConstants.ATK_TYPE_HOLY;
+				effId = EffectFactory.ATK_FIRE_HOLY;
 				break;
 			}
 			mReg.ce.Attack(chrActor, chrDefender, chrActor.GetPow() * 70 / 100, mode, effId, flagPlaySound, false, true, true);
