@@ -857,13 +857,13 @@ public class Char : Attributes {
 	
 	public int GetDamageAttrib() {
 		if (classId == GameConfiguration.CLASS_PRIEST || classId == GameConfiguration.CLASS_SUMMONER) {
-			return 3;
+			return Attributes.ATK;
 		} else if (GetWpnCatalogId() == Item.CATALOG_ID_STAFFS) {
-			return 4;
+			return Attributes.POW;
 		} else if (GetWpnCatalogId() == Item.CATALOG_ID_NONE && GetPow() > GetAtk()) {
-			return 4;
+			return Attributes.POW;
 		} else {
-			return 3;
+			return Attributes.ATK;
 		}
 	}
 	
